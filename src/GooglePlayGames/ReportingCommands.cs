@@ -1,0 +1,7 @@
+using GooglePlayGames.Native.PInvoke;
+using System;
+
+namespace GooglePlayGames
+{
+	internal delegate void ReportProgress(string id, double progress, Action<bool> callback);
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface IAdColonyFactory
+{
+    void Show();
+
+    bool IsAvailable();
+
+    bool ReceivesCallback();
+}

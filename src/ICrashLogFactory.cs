@@ -1,0 +1,4 @@
+public interface ICrashLogFactory
+{
+    void PerformCrash();
+}

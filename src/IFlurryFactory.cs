@@ -1,0 +1,7 @@
+public interface IFlurryFactory
+{
+    void Log(string eventName);
+    void Show();
+    bool IsAvailable();
+    bool CheckReward();
+}

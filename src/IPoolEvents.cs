@@ -1,0 +1,8 @@
+/// <summary>
+/// Events of pooled objects.
+/// </summary>
+public interface IPoolEvents
+{
+    void Reset();
+    void Free();
+}

@@ -1,0 +1,5 @@
+public interface ISocialManagerFactory
+{
+    void PostToTwitter(string postText);
+    void PostToFacebook(string postText);
+}

@@ -1,0 +1,4 @@
+public interface ITileMapElementComponent
+{
+    void OnTileMapElementReset();
+}

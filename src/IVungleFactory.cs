@@ -1,0 +1,6 @@
+public interface IVungleFactory
+{
+    void Show();
+    bool IsAvailable();
+    bool CheckReward();
+}

@@ -1,0 +1,7 @@
+using RalroRo;
+using UnityEngine;
+
+public class Medusa : JumpOnEnemy
+{
+    
+}

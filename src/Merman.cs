@@ -1,0 +1,6 @@
+using RalroRo;
+
+public class Merman : MovingEnemy
+{
+
+}

@@ -1,0 +1,12 @@
+using RalroRo;
+using RalroRo.Engine.GameScene;
+using UnityEngine;
+
+public class MermanRider : MovingJumpingEnemy
+{
+    public override void RalroRoReset(TileMapElement element, TileMapGround ground = null)
+    {
+        base.RalroRoReset(element, ground);
+        AnimationController.Idle();
+    }
+}

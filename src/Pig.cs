@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Pig behaves exactly like MovingJumpingEnemy.
+/// </summary>
+public class Pig : MovingJumpingEnemy
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// PigInDirt behaves exactly like JumpOnEnemy.
+/// </summary>
+public class PigInDirt : JumpOnEnemy
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses all base platform behaviour unchanged.
+/// </summary>
+public class PlatformLamp : PlatformObject
+{
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace RalroRo
+{
+    public class RepositionMovementController : MovementController
+    {
+        Transform controllTransform;
+        float t;
+        Vector2 startPosition;
+        Vector2 endPosition;
+        float duration;
+        Vector3 velocity;
+        Vector3 tmpPosition;
+
+        public void Initialize(Transform movingTransform, Vector2 endPos, float dur)
+        {
+            controllTransform = movingTransform;
+            startPosition = movingTransform.position;
+            endPosition = endPos;
+            t = 0;
+            duration = dur;
+        }
+
+        public void FixedUpdate()
+        {
+            if(t > 1)
+            { return; }
+
+            tmpPosition = controllTransform.position;
+            // endPosition is an offset from the starting spot, not a world position. t is never
+            // advanced here, so smoothing toward the target goes on every step.
+            controllTransform.position = Vector3Extension.SmoothDamp(tmpPosition, new Vector3(endPosition.x + startPosition.x, endPosition.y + startPosition.y, tmpPosition.z), ref velocity, duration);
+        }
+    }
+}

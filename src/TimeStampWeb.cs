@@ -1,0 +1,13 @@
+public interface IPrint
+{
+    void Log();
+}
+
+public interface ISyncableObject
+{
+    /// <summary>
+    /// Timestamps pass as strings in both directions.
+    /// </summary>
+    string GetTimeStamp();
+    void SetTimeStamp(string currentTime);
+}
