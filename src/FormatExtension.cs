@@ -15,12 +15,12 @@ public static class FormatExtension
     /// Currency symbol and separators come from the current culture.
     /// </summary>
     public static string ToCurrencyFormattedString(this int i) { return string.Format("{0:C2}", i); }
-    public static string ToFixedDecimal(this float i, int dec) { return string.Format("{{0:D{1}}}", i, dec); }
+    public static string ToFixedDecimal(this float i, int dec) { return string.Format("{0:F" + dec + "}", i); }
 
     public static string ToFormattedString(this float i) { return string.Format("{0:###,###}", i); }
     public static string ToCoinFormattedString(this float i) { return i == 0 ? i.ToString() : string.Format("{0:###,###}", i); }
     public static string ToCurrencyFormattedString(this float i) { return string.Format("{0:C2}", i); }
-    public static string ToFixedDecimal(this int i, int dec) { return string.Format("{{0:D{0}}}", i, dec); }
+    public static string ToFixedDecimal(this int i, int dec) { return string.Format("{0:D" + dec + "}", i); }
 
     /// <summary>
     /// Composite formatting ignores numeric format strings for a string argument, so the text is
@@ -29,5 +29,5 @@ public static class FormatExtension
     public static string ToFormattedString(this string i) { return string.Format("{0:###,###}", i); }
     public static string ToCoinFormattedString(this string i) { return i == "0" ? i : string.Format("{0:###,###}", i); }
     public static string ToCurrencyFormattedString(this string i) { return string.Format("{0:C2}", i); }
-    public static string ToFixedDecimal(this string i, int dec) { return string.Format("{{0:D{0}}}", i, dec); }
+    public static string ToFixedDecimal(this string i, int dec) { return string.Format("{0:D" + dec + "}", i); }
 }

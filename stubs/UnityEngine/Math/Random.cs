@@ -1,0 +1,65 @@
+// Engine stand-in: UnityEngine.Random, seedable.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random generator = new System.Random();
+        static int currentSeed;
+
+        public static void InitState(int seed)
+        {
+            currentSeed = seed;
+            generator = new System.Random(seed);
+        }
+
+        public static int seed
+        {
+            get { return currentSeed; }
+            set { InitState(value); }
+        }
+
+        /// <summary>A float in [0, 1], both ends included.</summary>
+        public static float value { get { return (float)(generator.Next(0, 16777217) / 16777216.0); } }
+
+        /// <summary>Between min and max, both included.</summary>
+        public static float Range(float min, float max) { return min + (max - min) * value; }
+
+        /// <summary>Between min included and max excluded; min when they are equal.</summary>
+        public static int Range(int min, int max)
+        {
+            if (min == max) return min;
+            if (max < min) return min - generator.Next(0, min - max);
+            return generator.Next(min, max);
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float angle = value * Mathf.PI * 2f;
+                float radius = Mathf.Sqrt(value);
+                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float z = Range(-1f, 1f);
+                float angle = value * Mathf.PI * 2f;
+                float r = Mathf.Sqrt(1f - z * z);
+                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
+            }
+        }
+
+        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
+
+        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
+
+        public static Color ColorHSV()
+        {
+            return new Color(value, value, value, 1f);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Base of the tests: a fresh engine loop and a fresh data folder for each test.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath;
+
+        protected GameTest()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, DataPath);
+            PlayerLoop.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            PlayerLoop.Reset();
+            Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, null);
+            try { Directory.Delete(DataPath, true); }
+            catch (IOException) { }
+        }
+    }
+}
