@@ -95,10 +95,9 @@ namespace UnityEngine
                 ScriptableObject.Initialize(copy);
                 return copy;
             }
-            Object shallow = (Object)SerializedFields.Create(original.GetType());
-            CopyFields(original, shallow, new Dictionary<Object, Object>(), 0);
-            shallow.name = original.name + "(Clone)";
-            return shallow;
+            Object asset = original.CloneAsset();
+            asset.name = original.name + "(Clone)";
+            return asset;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)

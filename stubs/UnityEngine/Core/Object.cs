@@ -24,7 +24,7 @@ namespace UnityEngine
         static int nextInstanceId = 1;
 
         internal bool m_Destroyed;
-        readonly int m_InstanceId = nextInstanceId++;
+        int m_InstanceId = nextInstanceId++;
         string m_Name = "";
 
         public HideFlags hideFlags { get; set; }
@@ -39,6 +39,14 @@ namespace UnityEngine
         internal virtual void SetName(string value) { m_Name = value; }
 
         public int GetInstanceID() { return m_InstanceId; }
+
+        /// <summary>The copy that Instantiate makes of an asset that is neither an object in a scene nor a scriptable object.</summary>
+        internal virtual Object CloneAsset()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.m_InstanceId = nextInstanceId++;
+            return copy;
+        }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 

@@ -1,0 +1,60 @@
+// Engine stand-in: UnityEngine.Material and Shader. A material holds its shader and named
+// properties (colour, textures, numbers); nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public partial class Material : Object, IArtAsset
+    {
+        [SerializeField] internal Shader m_Shader;
+        [System.NonSerialized] internal Dictionary<string, object> m_Properties = new Dictionary<string, object>();
+
+        public Material() { }
+        public Material(Shader shader) { m_Shader = shader; }
+
+        public Material(Material source)
+        {
+            m_Shader = source.m_Shader;
+            m_Properties = new Dictionary<string, object>(source.m_Properties);
+            name = source.name;
+        }
+
+        internal override Object CloneAsset() { return new Material(this); }
+
+        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
+
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
+        }
+
+        public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
+        public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
+        public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
+        public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
+        public void SetFloat(string propertyName, float value) { m_Properties[propertyName] = value; }
+        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
+
+        T Get<T>(string propertyName, T fallback)
+        {
+            object value;
+            return m_Properties.TryGetValue(propertyName, out value) && value is T ? (T)value : fallback;
+        }
+    }
+
+    public partial class Font : Object, IArtAsset
+    {
+    }
+}
