@@ -1,0 +1,89 @@
+// Engine stand-in: UnityEngine.Physics2D and RaycastHit2D. The 2D physics settings are held; with
+// no physics engine (and no shapes in a world to test) raycasts hit nothing and overlap queries
+// find nothing. Which colliders and layers ignore each other is remembered.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct RaycastHit2D
+    {
+        Collider2D m_Collider;
+        Vector2 m_Point;
+        Vector2 m_Normal;
+
+        /// <summary>The collider hit; null for a miss.</summary>
+        public Collider2D collider { get { return m_Collider; } }
+        public Vector2 point { get { return m_Point; } }
+        public Vector2 normal { get { return m_Normal; } }
+
+        /// <summary>True when the ray hit something.</summary>
+        public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
+    }
+
+    public static class Physics2D
+    {
+        const int LayerCount = 32;
+        static readonly int[] ignoredLayers = new int[LayerCount];
+        static readonly HashSet<KeyValuePair<int, int>> ignoredPairs = new HashSet<KeyValuePair<int, int>>();
+
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+        public static bool queriesHitTriggers { get; set; } = true;
+
+        /// <summary>A miss: there is no physics world here for the ray to hit.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            return new RaycastHit2D();
+        }
+
+        /// <summary>Finds no collider (there is no physics world here): fills nothing and returns 0.</summary>
+        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = ~(1 << 2))
+        {
+            return 0;
+        }
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
+        {
+            KeyValuePair<int, int> pair = Pair(collider1.GetInstanceID(), collider2.GetInstanceID());
+            if (ignore) ignoredPairs.Add(pair);
+            else ignoredPairs.Remove(pair);
+        }
+
+        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
+        {
+            return ignoredPairs.Contains(Pair(collider1.GetInstanceID(), collider2.GetInstanceID()));
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            CheckLayer(layer1);
+            CheckLayer(layer2);
+            if (ignore)
+            {
+                ignoredLayers[layer1] |= 1 << layer2;
+                ignoredLayers[layer2] |= 1 << layer1;
+            }
+            else
+            {
+                ignoredLayers[layer1] &= ~(1 << layer2);
+                ignoredLayers[layer2] &= ~(1 << layer1);
+            }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            CheckLayer(layer1);
+            CheckLayer(layer2);
+            return (ignoredLayers[layer1] & (1 << layer2)) != 0;
+        }
+
+        static void CheckLayer(int layer)
+        {
+            if (layer < 0 || layer >= LayerCount) throw new System.ArgumentOutOfRangeException("layer", "Layer numbers must be between 0 and 31.");
+        }
+
+        static KeyValuePair<int, int> Pair(int a, int b)
+        {
+            return a < b ? new KeyValuePair<int, int>(a, b) : new KeyValuePair<int, int>(b, a);
+        }
+    }
+}
