@@ -6,7 +6,17 @@ namespace UnityEngine
 {
     public partial class Shader : Object
     {
+        /// <summary>Values set for every shader at once.</summary>
+        static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
+
         public static Shader Find(string name) { return new Shader { name = name }; }
+
+        public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { globals[propertyName] = mat; }
+
+        /// <summary>The engine compiles every shader variant up front here; with no GPU there is nothing to compile.</summary>
+        public static void WarmupAllShaders()
+        {
+        }
     }
 
     public partial class Material : Object, IArtAsset
@@ -38,6 +48,28 @@ namespace UnityEngine
         {
             get { return GetTexture("_MainTex"); }
             set { SetTexture("_MainTex", value); }
+        }
+
+        public Vector2 mainTextureOffset
+        {
+            get { return GetTextureOffset("_MainTex"); }
+            set { SetTextureOffset("_MainTex", value); }
+        }
+
+        /// <summary>True when the material holds a value for the property.</summary>
+        public bool HasProperty(string propertyName) { return m_Properties.ContainsKey(propertyName); }
+
+        /// <summary>A texture's offset, kept as the engine does in "name_ST" (scale x, y, offset x, y).</summary>
+        public void SetTextureOffset(string propertyName, Vector2 offset)
+        {
+            Vector4 st = Get(propertyName + "_ST", new Vector4(1f, 1f, 0f, 0f));
+            m_Properties[propertyName + "_ST"] = new Vector4(st.x, st.y, offset.x, offset.y);
+        }
+
+        Vector2 GetTextureOffset(string propertyName)
+        {
+            Vector4 st = Get(propertyName + "_ST", new Vector4(1f, 1f, 0f, 0f));
+            return new Vector2(st.z, st.w);
         }
 
         public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
