@@ -33,12 +33,15 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, bool> changes = new Dictionary<KeyCode, bool>();
         static readonly HashSet<KeyCode> releaseNextFrame = new HashSet<KeyCode>();
         static readonly List<Touch> touchList = new List<Touch>();
+        static readonly Gyroscope gyroscope = new Gyroscope();
 
         public static Vector3 mousePosition { get; set; }
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return touchList.Count; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
+
+        public static Gyroscope gyro { get { return gyroscope; } }
 
         public static Touch GetTouch(int index) { return touchList[index]; }
 
@@ -94,6 +97,7 @@ namespace UnityEngine
             releaseNextFrame.Clear();
             touchList.Clear();
             mousePosition = Vector3.zero;
+            gyroscope.enabled = false;
         }
     }
 }
