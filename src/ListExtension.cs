@@ -515,6 +515,19 @@ public static class ListExtension
         list[second] = temp;
     }
 
+    /// <summary>
+    /// Drops z from every point, e.g. for a 2D collider's outline.
+    /// </summary>
+    public static List<Vector2> ToVector2List(this List<Vector3> list)
+    {
+        var result = new List<Vector2>(list.Count);
+        for (int i = 0; i < list.Count; i++)
+        {
+            result.Add(list[i]);
+        }
+        return result;
+    }
+
     public static T[] ToArray<T>(this List<T> list)
     {
         int length = list.Count;
