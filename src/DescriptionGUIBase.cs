@@ -119,14 +119,14 @@ public class DescriptionGUIBase<T> : RalroRoSingleton<T>, IPointerClickHandler w
         while (t < 1) {
             t += Time.unscaledDeltaTime * 5;
             float berp = MathfHelper.Herp(0, 1, t);
-            scale.SetLocal(berp * currentScale);
+            Vector3Extension.SetLocal(ref scale, berp * currentScale);
             cachedTransform.localScale = scale;
             yield return null;
         }
         // Cleared after the scale-in, so an X press during the animation does not count toward an
         // Exit dismissal.
         xPressed = false;
-        scale.SetLocal(currentScale);
+        Vector3Extension.SetLocal(ref scale, currentScale);
         cachedTransform.localScale = scale;
 
         switch (dType) {
@@ -184,12 +184,12 @@ public class DescriptionGUIBase<T> : RalroRoSingleton<T>, IPointerClickHandler w
         while (t > 0) {
             t -= Time.unscaledDeltaTime * 5;
             float berp = MathfHelper.Herp(0, 1, t);
-            scale.SetLocal(berp * currentScale);
+            Vector3Extension.SetLocal(ref scale, berp * currentScale);
             cachedTransform.localScale = scale;
 
             yield return null;
         }
-        scale.SetLocal(0, 0);
+        Vector3Extension.SetLocal(ref scale, 0, 0);
         cachedTransform.localScale = scale;
 
         if (UseParallax) {

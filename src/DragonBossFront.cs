@@ -156,7 +156,7 @@ public class DragonBossFront : BaseBoss
         currentState = States.Attacking;
         GameControl.CurrentMap.Activator.OverrideNextPhase = OverrideNextPhase;
         // Z is set back to 0 so the dragon leaves the background depth and comes in front.
-        m_Position.SetZLocal(0);
+        Vector3Extension.SetZLocal(ref m_Position, 0);
         SetFrontState();
     }
 
@@ -246,7 +246,7 @@ public class DragonBossFront : BaseBoss
         {
             // The target is given relative to the player, so the dragon keeps pace as the player
             // runs.
-            m_Position.SmoothDamp(TargetPosition.Add(Player.GetPosition()), ref dampVelocity, dampDelta);
+            m_Position = Vector3Extension.SmoothDamp(m_Position, TargetPosition.Add(Player.GetPosition()), ref dampVelocity, dampDelta);
             cachedTransform.position = m_Position;
             switch (currentState)
             {
@@ -525,7 +525,7 @@ public class DragonBossFront : BaseBoss
                     // The dragon is put 50 units behind the player, so it enters the background
                     // from behind.
                     m_Position = m_Position.SetX(RalroRoSingleton<Player>.Instance.cachedTransform.position.x - 50f);
-                    m_Position.SetZLocal(BackgroundPosition.z);
+                    Vector3Extension.SetZLocal(ref m_Position, BackgroundPosition.z);
                     break;
                 case 2:
                     GameControl.CurrentMap.Activator.OverrideNextPhase = null;

@@ -53,7 +53,7 @@ public class GeneratedEdge2D : GroundBase
                 {
                     // Only x and y are rewritten here; z keeps the VertexZ value set when the row
                     // was first appended.
-                    vertices.buffer[currentClampedIndex * vertexCountInARow + counter].SetLocal(currentPoint.x, offset + currentPoint.y + Datas[i].Height * Datas[i].Tiling[j]);
+                    Vector3Extension.SetLocal(ref vertices.buffer[currentClampedIndex * vertexCountInARow + counter], currentPoint.x, offset + currentPoint.y + Datas[i].Height * Datas[i].Tiling[j]);
                     counter++;
                 }
                 // Layers stack upwards: each layer starts at the summed Height of the layers

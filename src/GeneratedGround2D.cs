@@ -52,7 +52,7 @@ public class GeneratedGround2D : GroundBase
         {
             colliderPoints[i] = colliderPoints[i + 1];
         }
-        colliderPoints[colliderPoints.Length - 1].SetLocal(currentPoint.x, currentPoint.y + ColliderVerticalOffset);
+        Vector2Extension.SetXYLocal(ref colliderPoints[colliderPoints.Length - 1], currentPoint.x, currentPoint.y + ColliderVerticalOffset);
 
         if (currentSize >= RealBatchSize)
         {
@@ -71,10 +71,10 @@ public class GeneratedGround2D : GroundBase
 
     void SetVertices()
     {
-        vertices.buffer[currentClampedIndex * 4].SetLocal(currentPoint.x, currentPoint.y);
-        vertices.buffer[currentClampedIndex * 4 + 1].SetLocal(currentPoint.x, -Unlit_TransparentLine * ScaledHeight + currentPoint.y);
-        vertices.buffer[currentClampedIndex * 4 + 2].SetLocal(currentPoint.x, -TileLine * ScaledHeight + currentPoint.y);
-        vertices.buffer[currentClampedIndex * 4 + 3].SetLocal(currentPoint.x, -ScaledHeight + currentPoint.y);
+        Vector3Extension.SetLocal(ref vertices.buffer[currentClampedIndex * 4], currentPoint.x, currentPoint.y);
+        Vector3Extension.SetLocal(ref vertices.buffer[currentClampedIndex * 4 + 1], currentPoint.x, -Unlit_TransparentLine * ScaledHeight + currentPoint.y);
+        Vector3Extension.SetLocal(ref vertices.buffer[currentClampedIndex * 4 + 2], currentPoint.x, -TileLine * ScaledHeight + currentPoint.y);
+        Vector3Extension.SetLocal(ref vertices.buffer[currentClampedIndex * 4 + 3], currentPoint.x, -ScaledHeight + currentPoint.y);
     }
 
     void AddNewUVs()

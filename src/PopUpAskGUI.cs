@@ -1,7 +1,6 @@
 using System.Collections;
 using RalroRo.Attributes;
 using RalroRo.Helpers;
-using RalroRo.Utilities;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -47,12 +46,12 @@ public class PopUpAskGUI : RalroRoSingleton<PopUpAskGUI>
             // The animation lasts about 0.2 s; mask alpha rises to 0.5.
             t += Time.deltaTime*5;
             var berp = MathfHelper.Herp(0, 1, t, 0.2f);
-            scale.SetLocal(berp*currentScale);
+            Vector3Extension.SetLocal(ref scale, berp*currentScale);
             Mask.color = Mask.color.SetAlpha(t/2);
             Panel.localScale = scale;
             yield return null;
         }
-        scale.SetLocal(currentScale);
+        Vector3Extension.SetLocal(ref scale, currentScale);
         Panel.localScale = scale;
         // Stays up until a button handler clears isOpen, then hides itself.
         while (isOpen)
@@ -73,12 +72,12 @@ public class PopUpAskGUI : RalroRoSingleton<PopUpAskGUI>
         {
             t -= Time.deltaTime*5;
             var berp = MathfHelper.Herp(0, 1, t, 0.2f);
-            scale.SetLocal(berp*currentScale);
+            Vector3Extension.SetLocal(ref scale, berp*currentScale);
             Mask.color = Mask.color.SetAlpha(t/2);
             Panel.localScale = scale;
             yield return null;
         }
-        scale.SetLocal(0, 0);
+        Vector3Extension.SetLocal(ref scale, 0, 0);
         Panel.localScale = scale;
         isOpen = false;
         RalroRoSingleton<PopUpAskGUI>.Instance.SetActive(false);
