@@ -1,4 +1,3 @@
-using Ostrich.Misc;
 using UnityEngine;
 using System;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using RalroRo;
-using RalroRo.Reflection;
 using System.Collections.Generic;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ProtoBuf;
 using Parse;
 using RalroRo.Extensions;
-using DevKit;
 using Shop;
 
 [ProtoContract]

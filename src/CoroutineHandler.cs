@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RalroRo.Attributes;
 using UnityEngine;
 using System;
-using Gameplay;
 using System.Runtime.CompilerServices;
 
 /// <summary>

@@ -5,8 +5,6 @@ using Facebook;
 using Facebook.MiniJSON;
 using RalroRo.Caching;
 using RalroRo.Settings.Component;
-using BelvaFen;
-using BelvaFen.Settings.Login;
 
 public static class FacebookManager {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalroRo.Tween;
 using RalroRo.Extensions;
 
 /// <summary>

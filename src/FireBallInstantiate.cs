@@ -1,4 +1,3 @@
-using RalroRo.Tween;
 using UnityEngine;
 using RalroRo.Extensions;
 

@@ -1,10 +1,5 @@
 using System;
-using Engine.Idle;
-using Engine.Scripts.Core.Trap;
-using Engine.Scripts.GameScene.Core;
-using Engine.Scripts.GameScene.Entities.Collectible.Object;
 using RalroRo;
-using RalroRo.Engine.Core;
 using UnityEngine;
 
 /// <summary>

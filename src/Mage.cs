@@ -1,6 +1,5 @@
 using System.Collections;
 using RalroRo;
-using RalroRo.Engine.GameScene;
 using UnityEngine;
 
 /// <summary>

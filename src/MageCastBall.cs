@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RalroRo;
-using RalroRo.Engine.Core;
 using UnityEngine;
 
 /// <summary>

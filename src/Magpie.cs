@@ -1,4 +1,3 @@
-using SO.Extension.Physics;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using QDebug;
 using UnityEngine;
 
 public abstract class MapActivatorBase

@@ -1,5 +1,4 @@
 using RalroRo;
-using RalroRo.Engine.GameScene;
 using UnityEngine;
 
 public class MermanRider : MovingJumpingEnemy

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RalroRo;
-using RalroRo.Engine.GameScene.Physics;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using RalroRo;
-using RalroRo.Engine.GameScene;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RalroRo;
-using QDebug;
 
 public class ParticleSystemTMPBehaviour : TileMapPoolBehaviourBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalroRo.Reflection;
 
 /// <summary>
 /// On Merge Callback - when an object thinks it changed the serializer calls to merge 

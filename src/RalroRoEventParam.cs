@@ -1,5 +1,4 @@
 using RalroRo.Converters;
-using RalroRo.Utils;
 using System;
 using System.Reflection;
 using UnityEngine;

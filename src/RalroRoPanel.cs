@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using RalroRo.Helpers;
-using RalroRo.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;

@@ -1,5 +1,3 @@
-using MemberAlias;
-
 using System.Collections.Generic;
 using System;
 using JsonFx.Json;

@@ -5,10 +5,6 @@ using UnityEngine;
 
 using System.Xml.Linq;
 
-using MemberAlias;
-
-using QDebug;
-
 using RalroRo;
 using RalroRo.Billing;
 using RalroRo.Managers;

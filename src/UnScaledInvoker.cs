@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gameplay;
 using System.Runtime.CompilerServices;
 
 
