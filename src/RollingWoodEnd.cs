@@ -125,7 +125,7 @@ public class RollingWoodEnd : BaseEnemy
         WalkEvent = OnPlayerCollisionActionEnum.PlayerDie;
         // A log that starts with the player already to its right is excluded from the invisibility
         // handling.
-        if (Player.cachedTransform.position.x > cachedTransform.position.x)
+        if (Player.Instance.cachedTransform.position.x > cachedTransform.position.x)
         {
             checkInvisible = false;
         }

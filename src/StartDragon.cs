@@ -109,7 +109,7 @@ public class StartDragon : TileMapPoolBehaviourBase
     {
         // Drifts 0–15 units ahead of the player over a 30-second cycle.
         pingpongDistance = Mathf.PingPong(Time.time, 15);
-        Vector3Extension.Lerp(ref positionInternal, new Vector3(Player.cachedTransform.position.x + pingpongDistance + this.flyAwayPositionModifier, targetDistanceY, ZDistance), Time.deltaTime);
+        Vector3Extension.Lerp(ref positionInternal, new Vector3(Player.Instance.cachedTransform.position.x + pingpongDistance + this.flyAwayPositionModifier, targetDistanceY, ZDistance), Time.deltaTime);
         // The dragon never moves left.
         positionInternal.x = Mathf.Max(positionInternal.x, cachedTransform.position.x);
         cachedTransform.position = positionInternal;
