@@ -604,7 +604,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                         var t = tileList[i].RalroRo;
                         if (t != null && t.IsVisible)
                         {
-                            if (t.Category.same(skillProperty.Category) &&
+                            if (((ID4)t.Category).same(skillProperty.Category) &&
                                 t.GloveType <= skillProperty.Glove)
                             {
                                 list.Add(t);
@@ -643,7 +643,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                         var t = tileList[i].RalroRo;
                         if (t != null && t.IsVisible)
                         {
-                            if (t.Category.same(skillProperty.Category) &&
+                            if (((ID4)t.Category).same(skillProperty.Category) &&
                                 t.GloveType <= skillProperty.Glove)
                             {
                                 list.Add(t);
@@ -723,7 +723,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                         var t = tileList[i].RalroRo;
                         if (t != null && t.IsVisible)
                         {
-                            if (t.Category.same(skillProperty.Category) &&
+                            if (((ID4)t.Category).same(skillProperty.Category) &&
                                 t.GloveType <= skillProperty.Glove)
                             {
                                 list.Add(t);
