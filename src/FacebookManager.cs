@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
-using RalroRo.Caching;
 using RalroRo.Settings.Component;
 
 public static class FacebookManager {

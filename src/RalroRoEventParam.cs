@@ -1,4 +1,3 @@
-using RalroRo.Converters;
 using System;
 using System.Reflection;
 using UnityEngine;
