@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
-using Parse;
 using RalroRo.Extensions;
 using DevKit;
 using Shop;

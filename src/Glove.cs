@@ -1,7 +1,5 @@
 using System.Diagnostics;
-using Cubiquity.Impl;
 using RalroRo.Helpers;
-using Unibill;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

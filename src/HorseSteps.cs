@@ -1,8 +1,4 @@
 using System;
-using Engine.Idle;
-using Engine.Scripts.Core.Trap;
-using Engine.Scripts.GameScene.Core;
-using Engine.Scripts.GameScene.Entities.Collectible.Object;
 using RalroRo;
 using RalroRo.Engine.Core;
 using UnityEngine;

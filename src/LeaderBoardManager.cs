@@ -6,7 +6,6 @@ using RalroRo.Tools.MySQL;
 using RalroRo.Helpers;
 using RalroRo.Extensions;
 using RalroRo.Settings.Component;
-using Facebook.Unity;
 
 [TableName("LeaderBoard")]
 public class LeaderBoardTableEntry

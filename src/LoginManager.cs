@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Facebook.Unity;
 using UnityEngine.SocialPlatforms;
 using RalroRo.Settings.Platform;
 using RalroRo.Helpers;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using RalroRo.Extensions;
 using UnityEngine;
-using Parse;
 
 public class MainCamera : RalroRoSingleton<MainCamera>
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RalroRo.Extensions;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// A static handle to the latest instance; its drawing methods have no effect.

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using UnityEngine;
 
 // This script handles the behavior of a platform object with a mace, including player interaction and explosion effects.

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using UnityEngine;
 
 // This script manages a platform object whose movement stays disabled while it is linked, until its movement controller gets enabled.

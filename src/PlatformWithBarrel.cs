@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using UnityEngine;
 
 // This script manages the behavior of a barrel platform object in the game, handling its reset, penetration mechanics, and sound effects.

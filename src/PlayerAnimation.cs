@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using DG.Tweening;
 using UnityEngine;
 using Object = System.Object;
-using Spine.Unity;
 using Random = UnityEngine.Random;
 
 public class PlayerAnimation : RalroRoSingleton<PlayerAnimation>

@@ -2,7 +2,6 @@ using MemberAlias;
 
 using System.Collections.Generic;
 using System;
-using JsonFx.Json;
 
 /// <summary>
 /// Class that holds serialzed data about a TileMap. 

@@ -4,9 +4,6 @@ using GooglePlayGames.BasicApi.Multiplayer;
 using GooglePlayGames.BasicApi.Nearby;
 using GooglePlayGames.BasicApi.Quests;
 using GooglePlayGames.BasicApi.SavedGame;
-using GooglePlayGames.Native;
-using GooglePlayGames.Native.PInvoke;
-using GooglePlayGames.Native.Cwrapper;
 
 #if UNITY_ANDROID
 using C = GooglePlayGames.Native.Cwrapper.BridgeAdapter;

@@ -1,5 +1,3 @@
-using GooglePlayGames.Native.PInvoke;
-using GooglePlayGames.Native.Cwrapper;
 
 namespace GooglePlayGames.BasicApi
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GooglePlayGames.Native.PInvoke;
-using C = GooglePlayGames.Native.Cwrapper.EventManager;
 
 namespace GooglePlayGames.BasicApi.Events
 {
