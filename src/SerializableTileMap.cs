@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using JsonFx.Json;
 
 /// <summary>
 /// Class that holds serialzed data about a TileMap. 
