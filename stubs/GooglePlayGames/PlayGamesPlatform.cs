@@ -4,13 +4,14 @@ using UnityEngine;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : NotSignedInPlatform
     {
         static PlayGamesPlatform instance;
 
         public static PlayGamesPlatform Activate()
         {
             if (instance == null) instance = new PlayGamesPlatform();
+            Social.Active = instance;
             Debug.Log("PlayGamesPlatform.Activate: Play Games stand-in, no one signed in");
             return instance;
         }

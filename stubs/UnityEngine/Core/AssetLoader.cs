@@ -100,6 +100,7 @@ namespace UnityEngine
                 }
                 field.SetValue(target, Convert(property.Value, field.FieldType, context));
             }
+            SerializedFields.FillDefaults(target, 0);
             var receiver = target as ISerializationCallbackReceiver;
             if (receiver != null) receiver.OnAfterDeserialize();
         }

@@ -43,6 +43,28 @@ namespace UnityEngine
             return t.IsSerializable;
         }
 
+        /// <summary>
+        /// As the engine's serializer leaves them: a serialized field that holds nothing gets an
+        /// empty string, an empty array or list, or a new instance of its serializable class.
+        /// </summary>
+        internal static void FillDefaults(object target, int depth)
+        {
+            foreach (FieldInfo f in Of(target.GetType()))
+            {
+                if (f.GetValue(target) != null) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && depth < 7)
+                {
+                    object value = Create(t);
+                    FillDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         internal static object Create(Type type)
         {
             try { return Activator.CreateInstance(type, true); }

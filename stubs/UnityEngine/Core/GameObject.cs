@@ -98,6 +98,7 @@ namespace UnityEngine
                 return m_Transform.ReplaceWith((RectTransform)Activator.CreateInstance(componentType, true));
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
+            SerializedFields.FillDefaults(component, 0);
             component.m_GameObject = this;
             m_Components.Add(component);
             PlayerLoop.ComponentAdded(component);

@@ -10,6 +10,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)SerializedFields.Create(type);
+            SerializedFields.FillDefaults(so, 0);
             Initialize(so);
             return so;
         }

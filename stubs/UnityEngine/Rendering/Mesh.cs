@@ -30,6 +30,17 @@ namespace UnityEngine
 
         internal override Object CloneAsset() { return new Mesh(this); }
 
+        /// <summary>Drops the vertex data and triangles.</summary>
+        public void Clear()
+        {
+            m_Vertices = new Vector3[0];
+            m_Normals = new Vector3[0];
+            m_UV = new Vector2[0];
+            m_Colors = new Color[0];
+            m_SubMeshes = new List<int[]> { new int[0] };
+            m_Bounds = new Bounds();
+        }
+
         public Vector3[] vertices
         {
             get { return (Vector3[])m_Vertices.Clone(); }

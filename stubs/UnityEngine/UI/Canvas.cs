@@ -99,11 +99,15 @@ namespace UnityEngine
         Color m_Color = Color.white;
         Material m_Material;
         Texture m_Texture;
+        Mesh m_Mesh;
 
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
 
         public void SetAlpha(float alpha) { m_Color.a = alpha; }
+
+        /// <summary>Keeps a copy of the mesh to draw.</summary>
+        public void SetMesh(Mesh mesh) { m_Mesh = mesh == null ? null : (Mesh)mesh.CloneAsset(); }
         public float GetAlpha() { return m_Color.a; }
 
         public void SetMaterial(Material material, Texture texture)
@@ -117,6 +121,7 @@ namespace UnityEngine
         {
             m_Material = null;
             m_Texture = null;
+            m_Mesh = null;
         }
     }
 }

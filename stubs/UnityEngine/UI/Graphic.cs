@@ -91,8 +91,38 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Builds the mesh in the engine; the stand-in has no mesh to build for a plain graphic.</summary>
-        protected virtual void UpdateGeometry() { }
+        [System.NonSerialized] static Mesh s_WorkerMesh;
+
+        protected static Mesh workerMesh
+        {
+            get { return s_WorkerMesh ?? (s_WorkerMesh = new Mesh { name = "Shared UI Mesh" }); }
+        }
+
+        /// <summary>Builds the mesh, lets the mesh modifiers on the object change it and hands it to the renderer.</summary>
+        protected virtual void UpdateGeometry()
+        {
+            Mesh mesh = workerMesh;
+            OnPopulateMesh(mesh);
+            foreach (IMeshModifier modifier in GetComponents<IMeshModifier>()) modifier.ModifyMesh(mesh);
+            if (canvasRenderer != null) canvasRenderer.SetMesh(mesh);
+        }
+
+        /// <summary>Fills the mesh with the graphic's rectangle in its colour.</summary>
+        protected virtual void OnPopulateMesh(Mesh m)
+        {
+            Rect r = GetPixelAdjustedRect();
+            Color32 c = color;
+            using (var vh = new VertexHelper())
+            {
+                vh.AddVert(new Vector3(r.xMin, r.yMin), c, new Vector2(0f, 0f));
+                vh.AddVert(new Vector3(r.xMin, r.yMax), c, new Vector2(0f, 1f));
+                vh.AddVert(new Vector3(r.xMax, r.yMax), c, new Vector2(1f, 1f));
+                vh.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(1f, 0f));
+                vh.AddTriangle(0, 1, 2);
+                vh.AddTriangle(2, 3, 0);
+                vh.FillMesh(m);
+            }
+        }
 
         void UpdateMaterial()
         {

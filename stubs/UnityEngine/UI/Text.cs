@@ -2,6 +2,8 @@
 // lays the string out with the stand-in's TextGenerator when it rebuilds.
 using System;
 
+using System.Collections.Generic;
+
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -110,12 +112,23 @@ namespace UnityEngine.UI
             return new Vector2(column * 0.5f, 1f - row * 0.5f);
         }
 
-        /// <summary>Lays the text out in its rectangle, as the engine does when it builds the text's mesh.</summary>
-        protected override void UpdateGeometry()
+        /// <summary>Lays the text out in its rectangle and fills the mesh with a quad per character.</summary>
+        protected override void OnPopulateMesh(Mesh toFill)
         {
             if (m_Font == null) return;
             m_DisableFontTextureRebuiltCallback = true;
             cachedTextGenerator.Populate(text, GetGenerationSettings(rectTransform.rect.size));
+            using (var vh = new VertexHelper())
+            {
+                IList<UIVertex> verts = cachedTextGenerator.verts;
+                var quad = new UIVertex[4];
+                for (int i = 0; i + 3 < verts.Count; i += 4)
+                {
+                    for (int j = 0; j < 4; j++) quad[j] = verts[i + j];
+                    vh.AddUIVertexQuad(quad);
+                }
+                vh.FillMesh(toFill);
+            }
             m_DisableFontTextureRebuiltCallback = false;
         }
     }

@@ -54,6 +54,17 @@ namespace UnityEngine.UI
             m_Indices.Add(idx2);
         }
 
+        /// <summary>Puts the vertices and triangles into the mesh, replacing what it held.</summary>
+        public void FillMesh(Mesh mesh)
+        {
+            mesh.Clear();
+            mesh.vertices = m_Positions.ToArray();
+            mesh.colors = m_Colors.ConvertAll(c => (Color)c).ToArray();
+            mesh.uv = m_Uv0S.ToArray();
+            mesh.triangles = m_Indices.ToArray();
+            mesh.RecalculateBounds();
+        }
+
         /// <summary>Adds four vertices and the two triangles of the quad they make.</summary>
         public void AddUIVertexQuad(UIVertex[] verts)
         {
@@ -62,5 +73,11 @@ namespace UnityEngine.UI
             AddTriangle(startIndex, startIndex + 1, startIndex + 2);
             AddTriangle(startIndex + 2, startIndex + 3, startIndex);
         }
+        }
+
+    /// <summary>A component that changes the mesh a graphic on the same object built.</summary>
+    public interface IMeshModifier
+    {
+        void ModifyMesh(Mesh mesh);
     }
 }
