@@ -133,7 +133,7 @@ public class CoroutineHandler : RalroRoSingleton<CoroutineHandler>
         return Instance.StartCoroutine(WaitForSecondsOrClickEnumerator(time, ignoreTimeScale, clickAction));
     }
 
-    public static Coroutine WaitForSecondsOrClick(float time, bool ignoreTimeScale)
+    public static Coroutine WaitForSecondsOrClick(float time, bool ignoreTimeScale = true)
     {
         return Instance.StartCoroutine(WaitForSecondsOrClickEnumerator(time, ignoreTimeScale, (b =>
         {

@@ -354,7 +354,7 @@ public class ShopGUI<T> : RalroRoSingleton<T>, IPointerClickHandler, IShopPanel 
 
             if (t)
             {
-                GetComponent<Image>().color = Color.Lerp(fromColor, toColor, percentage);
+                GetComponent<Image>().color = Color.Lerp(fromColor, toColor, 1f - percentage);
             }
 
             foreach (var element in herpElements)

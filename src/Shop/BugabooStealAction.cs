@@ -113,8 +113,7 @@ namespace Shop {
                 // Bags with index up to the chosen level are prepaid, e.g. level 1 marks bags 0
                 // and 1.
                 bag.Purchased = (i<=bagLevel);
-                // Each bag's price is taken from the target's first bag, not its own.
-                bag.Price = Target.Bags[0].Price.Clone();
+                bag.Price = Target.Bags[i].Price.Clone();
                 bag.Claimed = false;
                 bag.Index = i;
 

@@ -92,8 +92,8 @@ namespace Shop {
 
         public string FormattedDescription {
             get {
-                // Amount offers add to the shown quantity, e.g. 5 plus an offer of 2 formats as 7.
-                return string.Format(Description.Value, Quantity + (SpecialOffer != null && SpecialOffer.Type == SpecialOfferType.Amount ? SpecialOffer.Amount : 0));
+                // MoreQuantity offers add to the shown quantity, e.g. 5 plus an offer of 2 formats as 7.
+                return string.Format(Description.Value, Quantity + (SpecialOffer != null && SpecialOffer.Type == SpecialOfferType.MoreQuantity ? SpecialOffer.Amount : 0));
             }
         }
 
@@ -121,7 +121,7 @@ namespace Shop {
             return LevelCount > 0 && Levels[0].Locked(this) ? ShopItemState.Locked : ShopItemState.New;
         }
 
-        public ItemUpgrade GetLevel(int itemLevel) {
+        public ItemUpgrade GetLevel(int itemLevel = 0) {
             if((Levels.Count > itemLevel)) {
                 return Levels[itemLevel];
             } else {

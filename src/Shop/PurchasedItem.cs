@@ -250,9 +250,8 @@ namespace Shop
 		{
 			get
 			{
-				// Writes the clamped value back into Level; the upper bound is LevelCount, one
-				// past the last index.
-				Level = Mathf.Clamp(Level, 0, Item.LevelCount);
+				// Writes the clamped value back into Level, kept within the item's levels.
+				Level = Mathf.Clamp(Level, 0, Item.LevelCount - 1);
 				return Item.GetLevel(Level);
 			}
 		}

@@ -31,7 +31,7 @@ public class BugabooBagGUI : MonoBehaviour, IPointerDownHandler
         {
             // The reward's real type depends on RType; the casts below throw if the two disagree.
             object iReward = bag.Reward;
-            switch (bag.RType)
+            switch ((Shop.RewardType)bag.RType)
             {
                 case Shop.RewardType.Currency:
                     Reward.Set(LanguageManager.GetSprite("bugaboo_" + ((Shop.Price)iReward).Type), ((Shop.Price)iReward).Amount.ToString());
