@@ -3,8 +3,6 @@ using RalroRo.Helpers;
 using RalroRo.Settings.Platform;
 
 #region Used Classes
-using RalroRo.Unity.Editor.Builds.SetUps.PostProcesses;
-using RalroRo.Unity.Editor.Builds.PostProcesses;
 using RalroRo.Settings.Platform;
 #endregion
 #region Static AdMobAndroidClient

@@ -1,13 +1,8 @@
 using System;
 using UnityEngine;
-using RalroRo.Extensions.Strings;
-using RalroRo.Advertise.Helpers;
 
 #region Used Classes
-using RalroRo.Unity.Editor.Builds.SetUps.PostProcesses;
-using RalroRo.Unity.Editor.Builds.PostProcesses;
 using RalroRo.Settings.Platform;
-using RalroRo.Extensions.IO;
 using RalroRo.Helpers;
 #endregion
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using RalroRoEditor.Helpers;
 using UnityEngine;
 
 

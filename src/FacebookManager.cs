@@ -3,10 +3,7 @@ using System;
 using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
-using RalroRo.Caching;
 using RalroRo.Settings.Component;
-using BelvaFen;
-using BelvaFen.Settings.Login;
 
 public static class FacebookManager {
 

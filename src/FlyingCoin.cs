@@ -1,5 +1,4 @@
 using RalroRo.Helpers;
-using RalroRo.Interfaces;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using RalroRo.Interfaces;
 using UnityEngine;
 using System.Collections.Generic;
 

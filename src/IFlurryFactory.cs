@@ -1,7 +1,10 @@
-public interface IFlurryFactory
+namespace RalroRo.Advertise.Interfaces
 {
-    void Log(string eventName);
-    void Show();
-    bool IsAvailable();
-    bool CheckReward();
+    public interface IFlurryFactory
+    {
+        void Log(string eventName);
+        void Show();
+        bool IsAvailable();
+        bool CheckReward();
+    }
 }

@@ -1,6 +1,9 @@
-public interface IVungleFactory
+namespace RalroRo.Advertise.Interfaces
 {
-    void Show();
-    bool IsAvailable();
-    bool CheckReward();
+    public interface IVungleFactory
+    {
+        void Show();
+        bool IsAvailable();
+        bool CheckReward();
+    }
 }

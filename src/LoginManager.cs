@@ -83,7 +83,7 @@ public static class LoginManager
 			if(Social.localUser.authenticated)
 			{
 				var pr = "";
-				if(PlatformSettings.Instance.GameCenterProvider == GameCenterProvider.GOOGLE)
+				if(PlatformSettings.Instance.GameCenterProvider == PlatformSettings.Provider.Google)
 					pr = ProviderGoogle;
 				else
 					pr = ProviderAmazon;

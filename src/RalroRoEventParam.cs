@@ -1,5 +1,3 @@
-using RalroRo.Converters;
-using RalroRo.Utils;
 using System;
 using System.Reflection;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RalroRo.Managers;
 using RalroRo.Extensions;
 using RalroRo;
 

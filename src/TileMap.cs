@@ -10,10 +10,7 @@ using MemberAlias;
 using QDebug;
 
 using RalroRo;
-using RalroRo.Billing;
-using RalroRo.Managers;
 using RalroRo.Extensions;
-using RalroRo.Analytics.Collections;
 using System;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using RalroRo.Settings.Language;
 using UnityEngine;
 
 namespace RalroRo
