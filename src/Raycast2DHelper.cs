@@ -70,7 +70,7 @@ public static class Raycast2DHelper
         }
         if (highest)
         {
-            return first.Hit.distance <= second.Hit.distance ? first : second;
+            return Vector2.Distance(from, first.Hit.point) <= Vector2.Distance(to, second.Hit.point) ? first : second;
         }
         first.Hit.point = (first.Hit.point + second.Hit.point) / 2f;
         first.FirstHit = first.FirstHit && second.FirstHit;

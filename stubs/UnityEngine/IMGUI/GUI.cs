@@ -37,6 +37,10 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 
+        public static void Label(string text, params GUILayoutOption[] options) { }
+
+        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }

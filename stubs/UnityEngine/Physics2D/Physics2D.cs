@@ -13,7 +13,7 @@ namespace UnityEngine
 
         /// <summary>The collider hit; null for a miss.</summary>
         public Collider2D collider { get { return m_Collider; } }
-        public Vector2 point { get { return m_Point; } }
+        public Vector2 point { get { return m_Point; } set { m_Point = value; } }
         public Vector2 normal { get { return m_Normal; } }
 
         /// <summary>True when the ray hit something.</summary>
@@ -33,6 +33,12 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             return new RaycastHit2D();
+        }
+
+        /// <summary>Hits nothing (there is no physics world here): no hits.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            return new RaycastHit2D[0];
         }
 
         /// <summary>Finds no collider (there is no physics world here): fills nothing and returns 0.</summary>
