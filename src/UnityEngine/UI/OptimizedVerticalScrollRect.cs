@@ -210,6 +210,7 @@ namespace UnityEngine.UI
         /// </summary>
         public void Finish()
         {
+            itemHeight = Prefab.sizeDelta.y;
             topLine = content.offsetMax.y;
             // Starts from the row under the current offset. For example, an offset of 300 with
             // 100-high rows gives row 2. Both indices start equal, so CalculateNeeds grows the
@@ -217,9 +218,6 @@ namespace UnityEngine.UI
             CurrentBottomItem = Mathf.Clamp(Mathf.RoundToInt(topLine / itemHeight) - 1, 0, Container.Count - 1); // parameter of visible items.
             CurrentTopItem = CurrentBottomItem;
 
-            // This is read after the start row is computed, so that computation uses the item
-            // height from the previous Finish call. On the first call that value is 0.
-            itemHeight = Prefab.sizeDelta.y;
             ContentHeight = transform.GetComponent<RectTransform>().rect.height;
             SetContentHeight();
 
