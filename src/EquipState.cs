@@ -70,6 +70,10 @@ public enum EquipState
 public enum EquipFrom
 {
 	/// <summary>
+	/// Chosen in the shop's inventory
+	/// </summary>
+	Inventory,
+	/// <summary>
 	/// Inventory slot
 	/// </summary>
 	Slot,

@@ -47,7 +47,7 @@ public class GUIFireWork : RalroRoSingleton<GUIFireWork>
 		AudioManager.Assets_Sounds_SoundSFX_Enviroment_Firework_SFX_Fireworks_Explode_wav.Play();
 	}
 
-	public static void PopRandom(int count)
+	public static void PopRandom(int count = 1)
 	{
 		Vector2[] array = new Vector2[count];
 		for (int i = 0; i < count; i++)

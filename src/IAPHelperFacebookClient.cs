@@ -74,6 +74,16 @@ public partial class IAPHelperFacebookClient : IAPHelperFactory
         }
     }
 
+    /// <summary>
+    /// Asks the graph for the price of the product's page (the one a purchase pays for); the
+    /// answer fills the item's price and currency.
+    /// </summary>
+    void inAppQueryProduct(InAppPurchaseItem item)
+    {
+        item.IsLoading = true;
+        FB.API("?id=" + URLHelper.IAPURL + item.ID + "&fields=data", Facebook.HttpMethod.GET, item.OnFacebookLoadCallback);
+    }
+
     public void InAppInitStoreWithProducts(string inAppIds)
     {
         Debug.Log("IAPInitStoreWithProducts: " + inAppIds);

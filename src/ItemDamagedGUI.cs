@@ -29,7 +29,7 @@ public class ItemDamagedGUI : RalroRoSingleton<ItemDamagedGUI>
         {
             if (!mainCanvas)
             {
-                mainCanvas = ScreenSpaceCanvas.Get(1005);
+                mainCanvas = ScreenSpaceCanvas.Get(1005, true);
             }
             return mainCanvas;
         }

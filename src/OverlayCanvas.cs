@@ -39,7 +39,7 @@ public class OverlayCanvas : RalroRoSingleton<OverlayCanvas> {
     /// Returns the canvas for this layer and match mode, creating it from the inactive prefab on
     /// first request; later calls reuse the cached one.
     /// </summary>
-    public static Canvas Get(int layer, bool width) {
+    public static Canvas Get(int layer = 0, bool width = true) {
 
         Init();
 

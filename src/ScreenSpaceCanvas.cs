@@ -37,7 +37,7 @@ public class ScreenSpaceCanvas : RalroRoSingleton<ScreenSpaceCanvas> {
         }
     }
 
-    public static Canvas Get(int layer, bool width) {
+    public static Canvas Get(int layer = 1000, bool width = true) {
         
         Init();
 

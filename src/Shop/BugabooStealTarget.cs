@@ -34,7 +34,15 @@ namespace Shop {
             return FieldType + "/" + (string)Name;
         }
 
+        /// <summary>
+        /// Drops the items the rewards generated for the last search, so a new search rolls its own.
+        /// </summary>
         public void Clear() {
+            foreach (BugabooStealBag bag in Bags) {
+                foreach (BugabooReward reward in bag.AvailableRewards) {
+                    reward.Clear();
+                }
+            }
         }
     }
 }
