@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using RalroRo.Attributes;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// The shop's main screen, the first panel of the shop's stack: a button for each tab (buy,
@@ -72,6 +73,14 @@ public class ShopBaseGUI : ShopGUI<ShopBaseGUI>
         {
             Show(false);
         });
+    }
+
+    /// <summary>
+    /// Unlike the tabs, the shop's first screen is not closed by a tap on it; the back button
+    /// leaves the shop.
+    /// </summary>
+    public override void OnPointerClick(PointerEventData eventData)
+    {
     }
 
     public override void OnShow()

@@ -1,7 +1,10 @@
 // Engine stand-in: UnityEngine.Events, UnityAction and UnityEvent. Listeners added at run time are
 // kept in a list that a copy made by Instantiate does not share (the engine does not serialize them).
+// The calls set up in the editor (a prefab's m_PersistentCalls: a target and a method name) are
+// serialized: they are copied with the event, their target pointing at the copy, and run first.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -9,10 +12,71 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>The runtime listener list; Invoke calls a snapshot, so a listener may add or remove others.</summary>
+    /// <summary>
+    /// A call set up in the editor: the method of that name on the target, or, when the target is a
+    /// GameObject, on the first of its components that has one; it takes no argument, or the
+    /// event's argument.
+    /// </summary>
+    [Serializable]
+    internal sealed class PersistentCall
+    {
+        [SerializeField] Object m_Target;
+        [SerializeField] string m_MethodName;
+
+        internal void Invoke(object[] args)
+        {
+            if (m_Target == null || string.IsNullOrEmpty(m_MethodName)) return;
+            var go = m_Target as GameObject;
+            if (go == null)
+            {
+                Call(m_Target, args);
+                return;
+            }
+            foreach (Component component in go.GetComponents<Component>())
+                if (Call(component, args)) return;
+            Debug.LogWarning("No method " + m_MethodName + " on " + go.name);
+        }
+
+        bool Call(object target, object[] args)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+            foreach (MethodInfo method in target.GetType().GetMethods(flags))
+            {
+                if (method.Name != m_MethodName) continue;
+                ParameterInfo[] parameters = method.GetParameters();
+                if (parameters.Length == 0)
+                {
+                    method.Invoke(target, null);
+                    return true;
+                }
+                if (parameters.Length == 1 && args.Length == 1 && (args[0] == null || parameters[0].ParameterType.IsInstanceOfType(args[0])))
+                {
+                    method.Invoke(target, args);
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+
+    [Serializable]
+    internal sealed class PersistentCallGroup
+    {
+        [SerializeField] List<PersistentCall> m_Calls = new List<PersistentCall>();
+
+        internal void Invoke(object[] args)
+        {
+            foreach (PersistentCall call in m_Calls) call.Invoke(args);
+        }
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
+        [SerializeField] PersistentCallGroup m_PersistentCalls = new PersistentCallGroup();
         [NonSerialized] readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        internal void InvokePersistent(params object[] args) { m_PersistentCalls.Invoke(args); }
 
         internal void Add(Delegate listener) { m_Listeners.Add(listener); }
 
@@ -34,6 +98,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot()) ((UnityAction)d)();
         }
     }
@@ -46,6 +111,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
         }
     }
