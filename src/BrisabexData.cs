@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 using RalroRo.Extensions;
-using DevKit;
 using Shop;
 
 [ProtoContract]

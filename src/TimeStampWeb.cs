@@ -1,8 +1,3 @@
-public interface IPrint
-{
-    void Log();
-}
-
 public interface ISyncableObject
 {
     /// <summary>

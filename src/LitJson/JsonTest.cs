@@ -48,10 +48,10 @@ namespace LitJson
             a.stringdict.Add("1", "sert");
             a.floatdict.Add("1", 1.99f);
             a.intdict.Add("1", 2);
-            var json = JsonMapper.ToJson(a);
+            var json = KJson.JsonMapper.ToJson(a);
             // Serializes a second time only for the log; json above is the string that gets
             // parsed.
-            Debug.Log("A" + Environment.NewLine + JsonMapper.ToJson(a));
+            Debug.Log("A" + Environment.NewLine + KJson.JsonMapper.ToJson(a));
 
             var result = json.FromJsonString<A>();
             foreach (var item in result.test)
@@ -85,7 +85,7 @@ namespace LitJson
             {
                 // With renaming off, the old names i and s find no match in JsonRenameB; any
                 // exception is logged rather than ending the test.
-                JsonMapper.EnableRenameAttributes = false;
+                KJson.JsonMapper.EnableRenameAttributes = false;
                 var result = new JsonRenameA().ToJson().FromJsonString<JsonRenameB>();
                 Debug.Log(result);
             }
@@ -95,8 +95,8 @@ namespace LitJson
             }
             // Cleared before the switch so data from the first pass is not reused with the new
             // setting.
-            JsonMapper.ClearDatas();
-            JsonMapper.EnableRenameAttributes = true;
+            KJson.JsonMapper.ClearDatas();
+            KJson.JsonMapper.EnableRenameAttributes = true;
             var result2 = new JsonRenameA().ToJson().FromJsonString<JsonRenameB>();
             Debug.Log(result2);
         }
@@ -105,7 +105,7 @@ namespace LitJson
         {
             try
             {
-                JsonMapper.EnableDeleteAttributes = false;
+                KJson.JsonMapper.EnableDeleteAttributes = false;
                 var result = new JsonDeleteA().ToJson().FromJsonString<JsonDeleteB>();
                 Debug.Log(result);
             }
@@ -113,8 +113,8 @@ namespace LitJson
             {
                 Debug.Log("Delete Error: " + ex.Message);
             }
-            JsonMapper.ClearDatas();
-            JsonMapper.EnableDeleteAttributes = true;
+            KJson.JsonMapper.ClearDatas();
+            KJson.JsonMapper.EnableDeleteAttributes = true;
             var result2 = new JsonDeleteA().ToJson().FromJsonString<JsonDeleteB>();
             Debug.Log(result2);
         }
