@@ -1,6 +1,5 @@
 using System;
 using RalroRo;
-using RalroRo.Engine.Core;
 using UnityEngine;
 
 /// <summary>

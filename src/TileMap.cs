@@ -5,15 +5,8 @@ using UnityEngine;
 
 using System.Xml.Linq;
 
-using MemberAlias;
-
-using QDebug;
-
 using RalroRo;
-using RalroRo.Billing;
-using RalroRo.Managers;
 using RalroRo.Extensions;
-using RalroRo.Analytics.Collections;
 using System;
 
 /// <summary>
