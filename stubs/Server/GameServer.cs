@@ -1,0 +1,71 @@
+// Stand-in for the game's server (a plain stand-in, not a rebuild of a game's server): HTTP
+// (HttpOperations) and the WebSocket RPC (SocketRpc) on 127.0.0.1, on the ports it is given, keeping
+// what it is sent in memory (ServerStore) and serving the data files of its data folder. Start and
+// Stop let a test run it in-process; Program runs it from the command line.
+using System;
+using System.Net;
+using System.Threading.Tasks;
+using WebSocketSharp.Server;
+
+namespace ServerStandIn
+{
+    public sealed class GameServer : IDisposable
+    {
+        readonly HttpListener http = new HttpListener();
+        readonly WebSocketServer socket;
+        readonly HttpOperations operations;
+        Task listening;
+
+        public readonly int HttpPort;
+        public readonly int SocketPort;
+        public readonly string DataFolder;
+        public readonly ServerStore Store = new ServerStore();
+
+        /// <param name="dataFolder">The folder of the data files it serves; null for none.</param>
+        public GameServer(int httpPort, int socketPort, string dataFolder)
+        {
+            HttpPort = httpPort;
+            SocketPort = socketPort;
+            DataFolder = dataFolder;
+            operations = new HttpOperations(Store, dataFolder);
+            http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+            socket = new WebSocketServer(IPAddress.Loopback, socketPort);
+            socket.AddWebSocketService<SocketRpc>("/", rpc => rpc.Store = Store);
+        }
+
+        public void Start()
+        {
+            http.Start();
+            socket.Start();
+            listening = Task.Run(Listen);
+        }
+
+        public void Stop()
+        {
+            if (!http.IsListening) return;
+            http.Stop();
+            socket.Stop();
+            try { listening.Wait(); }
+            catch (AggregateException) { }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            http.Close();
+        }
+
+        async Task Listen()
+        {
+            while (http.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await http.GetContextAsync().ConfigureAwait(false); }
+                catch (HttpListenerException) { return; }
+                catch (ObjectDisposedException) { return; }
+                catch (InvalidOperationException) { return; }
+                _ = Task.Run(() => operations.Handle(context));
+            }
+        }
+    }
+}
