@@ -75,7 +75,7 @@ public class ApplicationStateHandler
 
         if (!string.IsNullOrEmpty(URLHelper.SocketIP) && !string.IsNullOrEmpty(URLHelper.SocketPort))
         {
-            WebSocketController.Connect();
+            WebSocketController.Connect(null);
         }
 
         if (ComponentSettings.Instance.Billing)

@@ -86,7 +86,8 @@ public class GameSettingsManager
         }
 
         // A reply that is not a number is ignored; the number itself is not used after this.
-        if (!long.TryParse(result.text, out long intVersion))
+        long intVersion;
+        if (!long.TryParse(result.text, out intVersion))
         {
             return;
         }
@@ -131,18 +132,18 @@ public class GameSettingsManager
 
         for (int i = 0; i < gameSettings.Entries.Count; i++)
         {
-            switch (gameSettings.Entries[i].Type)
+            switch ((GameSettingsEntry.SettingsType)gameSettings.Entries[i].Type)
             {
-                case GameSettings.GameSettingsEntry.EntryType.String:
+                case GameSettingsEntry.SettingsType.String:
                     stringValues.Add(gameSettings.Entries[i].Key, gameSettings.Entries[i].Value);
                     break;
-                case GameSettings.GameSettingsEntry.EntryType.Int:
+                case GameSettingsEntry.SettingsType.Int:
                     intValues.Add(gameSettings.Entries[i].Key, Convert.ToInt32(gameSettings.Entries[i].Value));
                     break;
-                case GameSettings.GameSettingsEntry.EntryType.Float:
+                case GameSettingsEntry.SettingsType.Float:
                     floatValues.Add(gameSettings.Entries[i].Key, Convert.ToSingle(gameSettings.Entries[i].Value));
                     break;
-                case GameSettings.GameSettingsEntry.EntryType.Bool:
+                case GameSettingsEntry.SettingsType.Boolean:
                     // Only the exact lowercase "true" is true; "True" or "1" become false.
                     boolValues.Add(gameSettings.Entries[i].Key, gameSettings.Entries[i].Value == "true");
                     break;

@@ -38,8 +38,29 @@ public static class LeaderBoardManager
         GetLeaderBoard(StorageManager.Data<User>().ID, leaderboard);
     }
 
+    /// <summary>
+    /// How many of the best entries a leaderboard asks for.
+    /// </summary>
+    public const int LeaderBoardSize = 10;
+
+    /// <summary>
+    /// Asks for the best entries and the rank of the user with the given id; the result fills the
+    /// leaderboard (OnLeaderBoardResult), a failed request cancels the load.
+    /// </summary>
     public static void GetLeaderBoard(int id, LeaderBoard leaderboard)
     {
+        leaderboard.IsLoaded = false;
+        NetworkController.POST(string.Format("{0}/crud.php?operation=GetLeaderBoard", URLHelper.BaseGamesURLWithBundle),
+            new LeaderBoardSearchCriteria{
+                FilterString = id.ToString(),
+                ResultCount = LeaderBoardSize,
+            }.ToJson().PackPostData(),
+            (success, result, holder) =>
+            {
+                if (success) OnLeaderBoardResult(success, result, holder);
+                else OnPopUpClick(false);
+            },
+            leaderboard);
     }
 
     public static void GetCountryLeaderBoard(LeaderBoard leaderboard)

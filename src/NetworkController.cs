@@ -276,7 +276,7 @@ public static class NetworkController
         }
         var headerBytes = Encoding.UTF8.GetBytes(((int)header).ToString());
         var returnValue = new byte[content.Length + headerBytes.Length];
-        for (int i = 0, len = NetworkController.baseHeader.Count; i < len; i++)
+        for (int i = 0, len = headerBytes.Length; i < len; i++)
         {
             returnValue[i] = headerBytes[i];
         }

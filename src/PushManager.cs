@@ -176,15 +176,22 @@ public static class PushManager
     /// </summary>
     public static event Action OnRegisterNotifications = () => {};
 
+    /// <summary>
+    /// Registers for notifications, then lets the subscribers schedule theirs.
+    /// </summary>
     public static void Initialize()
     {
         factory.RegisterForNotifications();
+        OnRegisterNotifications();
     }
 
+    /// <summary>
+    /// Registration waits for the first frame, when the subscribers (hooked on load too) are in place.
+    /// </summary>
     [RuntimeInitializeOnLoadMethod]
     public static void Init()
     {
-
+        CoroutineHandler.OnStart += Initialize;
     }
 
     public static void ScheduleLocalNotification(string header, string body, DateTime fireTime, int badgeCount = 1)
