@@ -176,6 +176,7 @@ namespace UnityEngine
             levelLoadTime = 0f;
             Time.Reset();
             Input.Reset();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Resources.ClearCache();
         }
 

@@ -111,6 +111,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A texture of the downloaded image: blank, as there is no image decoding here.</summary>
+        public Texture2D texture { get { return new Texture2D(); } }
+
         public override bool keepWaiting { get { return !isDone; } }
 
         /// <summary>Aborts the request if it still runs.</summary>
