@@ -19,9 +19,9 @@ public class LoginEntry
 			if(Provider == LoginManager.ProviderIOS)
 				return "Game Center";
 			if(Provider == LoginManager.ProviderGoogle)
-				return "Game Center";
+				return "Google Play Games";
 			if(Provider == LoginManager.ProviderAmazon)
-				return "Game Center";
+				return "GameCircle";
 			return Provider;
 		}
 	}
@@ -82,7 +82,7 @@ public static class LoginManager
 			if(Social.localUser.authenticated)
 			{
 				var pr = "";
-				if(PlatformSettings.Instance.GameCenterProvider == GameCenterProvider.GOOGLE)
+				if(PlatformSettings.Instance.GameCenterProvider == PlatformSettings.Provider.Google)
 					pr = ProviderGoogle;
 				else
 					pr = ProviderAmazon;
