@@ -135,10 +135,10 @@ public class WSMessage
 	{
 		if(index < Messages.Count)
 		{
-			ws.SendAsync(Messages[index], (b)=>{
-				index++;
-				send(ws, index);
-			});
+			// The package's SendAsync starts through delegate BeginInvoke, which .NET does not
+			// support: each frame is sent once the previous send returns.
+			ws.Send(Messages[index]);
+			send(ws, index + 1);
 		}
 	}
 

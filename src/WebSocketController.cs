@@ -167,7 +167,9 @@ public static class WebSocketController
         ws.OnError += OnSocketError;
         ws.OnClose += OnSocketClose;
         ws.OnOpen += OnSocketOpen;
-        ws.ConnectAsync();
+        // The package's ConnectAsync and SendAsync start through delegate BeginInvoke, which .NET
+        // does not support: connect and send in order on the calling thread.
+        ws.Connect();
 
         while (ws != null && !ws.IsAlive)
         {
