@@ -88,10 +88,19 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
+        [ThreadStatic] static bool raisingLog;
+
+        /// <summary>
+        /// As in the engine, a message logged by a log handler is written but not passed to the
+        /// handlers again.
+        /// </summary>
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             LogCallback handler = logMessageReceived;
-            if (handler != null) handler(condition, stackTrace, type);
+            if (handler == null || raisingLog) return;
+            raisingLog = true;
+            try { handler(condition, stackTrace, type); }
+            finally { raisingLog = false; }
         }
     }
 }
