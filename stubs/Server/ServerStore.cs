@@ -115,6 +115,27 @@ namespace ServerStandIn
 
         #endregion
 
+        #region Reads for tests
+
+        /// <summary>The best score of each ID.</summary>
+        public IDictionary<int, int> Scores()
+        {
+            lock (Gate) return new Dictionary<int, int>(LeaderBoard);
+        }
+
+        /// <summary>The time of the class's backup for the user, null when there is none.</summary>
+        public string BackupTime(string userId, string className)
+        {
+            lock (Gate)
+            {
+                Account account = FindAccount(userId);
+                SavedClass saved;
+                return account != null && account.Classes.TryGetValue(className, out saved) ? saved.Time : null;
+            }
+        }
+
+        #endregion
+
         #region Logs
 
         public string Log(string id)
