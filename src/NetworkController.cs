@@ -441,17 +441,3 @@ public class RalroRoWebClient : WebClient
     #endregion
 
 }
-
-public class RequestState 
-{
-	public WebRequest webRequest;
-	public WebResponse webResponse;
-	public String errorMessage;
-
-	public RequestState()
-	{
-		webRequest = null;
-		webResponse = null;
-		errorMessage = null;
-	}
-}
