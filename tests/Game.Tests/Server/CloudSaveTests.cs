@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using RalroRo.Helpers;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CloudSaveTests : ServerTest
+    {
+        /// <summary>The test's own sign-in: a platform whose player is signed in.</summary>
+        sealed class SignedInPlatform : ISocialPlatform, ILocalUser
+        {
+            readonly string playerId;
+
+            public SignedInPlatform(string playerId)
+            {
+                this.playerId = playerId;
+            }
+
+            public ILocalUser localUser { get { return this; } }
+            public string userName { get { return "Player"; } }
+            public string id { get { return playerId; } }
+            public bool authenticated { get { return true; } }
+            public bool underage { get { return false; } }
+
+            public void Authenticate(Action<bool> callback) { callback(true); }
+            public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+        }
+
+        readonly ISocialPlatform previousPlatform = Social.Active;
+
+        public override void Dispose()
+        {
+            Social.Active = previousPlatform;
+            base.Dispose();
+        }
+
+        string Sync()
+        {
+            string message = null;
+            CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
+            RunUntil(() => message != null);
+            return message;
+        }
+
+        static void Click(string labelStart)
+        {
+            Button button = UnityEngine.Object.FindObjectsOfType<Button>()
+                .First(b => b.GetComponentInChildren<Text>().text.StartsWith(labelStart));
+            button.onClick.Invoke();
+        }
+
+        [Fact]
+        public void SaveIsBackedUpAndRestoredOnAnotherDeviceAndANewerLocalSaveCanBeKept()
+        {
+            Social.Active = new SignedInPlatform("player-1");
+
+            // First device: the first sync logs in and makes the cloud account; a save backs up.
+            Assert.Equal("Sync done.", Sync());
+            string userId = LoginManager.UserId;
+            Assert.False(string.IsNullOrEmpty(userId));
+            StorageManager.Data<BrisabexData>().totalCoins = 4321;
+            StorageManager.Save<BrisabexData>();
+            string backupTime = StorageManager.Data<BrisabexData>().TimeStamp;
+            RunUntil(() => Server.Store.BackupTime(userId, "BrisabexData") == backupTime);
+
+            // Another device: the sync restores the backup.
+            NewDevice();
+            Assert.Equal("Sync done.", Sync());
+            Assert.Equal(userId, LoginManager.UserId);
+            Assert.Equal(4321, StorageManager.Data<BrisabexData>().totalCoins);
+
+            // A save on this device newer than the cloud's: the player is asked, and keeps it.
+            string cloudTime = StorageManager.Data<BrisabexData>().TimeStamp;
+            RunUntil(() => Server.Store.BackupTime(userId, "BrisabexData") == cloudTime);
+            RunUntil(() => string.CompareOrdinal(DateHelper.GetTimeStamp(), cloudTime) > 0);
+            StorageManager.Data<BrisabexData>().totalCoins = 99;
+            StorageManager.Save<BrisabexData>(false);
+            NewRun();
+            string message = null;
+            CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Length == 2);
+            Click("Local");
+            RunUntil(() => message != null);
+            Assert.Equal("Sync done.", message);
+            Assert.Equal(99, StorageManager.Data<BrisabexData>().totalCoins);
+        }
+    }
+}
