@@ -70,10 +70,6 @@ public enum EquipState
 public enum EquipFrom
 {
 	/// <summary>
-	/// Chosen in the shop's inventory
-	/// </summary>
-	Inventory,
-	/// <summary>
 	/// Inventory slot
 	/// </summary>
 	Slot,

@@ -4,6 +4,13 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 
+public enum EquipFrom
+{
+    Inventory = 0,
+    ShopDemo = 1,
+    Death = 2
+}
+
 public class Equipment : RalroRoSingleton<Equipment>
 {
     public delegate void EquipmentChanged(Shop.Item es);
@@ -692,7 +699,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 break;
             case "SlowsGameplay":
                 // Slow motion runs at a time scale of 0.65. Deactivation sets it back to 1.
-                GameManager.BulletTime(0.65f, 1f);
+                GameManager.BulletTime(0.65f);
                 BulletTimeUI.Instance.Appear();
                 break;
             case "Protects":
@@ -750,7 +757,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 GameControl.NormalizeControl();
                 break;
             case "SlowsGameplay":
-                GameManager.BulletTime(1f, 1f);
+                GameManager.BulletTime(1f);
                 break;
             case "Protects":
                 Instance.Shield.Deactivate();
