@@ -76,7 +76,9 @@ public class JsonSerializer : BasicSingleton<JsonSerializer>, ISerializer
 		if (result == null)
 			return false;
 
-		StorageManager.Rebuild(result);
+		// Only the upgrade here: BrisabexData rebuilds itself once it is the loaded instance
+		// (OnInstanceLoaded), and a rebuild before that reads the instance still being loaded.
+		StorageManager.UpgradeClass(result);
 		returnType = result;
 		return true;
 	}

@@ -30,6 +30,17 @@ public class WarningGUI : RalroRoSingleton<WarningGUI> {
     static bool isOpen;
     static Warning currentWarning;
 
+    /// <summary>
+    /// The dialog goes with its scene; a warning open or queued then goes with it, so the next
+    /// scene's dialog starts closed.
+    /// </summary>
+    public override void OnDestroy() {
+        base.OnDestroy();
+        isOpen = false;
+        currentWarning = null;
+        stack.Clear();
+    }
+
     public static void Show(Warning warning) {
         if (isOpen) {
             stack.Push(warning);
