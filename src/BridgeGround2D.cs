@@ -1,6 +1,7 @@
 using UnityEngine;
 using RalroRo.Helpers;
 using System.Collections.Generic;
+using System.Linq;
 using RalroRo.Extensions;
 
 /// <summary>
@@ -238,8 +239,8 @@ public class BridgeGround2D : GroundBase
 		// The collider y follows a cosine curve, lowest at mid-span, raised toward EndHeight along
 		// the length.
 		float deltaXOrigin = Mathf.Abs((float)i / (float)length - 0.5f);
-		// 0 / length is integer division and always 0, so this is cos(0.5) * length.
-		float originYPos = Mathf.Cos(Mathf.Abs(0 / length - 0.5f)) * length;
+		// The curve's height at the first column (x share 0): cos(0.5) * length.
+		float originYPos = Mathf.Cos(Mathf.Abs(0f / length - 0.5f)) * length;
 
 		float mulH = (float)i / (float)length * EndHeight;
 		float deltaXRounded = Mathf.Cos(deltaXOrigin);

@@ -104,9 +104,9 @@ public class GameControl : RalroRoSingleton<GameControl>
         // totals.
         Instance.OnEndLevel();
 
-        switch (CurrentLevelState.Field)
+        switch ((FieldTypes)CurrentLevelState.Field)
         {
-            case FieldTypes.Kingdom_Field:
+            case FieldTypes.Kingdom:
                 switch (CurrentLevelState.Level)
                 {
                     case 0:
@@ -119,7 +119,7 @@ public class GameControl : RalroRoSingleton<GameControl>
         if (CurrentEnemiesKilled == 0)
             Achievements.Consume(AchievementCategoryType.LevelComplete_WithoutKillingAnyone, 1);
 
-        if (CurrentLevelStat.LifeLoss == 0 && CurrentLevelState.Field != FieldTypes.Tutorial_Field)
+        if (CurrentLevelStat.LifeLoss == 0 && !CurrentMap.IsTutorialLevel)
             Achievements.Consume(AchievementCategoryType.LevelComplete_WithoutDie, 1);
 
         if (EligibleForSwiftWindAchievement)

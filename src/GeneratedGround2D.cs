@@ -400,5 +400,7 @@ public class GeneratedGround2D : GroundBase
 
     public void SwitchHole()
     {
+        drawingHole = !drawingHole;
+        edgeDrawn = false;
     }
 }

@@ -397,7 +397,7 @@ public class MapActivator : MapActivatorBase
                 switch (currentElement.Layer)
                 {
                     case TileMap.DrawLayer.Front:
-                        if (i == map.Phases.Count - 1 || (CalculateXPos(currentElement).Between(map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x)))
+                        if (i == map.Phases.Count - 1 || (MathfHelper.Between(CalculateXPos(currentElement), map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x)))
                         {
                             TileMapElement eventElement = null;
                             bool isEventElement = EventElements.TryGetValue(currentElement.UUID, out eventElement);
@@ -460,7 +460,7 @@ public class MapActivator : MapActivatorBase
                         if (currentGround.WorldPosition.x <= map.Phases[i].EndPoint.x)
                         {
 
-                            if (currentGround.SpawnedBySomething != Spawning.WhoSpawnsThis.Nothing)
+                            if (currentGround.SpawnedBySomething != SpawnedBy.None)
                             {
                                 phaseFrontSpawnedGrounds[i].Add(new TileMapGroundObject() { Script = currentGround });
                             }
@@ -511,7 +511,7 @@ public class MapActivator : MapActivatorBase
             {
                 var currentElementObject = phaseFrontElements[j][i];
                 // Object is not a spawn child
-                if (currentElementObject.Script.SpawnedBySomething == Spawning.WhoSpawnsThis.Nothing)
+                if (currentElementObject.Script.SpawnedBySomething == SpawnedBy.None)
                 {
                     continue;
                 }
@@ -600,7 +600,7 @@ public class MapActivator : MapActivatorBase
 
         for (int i = 0, l = map.Phases.Count; i < l; i++)
         {
-            if (map.PlayerSpawnPoint.x.Between(map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
+            if (MathfHelper.Between(map.PlayerSpawnPoint.x, map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
             {
                 _currentCheckPointPhase = i;
                 currentPhaseIndex = i;
@@ -639,11 +639,11 @@ public class MapActivator : MapActivatorBase
         int e2phase = -1;
         for (int i = 0, l = map.Phases.Count; i < l; i++)
         {
-            if (element1.WorldPosition.x.Between(map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
+            if (MathfHelper.Between(element1.WorldPosition.x, map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
             {
                 e1phase = i;
             }
-            if (element2.WorldPosition.x.Between(map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
+            if (MathfHelper.Between(element2.WorldPosition.x, map.Phases[i].StartPoint.x, map.Phases[i].EndPoint.x))
             {
                 e2phase = i;
             }
@@ -944,7 +944,7 @@ public class MapActivator : MapActivatorBase
 
 
 
-            if (element.Script.SpawnedBySomething != Spawning.WhoSpawnsThis.Nothing)
+            if (element.Script.SpawnedBySomething != SpawnedBy.None)
             {
                 var targets = new List<GameObject>();
                 targets.Add(element.Object);
@@ -961,7 +961,7 @@ public class MapActivator : MapActivatorBase
                         targets.Add(elementInSpawnGroup.Object);
                     }
                 }
-                if (element.Script.SpawnedBySomething != Spawning.WhoSpawnsThis.Nothing && element.Script.WorldPosition.x + phaseDifference.x > cachedPlayerPosition)
+                if (element.Script.SpawnedBySomething != SpawnedBy.None && element.Script.WorldPosition.x + phaseDifference.x > cachedPlayerPosition)
                 {
                     MageSpawn(element.Script, targets, phaseDifference);
                 }

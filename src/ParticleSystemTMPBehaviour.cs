@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using RalroRo;
 
@@ -70,7 +71,7 @@ public class ParticleSystemTMPBehaviour : TileMapPoolBehaviourBase
 
 	public virtual void ClearAllParticles()
 	{
-		ParticleSystems.ForEach(p => p.Clear(true));
+		System.Array.ForEach(ParticleSystems, p => p.Clear(true));
 	}
 
 	public override void OnFree()

@@ -1337,7 +1337,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
             Instance.OnPlayerDie();
 
             TileMapLogger.Instance.LogPath();
-            TileMapLogger.Instance.LogDeath((cod.obj != null) ? cod.obj.name : "something");
+            TileMapLogger.Instance.LogDeath((cod.PingObject != null) ? cod.PingObject.name : "something");
 
             Instance.CurrentGroundType = GroundEffectType.None;
 

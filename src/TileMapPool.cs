@@ -132,7 +132,7 @@ public static class TileMapPool
     /// comes with the prefab, a placeholder TileMapElement with a fresh UUID is created. A null or
     /// destroyed prefab does nothing.
     /// </summary>
-    public static void PreloadElement(GameObject pref, int count)
+    public static void PreloadElement(GameObject pref, int count = 1)
     {
         if (!pref)
         {

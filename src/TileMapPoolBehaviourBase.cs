@@ -202,7 +202,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
             // relative. For example, a path point (2,0) at position (10,3) becomes (12,3).
             if (baseScript.MovementModifiers != null && baseScript.MovementModifiers.Count > 0)
             {
-                MovementModifiers = baseScript.MovementModifiers.CloneClassSafe();
+                MovementModifiers = ListExtension.CloneClassSafe(baseScript.MovementModifiers);
                 //  Relative to absolute
                 Vector3 pos = cachedTransform.position;
                 for (int index = 0, count = MovementModifiers.Count; index < count; index++)
@@ -225,7 +225,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
 
         // Objects spawned by something else start hidden. Other objects are only activated when
         // they are not already behind the despawn threshold.
-        if (baseScript != null && baseScript.SpawnedBySomething != HiddenElementSpawnEnum.None)
+        if (baseScript != null && baseScript.SpawnedBySomething != SpawnedBy.None)
             HideObject();
         else if (!isEligibleToDespawn)
             cachedGameObject.SetActive(true);
@@ -937,7 +937,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
             // 0.2 deeper in z. Spawn then adds another 0.2.
             point = GoldRenderersTest[0].bounds.center.SetZ(point.z + 0.2f);
         }
-        GoldenEffectGameObject = ObjectPool.Spawn("GoldNugget", cachedTransform, point.AddZ(0.2f), Quaternion.identity);
+        GoldenEffectGameObject = ObjectPool.Spawn("GoldNugget", cachedTransform, point.AddZ(0.2f), Quaternion.identity, true);
         ChangeColor(true);
         // The status is set last, so TurnToGold calls made during the wait are not blocked by the
         // guard.
@@ -982,7 +982,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
         
         yield return new WaitForSeconds(MagicBlastAdditionalDelay);
         
-        GameObject go = ObjectPool.Spawn("Lightning_kill", null, CenterPoint, Quaternion.identity);
+        GameObject go = ObjectPool.Spawn("Lightning_kill", null, CenterPoint, Quaternion.identity, true);
         
         MagicBlast blast = go.GetComponent<MagicBlast>();
         blast.FollowTransform = MagicBlastFollowTransform;
@@ -1316,8 +1316,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
 
     private void OnFreePartial()
     {
-        // This unsubscribes from LevelBecameToStart, but ForceStart was added to LevelStart.
-        GameControl.Instance.LevelBecameToStart -= ForceStart;
+        GameControl.Instance.LevelStart -= ForceStart;
         if(Status == StatusEnum.GoldNugget)
             ChangeColor(false);
     }

@@ -61,6 +61,14 @@ public static class Vector2Extension
     /// <summary>
     /// Component-wise product, e.g. (2, 3) by (0.5, 2) gives (1, 6).
     /// </summary>
+    /// <summary>
+    /// A random value in the range from x to y (both included).
+    /// </summary>
+    public static float Random(this Vector2 range)
+    {
+        return UnityEngine.Random.Range(range.x, range.y);
+    }
+
     public static Vector2 Mul(this Vector2 v, Vector2 scale)
     {
         return new Vector2(v.x * scale.x, v.y * scale.y);

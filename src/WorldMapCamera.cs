@@ -32,7 +32,7 @@ public class WorldMapCamera : MonoBehaviour
         }
     }
 
-    public static void ZoomeIn(Vector3 pos,float duration,float waitTime)
+    public static void ZoomeIn(Vector3 pos,float duration,float waitTime = 0)
     {
         instance.Zooming = true;
         instance.duration = duration;

@@ -90,6 +90,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The triangles of one sub-mesh.</summary>
+        public int[] GetTriangles(int submesh)
+        {
+            if (submesh < 0 || submesh >= m_SubMeshes.Count)
+                throw new IndexOutOfRangeException("Failed getting triangles. Submesh index is out of bounds.");
+            return (int[])m_SubMeshes[submesh].Clone();
+        }
+
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (submesh < 0 || submesh >= m_SubMeshes.Count)
