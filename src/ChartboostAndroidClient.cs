@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
-using RalroRo.Advertise.Helpers;
 
 #region Used Classes
-using RalroRo.Unity.Editor.Builds.SetUps.PostProcesses;
-using RalroRo.Unity.Editor.Builds.PostProcesses;
 using RalroRo.Settings.Platform;
 using RalroRo.Helpers;
 #endregion
