@@ -47,6 +47,12 @@ public class GroundBase : TileMapPoolBehaviourBase
 	public Vector2[] BasePoints = new Vector2[0];
 
 	/// <summary>
+	/// The vertices of the ground's first mesh, relative to its position: a top and a bottom vertex
+	/// for each column (see SaveMeshData).
+	/// </summary>
+	public Vector3[] BaseVertices = new Vector3[0];
+
+	/// <summary>
 	/// Slope change below which the generators leave a column out (some grounds read it as a delay).
 	/// </summary>
 	public float YTreshold;
@@ -68,7 +74,8 @@ public class GroundBase : TileMapPoolBehaviourBase
 		groundBase.PathNodes = ground.Path == null ? new Vector3[0] : (Vector3[])ground.Path.Clone();
 		groundBase.Width = ground.Width;
 		groundBase.Scale = ground.Scale;
-		groundBase.BasePoints = ground.BaseVertices == null ? new Vector2[0] : (Vector2[])ground.BaseVertices.Clone();
+		groundBase.BasePoints = ground.BasePoints == null ? new Vector2[0] : (Vector2[])ground.BasePoints.Clone();
+		groundBase.BaseVertices = ground.BaseVertices == null ? new Vector3[0] : (Vector3[])ground.BaseVertices.Clone();
 		groundBase.YTreshold = ground.YTreshold;
 		groundBase.EndHeight = ground.EndHeight;
 		groundBase.ColliderEnabled = ground.ColliderEnabled;
@@ -169,7 +176,7 @@ public class GroundBase : TileMapPoolBehaviourBase
 	}
 
 	/// <summary>
-	/// Keeps the generated meshes as data.
+	/// Keeps the generated meshes as data; the first one's vertices are the ground's BaseVertices.
 	/// </summary>
 	public void SaveMeshData(Mesh[] meshes)
 	{
@@ -185,6 +192,7 @@ public class GroundBase : TileMapPoolBehaviourBase
 			saved[i] = new SavedMesh { Vertices = mesh.vertices, UV = mesh.uv, Colors = mesh.colors, SubMeshes = subMeshes };
 		}
 		SavedMeshes = saved;
+		BaseVertices = saved.Length > 0 ? saved[0].Vertices : new Vector3[0];
 	}
 
 	/// <summary>

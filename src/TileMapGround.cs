@@ -24,7 +24,13 @@ public class TileMapGround : TileMapBaseElement
 	/// <summary>
 	/// The points of the top edge (the collider line), relative to WorldPosition.
 	/// </summary>
-	public Vector2[] BaseVertices = new Vector2[0];
+	public Vector2[] BasePoints = new Vector2[0];
+
+	/// <summary>
+	/// The vertices of the ground's first mesh, relative to WorldPosition: a top and a bottom
+	/// vertex for each column, so vertex 0 is the top of the first column.
+	/// </summary>
+	public Vector3[] BaseVertices = new Vector3[0];
 
 	/// <summary>
 	/// Slope change below which the ground generators leave a column out; some grounds read it as

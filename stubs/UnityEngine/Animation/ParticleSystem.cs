@@ -21,6 +21,8 @@ namespace UnityEngine
         float m_PlayStarted;
         int m_ParticleCount;
 
+        /// <summary>Seconds one cycle of the system lasts.</summary>
+        public float duration { get { return m_Duration; } }
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
         public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }

@@ -15,6 +15,8 @@ namespace UnityEngine
         public Collider2D collider { get { return m_Collider; } }
         public Vector2 point { get { return m_Point; } set { m_Point = value; } }
         public Vector2 normal { get { return m_Normal; } }
+        /// <summary>The transform of the collider hit; null for a miss.</summary>
+        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 
         /// <summary>True when the ray hit something.</summary>
         public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
