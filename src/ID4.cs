@@ -2,17 +2,18 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A category id of up to four levels packed into one int, one byte per level. The lowest byte is
-/// the top-level number, so a top-level id is its plain number ((ID4)2 is 2); each lower level
-/// stores its child index plus one. For example Kill = 2, Kill[0] = 2 + (1 &lt;&lt; 8) = 258 and
-/// Kill[0][3] = 258 + (4 &lt;&lt; 16) = 262402. The int form is what fields and saved counts hold.
+/// A category id of up to five levels packed into one int, six bits per level (CategoryType goes
+/// five deep: Object, Element, Pickup, Positive, Coin). The lowest six bits are the top-level
+/// number, so a top-level id is its plain number ((ID4)2 is 2); each lower level stores its child
+/// index plus one. For example Kill = 2, Kill[0] = 2 + (1 &lt;&lt; 6) = 66 and Kill[0][3] = 66 +
+/// (4 &lt;&lt; 12) = 16450. The int form is what fields and saved counts hold.
 /// </summary>
 [Serializable]
 public struct ID4
 {
-    private const int LevelCount = 4;
-    private const int LevelBits = 8;
-    private const int LevelMask = 0xFF;
+    private const int LevelCount = 5;
+    private const int LevelBits = 6;
+    private const int LevelMask = 0x3F;
 
     [SerializeField]
     private int m_Value;
