@@ -67,6 +67,18 @@ public class GroundBase : TileMapPoolBehaviourBase
 	public SavedMesh[] SavedMeshes = new SavedMesh[0];
 
 	/// <summary>
+	/// A ground goes once its end, not its start, is 25 units behind the player.
+	/// </summary>
+	protected override bool isEligibleToDespawn
+	{
+		get
+		{
+			float end = BasePoints.Length > 0 ? BasePoints[BasePoints.Length - 1].x : 0;
+			return VisibilityThreshold > cachedTransform.position.x + cachedTransform.position.z + end;
+		}
+	}
+
+	/// <summary>
 	/// Copies the ground's data onto its spawned component, before Activate.
 	/// </summary>
 	public static void Clone(TileMapGround ground, GroundBase groundBase)
