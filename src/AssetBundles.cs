@@ -75,7 +75,7 @@ public class AssetBundles : ScriptableObject
         return Instance.Bundles.FindAll(b => !b.InBuild && b.NeedToDownload);
     }
 
-    public static Coroutine DownloadNeededBundles(System.Action<string, float> percentage, System.Action<bool> bundleWasLoaded)
+    public static Coroutine DownloadNeededBundles(System.Action<string, float> percentage, System.Action<bool> bundleWasLoaded = null)
     {
         // A ScriptableObject cannot start coroutines, so one runs on the CoroutineHandler
         // singleton.
