@@ -1,0 +1,165 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Levels
+{
+    /// <summary>
+    /// Playing the small Kingdom level: GameControl loads the map, and MapActivator spawns its grounds
+    /// and elements around the knight as it moves on, phase by phase, and takes them back when they
+    /// are left behind.
+    /// </summary>
+    public class MapActivatorTests : GameTest
+    {
+        LevelScene scene;
+        TileMap map;
+
+        public MapActivatorTests()
+        {
+            StorageManager.ClearAll();
+            LevelSelector.FieldType = FieldTypes.Kingdom;
+            UserData.SelectedField = FieldTypes.Kingdom;
+            UserData.SelectedLevel = 1;
+            scene = LevelScene.Build();
+            GameControl.ResetStaticVariables();
+            GameControl.LoadMap();
+            map = GameControl.CurrentMap;
+        }
+
+        public override void Dispose()
+        {
+            StorageManager.ClearAll();
+            base.Dispose();
+        }
+
+        static int InUse(string name)
+        {
+            System.Collections.Generic.List<TileMapElementObject> list;
+            return TileMapPool.InUseElementDictionary.TryGetValue(name, out list) ? list.Count(e => e.Object.activeSelf) : 0;
+        }
+
+        static GameObject Spawned(string uuid)
+        {
+            return TileMapPool.InUseElementDictionary.Values.SelectMany(l => l).First(e => e.Script.UUID == uuid).Object;
+        }
+
+        [Fact]
+        public void TheMapLoadsWithItsGroundsAndADeathTriggerInTheGap()
+        {
+            Assert.NotNull(map);
+            Assert.Same(map, TileMap.Instance);
+            Assert.Equal(1, map.LevelIndex);
+            Assert.Equal(FieldTypes.Kingdom, (FieldTypes)map.FieldIndex);
+            Assert.Single(map.CheckPoints);
+
+            // Every ground is spawned at once, at its place, with its collider along its top.
+            Assert.Equal(3, TileMapPool.GroundDictionary.Count);
+            var second = TileMapPool.GroundDictionary["k1-ground-2"][0].RalroRo.GetComponent<Ground2D>();
+            Assert.True(second.gameObject.activeSelf);
+            Assert.Equal(new Vector3(66, 0, 0), second.transform.position);
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(64, 0) }, second.GetComponent<EdgeCollider2D>().points);
+            Assert.Equal(4, second.GetComponent<MeshFilter>().sharedMesh.vertexCount);
+
+            // The gap from x 60 to 66 has a death trigger below it.
+            var triggers = map.GetComponentsInChildren<DeathTrigger>();
+            var gap = triggers.Single(t => t.transform.position.x == 60);
+            var edge = gap.GetComponent<EdgeCollider2D>();
+            Assert.True(edge.isTrigger);
+            Assert.Equal(66, gap.transform.position.x + edge.points[1].x);
+        }
+
+        [Fact]
+        public void ElementsSpawnPhaseByPhaseAsTheKnightMovesOnAndGoWhenLeftBehind()
+        {
+            scene.MoveTo(5);
+            PlayerLoop.RunFrame();
+            // The first phase (up to the checkpoint) is in range at the start.
+            Assert.Equal(3, InUse("Coin"));
+            Assert.Equal(1, InUse("Enemy_Boulder"));
+            Assert.Equal(0, InUse("Totem"));
+            Assert.Equal(1, map.Activator.currentPhaseIndex);
+
+            // The checkpoint's phase comes in range 50 units ahead.
+            scene.MoveTo(45);
+            Assert.Equal(1, InUse("Totem"));
+            Assert.Equal(3, InUse("Coin"));
+            scene.MoveTo(60);
+            Assert.Equal(5, InUse("Coin"));
+            Assert.Equal(0, InUse("Mage_Fireworks"));
+            scene.MoveTo(135);
+            Assert.Equal(1, InUse("Mage_Fireworks"));
+
+            // A coin seen and then left behind goes back to the pool.
+            var coin = Spawned("k1-coin-1");
+            coin.transform.Find("Visibility").SendMessage("OnBecameVisible");
+            coin.transform.Find("Visibility").SendMessage("OnBecameInvisible");
+            PlayerLoop.RunFrame();
+            Assert.False(coin.activeSelf);
+            Assert.Equal(4, InUse("Coin"));
+
+            // The first ground goes once its end is 25 units behind the knight.
+            var firstGround = TileMapPool.GroundDictionary["k1-ground-1"][0].Object;
+            Assert.True(firstGround.activeSelf);
+            PlayerLoop.RunFrames(70);
+            Assert.False(firstGround.activeSelf);
+            Assert.True(TileMapPool.GroundDictionary["k1-ground-3"][0].Object.activeSelf);
+        }
+    
+        [Fact]
+        public void TheCheckpointIsTakenAndARestartBringsBackItsPhase()
+        {
+            scene.MoveTo(5);
+            PlayerLoop.RunFrame();
+            scene.MoveTo(92);
+            PlayerLoop.RunFrame();
+            var totem = Spawned("k1-checkpoint-1");
+            Assert.Equal(new Vector3(90, 0, 0), totem.transform.position);
+
+            totem.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+            Assert.Equal(new Vector2(90, 1), map.Activator.LastCheckPointPos);
+            Assert.Equal(CategoryType.Player_Running, map.Activator.LastCheckPointPlayerState);
+
+            // A coin after the checkpoint is picked up (it is taken out of the map), then the
+            // knight dies and the map restarts from the checkpoint.
+            var coin = Spawned("k1-coin-4");
+            coin.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+            Assert.False(coin.activeSelf);
+            Assert.Contains("k1-coin-4", GameControl.CurrentLevelState.IgnoredObjectsUUID);
+
+            // GameControl.RestartOnLastCheckPoint does this between placing the knight and handing
+            // it the controls back (those need the knight's rig and the in-game controls).
+            map.Activator.RestartLastCheckpoint();
+            PlayerLoop.RunFrame();
+            scene.MoveTo(93);
+            PlayerLoop.RunFrame();
+            // The checkpoint's phase is back, without the coin already taken; the phase before it
+            // is not spawned again.
+            Assert.Equal(1, InUse("Totem"));
+            Assert.Equal(1, InUse("Coin"));
+            Assert.Equal(0, InUse("Enemy_Boulder"));
+        }
+
+        [Fact]
+        public void ReachingTheEndFinishesTheLevelWithItsRewards()
+        {
+            int coins = UserData.TotalCoins;
+            scene.MoveTo(5);
+            PlayerLoop.RunFrame();
+            scene.MoveTo(178);
+            PlayerLoop.RunFrame();
+            var end = Spawned("k1-end");
+
+            end.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+
+            var state = TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1);
+            Assert.True(state.IsCompleted);
+            Assert.Equal(1, state.StarCount);
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 2).Available);
+            Assert.Equal(coins + 10, UserData.TotalCoins);
+            Assert.Equal(1, InUse("FireworksExplosion"));
+            // The mage fires its fireworks half a second apart.
+            PlayerLoop.RunFrames(32);
+            Assert.Equal(2, InUse("FireworksExplosion"));
+        }
+    }
+}
