@@ -1,4 +1,3 @@
-using Assets.Scripts.RalroRo;
 using UnityEngine;
 using RalroRo;
 
