@@ -161,5 +161,22 @@ namespace Game.Tests.Levels
             PlayerLoop.RunFrames(32);
             Assert.Equal(2, InUse("FireworksExplosion"));
         }
+    
+        [Fact]
+        public void AMagicBlastStrikesAnEnemyAndHidesIt()
+        {
+            scene.MoveTo(5);
+            PlayerLoop.RunFrame();
+            var enemy = Spawned("k1-enemy-1");
+            enemy.GetComponent<Obstacle>().MagicBlast();
+            PlayerLoop.RunFrames(30);
+
+            Assert.False(enemy.activeSelf);
+            var blast = Object.FindObjectOfType<MagicBlast>();
+            Assert.NotNull(blast);
+            Assert.Equal(enemy.transform.position, blast.transform.position);
+            PlayerLoop.RunFrames(60);
+            Assert.Null(Object.FindObjectOfType<MagicBlast>());
+        }
     }
 }
