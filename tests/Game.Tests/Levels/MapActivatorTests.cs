@@ -178,5 +178,30 @@ namespace Game.Tests.Levels
             PlayerLoop.RunFrames(60);
             Assert.Null(Object.FindObjectOfType<MagicBlast>());
         }
+    
+        static int LevelStartHandlers()
+        {
+            var field = typeof(GameControl).GetField("LevelStart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var handlers = (System.Action)field.GetValue(GameControl.Instance);
+            return handlers.GetInvocationList().Length;
+        }
+
+        [Fact]
+        public void AnElementSeenBeforeTheStartWaitsForItAndStopsWaitingWhenItGoesBackToThePool()
+        {
+            scene.MoveTo(5);
+            PlayerLoop.RunFrame();
+            int before = LevelStartHandlers();
+            var coin = Spawned("k1-coin-1").transform.Find("Visibility");
+
+            coin.SendMessage("OnBecameVisible");
+            Assert.Equal(before + 1, LevelStartHandlers());
+
+            scene.MoveTo(60);
+            coin.SendMessage("OnBecameInvisible");
+            PlayerLoop.RunFrame();
+            Assert.False(coin.parent.gameObject.activeSelf);
+            Assert.Equal(before, LevelStartHandlers());
+        }
     }
 }
