@@ -1,0 +1,13 @@
+// Engine stand-in: UnityEngine.AudioClip, a sound asset. It holds only its length; there are no
+// samples. A missing clip loads as a blank one of length 0 (unknown); a clip's JSON
+// ("$type": "AudioClip") may give "m_Length".
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object, IArtAsset
+    {
+        /// <summary>Seconds; 0 when not known.</summary>
+        [SerializeField] float m_Length;
+
+        public float length { get { return m_Length; } }
+    }
+}
