@@ -68,7 +68,7 @@ namespace UnityEngine
         /// <summary>Plays the default clip.</summary>
         public bool Play() { return m_Animation != null && Play(m_Animation.name); }
 
-        /// <summary>Plays the state from its start, or on from where it is if it already plays.</summary>
+        /// <summary>Plays the state on from its time: a stopped state was rewound, unless its time was set since.</summary>
         public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState state = Find(animation);
@@ -79,11 +79,7 @@ namespace UnityEngine
             }
             foreach (AnimationState other in States)
                 if (other != state && (mode == PlayMode.StopAll || other.layer == state.layer)) StopState(other);
-            if (!state.m_Enabled)
-            {
-                state.m_Enabled = true;
-                state.m_Time = 0f;
-            }
+            state.m_Enabled = true;
             state.weight = 1f;
             return true;
         }

@@ -18,6 +18,10 @@ namespace UnityEngine
         public string name { get { return m_Name; } }
         public AnimationClip clip { get { return m_Clip; } }
         public float length { get { return m_Clip == null ? 0f : m_Clip.length; } }
+        /// <summary>Seconds into the clip; kept while the state is stopped, so it plays on from there.</summary>
+        public float time { get { return m_Time; } set { m_Time = value; } }
+        /// <summary>Whether the state plays.</summary>
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public float speed { get; set; } = 1f;
         public float weight { get; set; }
         public int layer { get; set; }
