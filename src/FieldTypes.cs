@@ -1,7 +1,5 @@
 using UnityEngine;
 using RalroRo;
-using RalroRo.ASC;
-using RalroRo.Skins;
 
 /// <summary>
 /// Type of the field.
