@@ -1,0 +1,98 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SoundTests : GameTest
+    {
+        public override void Dispose()
+        {
+            AudioManager.UnMuteMusic();
+            AudioManager.UnMuteSoundEffects();
+            base.Dispose();
+        }
+
+        static AudioSourceComp Playing(AudioItem item)
+        {
+            return Object.FindObjectsOfType<AudioSourceComp>().FirstOrDefault(c => c.item == item && c.isPlaying);
+        }
+
+        [Fact]
+        public void MusicManagerPlaysTheLevelTrackAndSwitchesToFlightAndOverlayTracks()
+        {
+            AudioItem forest = AudioManager.Assets_Sounds_Music_Maps_Forest_BrisaBex_GoblinForest_Arrangement1_wav;
+            AudioItem flight = AudioManager.Assets_Sounds_Music_Maps_Forest_BrisaBex_GoblinForest_Arrangement1_Flight_wav;
+            AudioItem boss = AudioManager.Assets_Sounds_Music_Bosses_BrisaBex_BossFight_wav;
+
+            MusicManager.Preload(FieldTypes.Forest);
+            MusicManager.StartMusic(FieldTypes.Forest, 2);
+            AudioSourceComp music = Playing(forest);
+            Assert.NotNull(music);
+            Assert.True(music.loop);
+            Assert.True(AudioManager.Assets_Sounds_Music_Maps_Forest_SFX_Enviro_Forest_LP_wav.IsPlaying());
+
+            PlayerLoop.RunFrames(30);
+            MusicManager.StartFlyMusic();
+            AudioSourceComp fly = Playing(flight);
+            Assert.NotNull(fly);
+            Assert.Equal(music.time, fly.time);
+
+            MusicManager.StartBossTheme();
+            Assert.True(boss.IsPlaying());
+            PlayerLoop.RunFrames(40);
+            Assert.False(music.isPlaying);
+
+            MusicManager.StopOverlay();
+            Assert.True(music.isPlaying);
+            PlayerLoop.RunFrames(40);
+            Assert.False(boss.IsPlaying());
+
+            MusicManager.StopFlyMusic();
+            PlayerLoop.RunFrames(70);
+            Assert.False(flight.IsPlaying());
+            Assert.True(forest.IsPlaying());
+        }
+
+        [Fact]
+        public void MutedMusicPlaysSilentlyUntilUnmuted()
+        {
+            MusicManager.Preload(FieldTypes.Kingdom);
+            MusicManager.StartMusic(FieldTypes.Kingdom, 7);
+            AudioSourceComp music = Playing(AudioManager.Assets_Sounds_Music_Bosses_SmorgonMagma_BrisaBex_SmorgonMagma_wav);
+            Assert.False(music.mute);
+
+            AudioManager.MuteMusic();
+            Assert.True(music.mute);
+            MusicManager.StartRace();
+            Assert.True(Playing(AudioManager.Assets_Sounds_Music_Maps_Common_BrisaBex_RaceMusic_wav).mute);
+
+            AudioManager.UnMuteMusic();
+            Assert.False(music.mute);
+        }
+
+        [Fact]
+        public void FireSpitSoundPlaysAtTheDragonWhenItFiresAndIsSilentWithSoundOff()
+        {
+            var fireBall = new GameObject("FireBall");
+            fireBall.SetActive(false);
+            fireBall.AddComponent<Animation>().AddClip(new AnimationClip(), "fireball");
+            var dragon = new GameObject("MiniDragon").AddComponent<MiniDragonWasteland>();
+            dragon.transform.position = new Vector3(4f, 2f, 0f);
+            dragon.FireBall = fireBall;
+            AudioItem fireSpit = AudioManager.Assets_Sounds_SoundSFX_Enemies_EvilDragon_SFX_EvilDragon_FireSpit_wav;
+
+            dragon.StartFire();
+            AudioSourceComp sound = Playing(fireSpit);
+            Assert.NotNull(sound);
+            Assert.False(sound.mute);
+            Assert.Equal(dragon.transform, sound.Target);
+            Assert.Equal(new Vector3(4f, 2f, 0f), sound.transform.position);
+            sound.Stop();
+
+            AudioManager.MuteSoundEffects();
+            dragon.StartFire();
+            Assert.True(Playing(fireSpit).mute);
+        }
+    }
+}
