@@ -6,10 +6,7 @@ using UnityEngine;
 using System.Xml.Linq;
 
 using RalroRo;
-using RalroRo.Billing;
-using RalroRo.Managers;
 using RalroRo.Extensions;
-using RalroRo.Analytics.Collections;
 using System;
 
 /// <summary>
