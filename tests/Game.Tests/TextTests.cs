@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TextTests : GameTest
+    {
+        [Fact]
+        public void LanguageTextShowsTheTextOfItsKeyAndAMissingKeyShowsTheKey()
+        {
+            var go = new GameObject("BuyLabel");
+            var text = go.AddComponent<Text>();
+            var label = go.AddComponent<LanguageText>();
+
+            label.Key = new LanguageKey("shop_button_buy");
+            Assert.Equal("Buy", text.text);
+
+            text.text = "";
+            label.enabled = false;
+            label.enabled = true;
+            Assert.Equal("Buy", text.text);
+
+            label.Key = new LanguageKey("no_such_key");
+            Assert.Equal("no_such_key", text.text);
+        }
+
+        [Fact]
+        public void TextsAreFormattedAndSpriteTagsBecomeQuadTags()
+        {
+            Assert.Equal("You need 3 more stars", LanguageManager.Get("levelselector_not_enough_stars", 3));
+            Assert.Equal("Rent", "shop_button_rent".LanguageManagerValue());
+
+            string star = LanguageManager.Get("map_reward_star1");
+            Assert.Equal("First <quad sprite=star style=Default> earned", star);
+            Assert.NotNull(LanguageManager.GetSprite("star"));
+            Assert.Equal(1f, LanguageManager.GetSpriteQuadStyle("Default").SizeScalar);
+
+            var tips = LanguageManager.GetPattern("tip_");
+            Assert.Equal(3, tips.Count);
+            Assert.Contains(new LanguageKey("tip_") { pattern = true }.Value, tips);
+        }
+    }
+}
