@@ -1,3 +1,4 @@
+using RalroRo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -131,7 +131,7 @@ public class CinematicGUI : RalroRoSingleton<CinematicGUI>
 		{
 			if (he.Layer == 0)
 			{
-				he.show(null);
+				he.show();
 				yield return new WaitForSeconds(0.1f);
 			}
 		}

@@ -127,6 +127,7 @@ public class DragonBossFront : BaseBoss
             {
                 TileMapPool.Despawn(cachedGameObject);
                 DrawMage();
+                return;
             }
             if (currentState == States.Attacking || currentState == States.Vulnerable)
                 SetAttackStateVariables();

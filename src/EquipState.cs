@@ -84,5 +84,9 @@ public enum EquipFrom
 	/// <summary>
 	/// Cheat
 	/// </summary>
-	Cheat
+	Cheat,
+	/// <summary>
+	/// Equipped from the inventory
+	/// </summary>
+	Inventory
 }

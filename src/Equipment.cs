@@ -4,13 +4,6 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 
-public enum EquipFrom
-{
-    Inventory = 0,
-    ShopDemo = 1,
-    Death = 2
-}
-
 public class Equipment : RalroRoSingleton<Equipment>
 {
     public delegate void EquipmentChanged(Shop.Item es);
@@ -699,7 +692,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 break;
             case "SlowsGameplay":
                 // Slow motion runs at a time scale of 0.65. Deactivation sets it back to 1.
-                GameManager.BulletTime(0.65f);
+                GameManager.BulletTime(0.65f, 0.5f);
                 BulletTimeUI.Instance.Appear();
                 break;
             case "Protects":
@@ -757,7 +750,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 GameControl.NormalizeControl();
                 break;
             case "SlowsGameplay":
-                GameManager.BulletTime(1f);
+                GameManager.BulletTime(1f, 0.5f);
                 break;
             case "Protects":
                 Instance.Shield.Deactivate();

@@ -41,7 +41,7 @@ public class EvilFish : BaseEnemy
         if (isAlive)
             if ((cachedTransform.position.x - Player.Instance.cachedTransform.position.x) < jumpDistance)
             {
-                if (Status == ObjectStatusType.None)
+                if (Status == StatusEnum.Normal)
                 {
                     OnAttack();
                     CancelInvoke("CheckPlayerPosition");

@@ -37,9 +37,6 @@ public class FlyingCoin : RalroRoBehaviour
         startTime = Time.time;
         duration = Random.Range(1f, 2);
         cachedTransform.localScale = Vector3.one;
-        // Coins are credited when the flight starts; the counter display updates only when the
-        // coin arrives.
-        GameControl.AddCoin(Value);
     }
 
     public void StartLoose(int count, int worth)
@@ -56,9 +53,6 @@ public class FlyingCoin : RalroRoBehaviour
         startTime = Time.time;
         duration = Random.Range(1f, 2);
         cachedTransform.localScale = Vector3.one;
-        // Loss is deducted and displayed right away; the flight is only visual.
-        GameControl.AddCoin(-Value);
-        IngameCoinsGUI.Instance.OnCoinsChanged(-Value);
     }
 
     private float t;
@@ -100,7 +94,7 @@ public class FlyingCoin : RalroRoBehaviour
     }
 
     /// <summary>
-    /// Returns the coin to the pool; only gained coins update the counter on arrival.
+    /// Returns the coin to the pool; a gained coin pops the counter's icon on arrival.
     /// </summary>
     public void Finished()
     {
@@ -110,7 +104,6 @@ public class FlyingCoin : RalroRoBehaviour
         if (Add)
         {
             IngameCoinsGUI.Instance.IconPop();
-            IngameCoinsGUI.Instance.OnCoinsChanged(Value);
         }
     }
 }

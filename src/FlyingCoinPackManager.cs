@@ -45,7 +45,9 @@ public class FlyingCoinPackManager : RalroRoSingleton<FlyingCoinPackManager>
 
     public static void FlyPack(int worth, Vector3? from = null)
     {
-        // Without a counter icon no animation plays; coins are neither added nor removed here.
+        // Coins are credited here, whether or not the animation below plays.
+        GameControl.AddCoin(worth);
+        // Without a counter icon no animation plays.
         if (!IngameCoinsGUI.Instance.Icon)
         {
             return;

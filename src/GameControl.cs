@@ -625,10 +625,13 @@ public class GameControl : RalroRoSingleton<GameControl>
 
     public static void AddCoin(int count)
     {
+        int before = CurrentLevelStat.Coins;
         CurrentLevelStat.Coins += count;
         // Coins can go negative within a level, but never by more than the user's total, so adding
         // them at EndLevel cannot push the total below 0.
         CurrentLevelStat.Coins = Mathf.Max(CurrentLevelStat.Coins, -UserData.TotalCoins);
+        // The HUD's counter adds the change that was kept.
+        Instance.OnCoinsChanged(CurrentLevelStat.Coins - before);
     }
 
     public static void Collected(CollectibleType iD, Vector3 vector3)

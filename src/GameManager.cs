@@ -92,11 +92,10 @@ public static class GameManager
 		if(time.HasValue)
 		{
 			bool isBulletTiming = bulletTimeEnumerator != null;
-			// The ramp goes from 0 up to timeScaleBefore multiplied by the elapsed seconds. It
-			// only reaches the full value when time is 1, and overshoots past that.
+			// The ramp goes from 0 up to timeScaleBefore over the given seconds.
 			FrameEnumerator(time.Value, delegate(float obj) 
 			                {
-				Time.timeScale = timeScaleBefore * obj;
+				Time.timeScale = timeScaleBefore * obj / time.Value;
 				if(isBulletTiming)
 				{
 					pausedTimeScale = 1;

@@ -31,13 +31,13 @@ public class Hint : RalroRoSingleton<Hint>
         Instance.SetActive(true);
         // Reparented to the screen canvas without keeping world position so the layout stays in
         // canvas space.
-        Instance.cachedTransform.SetParent(ScreenSpaceCanvas.Get().transform, false);
+        Instance.cachedTransform.SetParent(ScreenSpaceCanvas.DefaultCanvas.transform, false);
 		Instance.StartCoroutine(Instance.HintCoroutine(hint));
     }
 
     IEnumerator HintCoroutine(TutorialDescription hint)
     {
-        if (hint.ImageType == ImageType.Fullscreen)
+        if (hint.ImageType == TutorialImageType.FullScreen)
         {
             FullScreenImage.enabled = true;
             FullScreenImage.sprite = hint.Icon;
@@ -105,7 +105,7 @@ public class Hint : RalroRoSingleton<Hint>
             s.color = s.color.SetAlpha(t);
         }
 
-        yield return Pergamen.Open();
+        yield return Pergamen.Open(0.66f);
 
         // Any key or left mouse button held dismisses the hint; a button held from before skips
         // the wait at once.
@@ -115,7 +115,7 @@ public class Hint : RalroRoSingleton<Hint>
         }
 
         OnPaperStartedToClosed();
-        yield return Pergamen.Close();
+        yield return Pergamen.Close(0.66f);
 
         // Content is hidden at once after closing; only the parchment sides fade out.
         t = 0;

@@ -34,7 +34,7 @@ public class MagicBroom : BaseEnemy
     {
         base.OnDie(dropCoin, killedByPlayer, playPlayerAttackAnim);
         // The death object spawns only while the status is Normal.
-        if (objectDie != null && Status == SpawnStatus.Normal)
+        if (objectDie != null && Status == StatusEnum.Normal)
         {
             TileMapPool.InstantiateElement(objectDie, cachedTransform.position);
         }
@@ -84,6 +84,7 @@ public class MagicBroom : BaseEnemy
     IEnumerator Fly()
     {
         time = 0f;
+        timeX = 0f;
         while (time < 1)
         {
             // speed shrinks every frame, so time advances faster and the fall accelerates. It
@@ -115,7 +116,7 @@ public class MagicBroom : BaseEnemy
         // Only the player's ground collider counts as contact.
         if (col == RalroRoSingleton<Player>.Instance.characterController2D.GroundCollider.GetComponent<Collider2D>())
         {
-            if (Status == SpawnStatus.Normal && !IsPlayerProtected(true))
+            if (Status == StatusEnum.Normal && !IsPlayerProtected(true))
             {
                 KillThePlayer();
             }

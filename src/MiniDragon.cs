@@ -38,9 +38,8 @@ public class MiniDragon : Spawning
         AnimationController.Idle();
         CancelInvoke("FlyAway");
 
-        // This reads positionInternal.z before positionInternal is set on the next line, so the
-        // left edge is computed at the z of the previous frame.
-        RightPointTransform.position = new Vector3(MainCamera.LeftPositionAtZ(positionInternal.z).x, RalroRoSingleton<Player>.Instance.cachedTransform.position.y - 2f, startZ);
+        // The left edge is taken at the depth the point is placed at.
+        RightPointTransform.position = new Vector3(MainCamera.LeftPositionAtZ(startZ).x, RalroRoSingleton<Player>.Instance.cachedTransform.position.y - 2f, startZ);
         positionInternal = RightPointTransform.position;
     }
 

@@ -2,11 +2,6 @@ using System;
 using UnityEngine;
 
 
-	public interface IMobileInputFactory
-	{
-		void OnBackButtonPressed(Action action);
-	}
-
 	public class AndroidMobileInputClient : IMobileInputFactory 
 	{
 		public void OnBackButtonPressed(Action action)

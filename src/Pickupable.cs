@@ -1,3 +1,4 @@
+using RalroRo;
 using RalroRo.Extensions;
 using U = UnityEngine;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using RalroRo;
 using RalroRo.Extensions;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -1216,7 +1217,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Grass_SFX_HorseSteps_Grass_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Wood:
-                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
+                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Stone:
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
@@ -1242,7 +1243,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Grass_SFX_HorseSteps_Grass_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Wood:
-                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
+                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Stone:
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
@@ -1320,7 +1321,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
         GameControl.CurrentEnemiesKilled = GameControl.CurrentEnemiesKilledSaved;
         GameControl.CurrentLevelStat.LifeLoss += 1;
 
-        RalroRoLogger.LogError("Die (" + (CurrentLives - 1) + "): " + (cod != null ? cod.Name : "Unknown source") + "  with type: " + (cod != null ? cod.type.ToString() : "Unknown source"), cod != null ? cod.PingObject : null);
+        RalroRoLogger.LogError("Die (" + (CurrentLives - 1) + "): " + cod.Name + "  with type: " + cod.type, cod.PingObject);
 
         Instance.AttackFinished();
         ReduceLives();
@@ -1337,7 +1338,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
             Instance.OnPlayerDie();
 
             TileMapLogger.Instance.LogPath();
-            TileMapLogger.Instance.LogDeath((cod.obj != null) ? cod.obj.name : "something");
+            TileMapLogger.Instance.LogDeath((cod.PingObject != null) ? cod.PingObject.name : "something");
 
             Instance.CurrentGroundType = GroundEffectType.None;
 
@@ -1658,7 +1659,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
             HorsePhysicsRoot.GetComponent<Rigidbody2D>().AddForce(forceVector);
         }
 
-        if(HorsePhysicsRoot.GetComponent<Rigidbody2D>())
+        if(KnightPhysicsRoot.GetComponent<Rigidbody2D>())
         {
             KnightPhysicsRoot.GetComponent<Rigidbody2D>().AddForce(forceVector);
         }

@@ -227,7 +227,7 @@ public class PlayerAnimation : RalroRoSingleton<PlayerAnimation>
 
     public void WingsOff()
     {
-        RalroRoSingleton<PlayerAnimation>.Instance.WingAnimation.gameObject.SetActive(true);
+        RalroRoSingleton<PlayerAnimation>.Instance.WingAnimation.gameObject.SetActive(false);
     }
 
     IEnumerator WaitForAnimation(Animation animation, Action method)

@@ -12,8 +12,8 @@ public class Rope2DObject : RalroRoBehaviour
 	public void Initialize(TileMapElement element, TileMapPoolBehaviourBase tmpObject, SerializedRope rope)
 	{
 		tmpObject.SubscribeEvent("OnBecameVisible", new RalroRoEvent{Receiver = this, ReceiverMethod = "OnBecameVisible"});
-		tmpObject.SubscribeEvent("ShowObject", new RalroRoEvent{Receiver = this, ReceiverMethod = "ShowObject"});
-		tmpObject.SubscribeEvent("HideObject", new RalroRoEvent{Receiver = this, ReceiverMethod = "HideObject"});
+		tmpObject.SubscribeEvent("ShowObject", new RalroRoEvent{Receiver = this, ReceiverMethod = "OnShowObject"});
+		tmpObject.SubscribeEvent("HideObject", new RalroRoEvent{Receiver = this, ReceiverMethod = "OnHideObject"});
 		tmpObject.SubscribeEvent("OnFree", new RalroRoEvent{Receiver = this, ReceiverMethod = "OnFree"});
 
 		// HangingObject and the anchors must be set before Rope.Reset, because DrawCall reads

@@ -379,7 +379,7 @@ public class SplineMovementController : MovementController {
                 if (current.DisableCollider && behaviour != null) {
                     behaviour.EnableCollider();
                 }
-                if (current.SetScale) {
+                if (current.SetRotation) {
                     movingTransform.rotation = Quaternion.identity;
                 }
                 if (controller2D != null && controller2D.StopCheck) {

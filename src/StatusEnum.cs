@@ -9,5 +9,5 @@ public enum StatusEnum
     /// <summary>
     /// Normal is 0 and is the default state.
     /// </summary>
-    Normal, GoldNugget, MagicBlast, AntiCoinMagnet
+    Normal, GoldNugget, MagicBlast, AntiCoinMagnet, dormant = Normal
 }

@@ -7,7 +7,7 @@ public class UnlandableEnemy : BaseEnemy
 {
     public void OnCollisionEnter2D(Collision2D col)
     {
-        if (isAlive && col.collider.attachedRigidbody == Player.GetComponent<Rigidbody2D>())
+        if (isAlive && col.collider.attachedRigidbody == Player.Instance.GetComponent<Rigidbody2D>())
         {
             OnPlayerHitBoxCollision(true);
         }

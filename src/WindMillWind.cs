@@ -55,6 +55,15 @@ public class WindMillWind : TileMapPoolBehaviourBase {
 
     bool canDespawn = false;
 
+    public override void RalroRoOnBecameVisible()
+    {
+        base.RalroRoOnBecameVisible();
+        // The watcher allows the despawn once the mill is behind the player.
+        if (ParticleWatcherEnumerator != null)
+            StopCoroutine(ParticleWatcherEnumerator);
+        StartCoroutine(ParticleWatcherEnumerator = ParticleWatcher());
+    }
+
     public override void RalroRoReset(TileMapElement element, TileMapGround ground = null)
     {
         base.RalroRoReset(element, ground);

@@ -27,9 +27,11 @@ namespace RalroRo
             { return; }
 
             tmpPosition = controllTransform.position;
-            // endPosition is an offset from the starting spot, not a world position. t is never
-            // advanced here, so smoothing toward the target goes on every step.
-            controllTransform.position = Vector3Extension.SmoothDamp(tmpPosition, new Vector3(endPosition.x + startPosition.x, endPosition.y + startPosition.y, tmpPosition.z), ref velocity, duration);
+            // endPosition is an offset from the starting spot, not a world position. Once the
+            // duration has passed the object is put on the target and the smoothing stops.
+            t += Time.deltaTime / duration;
+            var target = new Vector3(endPosition.x + startPosition.x, endPosition.y + startPosition.y, tmpPosition.z);
+            controllTransform.position = t > 1 ? target : Vector3Extension.SmoothDamp(tmpPosition, target, ref velocity, duration);
         }
     }
 }
