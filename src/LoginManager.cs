@@ -19,9 +19,9 @@ public class LoginEntry
 			if(Provider == LoginManager.ProviderIOS)
 				return "Game Center";
 			if(Provider == LoginManager.ProviderGoogle)
-				return "Game Center";
+				return "Google Play Games";
 			if(Provider == LoginManager.ProviderAmazon)
-				return "Game Center";
+				return "GameCircle";
 			return Provider;
 		}
 	}

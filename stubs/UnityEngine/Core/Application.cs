@@ -40,7 +40,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        /// <summary>Reachable, until a test or the host sets otherwise to take the device offline.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static RuntimePlatform platform
         {
@@ -87,10 +88,19 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
+        [ThreadStatic] static bool raisingLog;
+
+        /// <summary>
+        /// As in the engine, a message logged by a log handler is written but not passed to the
+        /// handlers again.
+        /// </summary>
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             LogCallback handler = logMessageReceived;
-            if (handler != null) handler(condition, stackTrace, type);
+            if (handler == null || raisingLog) return;
+            raisingLog = true;
+            try { handler(condition, stackTrace, type); }
+            finally { raisingLog = false; }
         }
     }
 }
