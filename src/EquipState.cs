@@ -70,6 +70,10 @@ public enum EquipState
 public enum EquipFrom
 {
 	/// <summary>
+	/// Chosen in the shop's inventory
+	/// </summary>
+	Inventory,
+	/// <summary>
 	/// Inventory slot
 	/// </summary>
 	Slot,
@@ -84,9 +88,5 @@ public enum EquipFrom
 	/// <summary>
 	/// Cheat
 	/// </summary>
-	Cheat,
-	/// <summary>
-	/// Equipped from the inventory
-	/// </summary>
-	Inventory
+	Cheat
 }

@@ -692,7 +692,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 break;
             case "SlowsGameplay":
                 // Slow motion runs at a time scale of 0.65. Deactivation sets it back to 1.
-                GameManager.BulletTime(0.65f, 0.5f);
+                GameManager.BulletTime(0.65f, 1f);
                 BulletTimeUI.Instance.Appear();
                 break;
             case "Protects":
@@ -750,7 +750,7 @@ public class Equipment : RalroRoSingleton<Equipment>
                 GameControl.NormalizeControl();
                 break;
             case "SlowsGameplay":
-                GameManager.BulletTime(1f, 0.5f);
+                GameManager.BulletTime(1f, 1f);
                 break;
             case "Protects":
                 Instance.Shield.Deactivate();
