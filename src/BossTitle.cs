@@ -29,7 +29,7 @@ public class BossTitle : RalroRoSingleton<BossTitle>
 	/// </summary>
 	public static void Show(string title, string description, float time, Color color)
 	{
-		RalroRoSingleton<BossTitle>.Instance.SetActive(value: true);
+		RalroRoSingleton<BossTitle>.Instance.SetActive(true);
 		RalroRoSingleton<BossTitle>.Instance.StartCoroutine(RalroRoSingleton<BossTitle>.Instance.ShowCoroutine(title, description, time, color));
 	}
 

@@ -236,14 +236,14 @@ public class Bugaboo : Collectible
 
         // While running forward, speed decays by 1/50 of the base per second, so after 10 s it is
         // 80% of Speed.x.
-        if (splineController.State == global::MovementController.State.Forward)
+        if (!splineController.IsActive)
         {
             MovementController.MovementSpeed = Speed.x * SpeedModifier;
             SpeedModifier -= Time.deltaTime / 50;
             // Run animation speed follows movement speed: speed 10 plays at normal rate.
             BugabooRunningAnimation[RunName].speed = MovementController.MovementSpeed / 10;
         }
-        else if (splineController.State == global::MovementController.State.Backward && splineEnabled)
+        else if (splineController.IsActive && splineEnabled)
         {
             MovementController.MovementSpeed = Speed.x + additionalSpeed * 2;
         }

@@ -19,7 +19,7 @@ public class GUIFireWork : RalroRoSingleton<GUIFireWork>
 			{
 				// Searches all canvases once and caches the first ScreenSpaceCamera one. The
 				// search runs again only after that canvas is destroyed.
-				m_worldCanvas = Object.FindObjectsOfType<Canvas>().Find((Canvas c) => c.renderMode == RenderMode.ScreenSpaceCamera);
+				m_worldCanvas = System.Array.Find(Object.FindObjectsOfType<Canvas>(), (Canvas c) => c.renderMode == RenderMode.ScreenSpaceCamera);
 			}
 			return m_worldCanvas;
 		}
@@ -65,7 +65,7 @@ public class GUIFireWork : RalroRoSingleton<GUIFireWork>
 			// The singleton is parented to the camera canvas before any firework is placed, so
 			// that the viewport anchors refer to that canvas.
 			RalroRoSingleton<GUIFireWork>.Instance.cachedTransform.SetParent(m_worldCanvas.transform, false);
-			if (RalroRoSingleton<GUIFireWork>.Instance.Pool.Contains(RalroRoSingleton<GUIFireWork>.Instance.Prefab))
+			if (!RalroRoSingleton<GUIFireWork>.Instance.Pool.Contains(RalroRoSingleton<GUIFireWork>.Instance.Prefab))
 			{
 				RalroRoSingleton<GUIFireWork>.Instance.Pool.Add(RalroRoSingleton<GUIFireWork>.Instance.Prefab);
 			}

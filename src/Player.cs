@@ -1455,11 +1455,12 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
     {
         Die(new CauseOfDeath(
             Instance.cachedTransform.position.AddY(-2),
-            water.PlayerDeathType));
+            water.PlayerDeathType,
+            water.transform));
 
         // Once dead in water, the player's body follows the water's movement.
         var component = Instance.cachedGameObject.AddComponent<WaterFollowMovementController>();
-        component.Initialize(null, water, splashPosition, col.attachedRigidbody, 4.5f);
+        component.Initialize(null, water, splashPosition, col.attachedRigidbody, 4.5f, floating);
         WaterBase.TemporaryWaterFollowComponents.Add(component);
 
         characterController2D.enabled = false;

@@ -1,3 +1,4 @@
+using RalroRo;
 using UnityEngine;
 
 /// <summary>
@@ -236,7 +237,7 @@ public class SmorgonMagma : BaseBoss
             {
                 for (int i = 0, len = p.Path.Length; i < len; i++)
                 {
-                    p.Path[i] = p.Path[i].SubX(diff);
+                    p.Path[i] = p.Path[i].AddX(-diff);
                 }
             });
         }

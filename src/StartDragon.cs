@@ -153,7 +153,7 @@ public class StartDragon : TileMapPoolBehaviourBase
     public void Fire()
     {
         // Fireballs come from ObjectPool and go back after 5 seconds.
-        GameObject instance = ObjectPool.Spawn(FireBall, null, FireBallRoot.position.Add(AdditionalFireBallRootPosition), Quaternion.identity);
+        GameObject instance = ObjectPool.Spawn(FireBall, null, FireBallRoot.position.Add(AdditionalFireBallRootPosition), Quaternion.identity, true);
         var script = instance.GetComponent<MiniDragonFireball>();
         script.EmitSmoke = false;
         script.SetVelocity(FireBallVelocity);

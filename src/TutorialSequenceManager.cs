@@ -140,7 +140,7 @@ public static class TutorialSequenceManager
     {
         // The next element may not be enabled yet; retry every 0.3 s, about 1.5 s in total over
         // five retries, then release the input lock.
-        currentElement = GameObject.FindObjectsOfType<TutorialSequenceElement>().Find(t => t.SequenceID == ActiveSequenceID && t.Step == currentStep);
+        currentElement = Array.Find(GameObject.FindObjectsOfType<TutorialSequenceElement>(), t => t.SequenceID == ActiveSequenceID && t.Step == currentStep);
         if (currentElement == null)
         {
             if (tryCounter < 5)

@@ -12,5 +12,12 @@ namespace RalroRo.Extensions {
         public static LayerMask RemoveFromMask(this LayerMask mask, params string[] layerNames) {
             return mask & ~LayerMask.GetMask(layerNames);
         }
+
+        /// <summary>
+        /// Whether the layer's bit is set in the mask.
+        /// </summary>
+        public static bool Contains(this LayerMask mask, int layer) {
+            return (mask.value & (1 << layer)) != 0;
+        }
     }
 }
