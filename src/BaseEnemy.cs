@@ -76,8 +76,9 @@ public class BaseEnemy : TileMapPoolBehaviourBase
             return false;
         }
 
-        // A glove that cannot kill it does nothing here; the body contact then decides.
-        if (!IsObjectKillable())
+        // The equipped glove must be as strong as the enemy's, unless a skill makes it killable; a
+        // glove too weak does nothing here and the body contact then decides.
+        if ((int)GloveType > Equipment.GloveLevel && !IsObjectKillable())
         {
             return false;
         }

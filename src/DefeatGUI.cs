@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The screen when the knight has no lives left. Continue refills his lives and resurrects him,
-/// and is offered only while lives are in store; Restart plays the level again and Menu goes back
-/// to the level selector. Visible is true from Show until the screen has hidden.
+/// The screen when the knight has no lives left. Continue refills his lives and resurrects him on
+/// the spot, Restart plays the level again and Menu goes back to the level selector. Visible is
+/// true from Show until the screen has hidden.
 /// </summary>
 [RalroRoSingleton(LoadFromPrefab = true, PrefabName = "GUI/DefeatGUI")]
 public class DefeatGUI : RalroRoSingleton<DefeatGUI>
@@ -55,7 +55,6 @@ public class DefeatGUI : RalroRoSingleton<DefeatGUI>
         hiding = false;
         cachedTransform.SetParent(ScreenSpaceCanvas.DefaultCanvas.transform, false);
         gameObject.SetActive(true);
-        ContinueButton.interactable = UserData.TotalLives > 0;
         IngameGUI.FadeOutAll();
         StartCoroutine(FadeTo(0.5f));
     }

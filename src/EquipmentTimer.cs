@@ -41,6 +41,7 @@ public class EquipmentTimer : MonoBehaviour {
 
     
     Shop.PurchasedItem purchasedItem;
+    // Null until the first timer starts its loop sound, so each stop checks for it.
     AudioSourceComp ambientSound;
 
     public bool IsActive;
@@ -65,7 +66,7 @@ public class EquipmentTimer : MonoBehaviour {
         StopCoroutine("TimerCoroutine");
         StartCoroutine("TimerCoroutine", item);
         State = TimerState.White;
-        ambientSound.Stop();
+        if (ambientSound) ambientSound.Stop();
         ambientSound = AudioManager.Assets_Sounds_SoundSFX_Equipments_SFX_Shield_LP_wav.Play();
     }
 
@@ -75,7 +76,7 @@ public class EquipmentTimer : MonoBehaviour {
 			StopCoroutine(RechargeEnumerator);
         Circle.gameObject.SetActive(false);
         StopCoroutine("TimerCoroutine");
-        ambientSound.Stop();
+        if (ambientSound) ambientSound.Stop();
         State = TimerState.White;
     }
 
@@ -127,7 +128,7 @@ public class EquipmentTimer : MonoBehaviour {
         Circle.gameObject.SetActive(false);
         Equipment.OnTimerFinished(purchasedItem);
         State = TimerState.White;
-        ambientSound.Stop();
+        if (ambientSound) ambientSound.Stop();
     }
 
     public void StopTimer()

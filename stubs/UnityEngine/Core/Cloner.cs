@@ -45,14 +45,22 @@ namespace UnityEngine
 
         /// <summary>
         /// As the engine's serializer leaves them: a serialized field that holds nothing gets an
-        /// empty string, an empty array or list, or a new instance of its serializable class.
+        /// empty string, an empty array or list, or a new instance of its serializable class; an
+        /// instance of a serializable class that is there has its own fields filled the same way.
         /// </summary>
         internal static void FillDefaults(object target, int depth)
         {
             foreach (FieldInfo f in Of(target.GetType()))
             {
-                if (f.GetValue(target) != null) continue;
                 Type t = f.FieldType;
+                object current = f.GetValue(target);
+                if (current != null)
+                {
+                    if (!t.IsValueType && t != typeof(string) && !t.IsArray && !typeof(Object).IsAssignableFrom(t)
+                        && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && depth < 7)
+                        FillDefaults(current, depth + 1);
+                    continue;
+                }
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));

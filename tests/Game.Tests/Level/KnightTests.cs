@@ -1,0 +1,144 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Level
+{
+    /// <summary>
+    /// The knight in the first Kingdom level: he runs, jumps, charges, rides Pegasus and goes ghost;
+    /// a hazard kills him, he loses a life and comes back, and without lives the defeat screen shows.
+    /// There is no physics engine here, so running and jumping show as his body's velocity, and
+    /// standing on the ground is the controller's state that the engine's ground probe would set.
+    /// </summary>
+    public class KnightTests : LevelTest
+    {
+        internal static LevelScene Run(int armor = 0)
+        {
+            UserData.SelectedField = FieldTypes.Kingdom;
+            UserData.SelectedLevel = 1;
+            if (armor > 0)
+            {
+                // A better armor of the catalogue: each of its life skills is a life in the level.
+                Shop.PurchasedItem item = Shop.PurchasedItem.New(Shop.Store.Armors[armor]);
+                BrisabexData.Instance.PurchasedItems.Add(item);
+                Inventory.CurrentArmor = item;
+            }
+            LevelScene scene = LevelScene.Load();
+            scene.StartRun();
+            return scene;
+        }
+
+        [Fact]
+        public void TheKnightRunsJumpsAndChargesOnHisStamina()
+        {
+            LevelScene scene = Run();
+            PlayerLoop.RunFrames(10);
+            Assert.True(scene.Player.PlayerRigidbody.velocity.x > 0, "the knight does not run");
+            float runSpeed = scene.Player.PlayerRigidbody.velocity.x;
+
+            // On the ground, the jump button sends him up.
+            scene.Controller.isGrounded = true;
+            ControllGUI.Instance.OnJumpButtonDown();
+            PlayerLoop.RunFrames(2);
+            Assert.True(scene.Player.PlayerRigidbody.velocity.y > 0, "the knight does not jump");
+            ControllGUI.Instance.OnJumpButtonUp();
+            PlayerLoop.RunFrames(30);
+
+            // Holding attack on the ground charges: faster, with the stamina bar draining.
+            scene.Controller.isGrounded = true;
+            ControllGUI.Instance.OnAttackButtonDown();
+            PlayerLoop.RunFrames(30);
+            Assert.True(scene.Player.attackController.Attacking);
+            Assert.True(scene.Player.PlayerRigidbody.velocity.x > runSpeed, "the charge is not faster");
+            StaminaIndicator stamina = scene.Player.StaminaIndicator;
+            Assert.True(stamina.gameObject.activeSelf);
+            float drained = stamina.Percentage;
+            Assert.True(drained < 1f);
+
+            // Released, the charge slows down to the run and ends; the bar fills again, then hides.
+            ControllGUI.Instance.OnAttackButtonUp();
+            scene.Until(() => !scene.Player.attackController.Attacking, 600, "the charge does not end");
+            PlayerLoop.RunFrames(30);
+            Assert.True(stamina.Percentage > drained, "the stamina does not refill: " + stamina.Percentage + " attacking " + scene.Player.attackController.Attacking + " grounded " + scene.Controller.isGrounded + " alive " + Player.isAlive);
+            scene.Until(() => !stamina.gameObject.activeSelf, 1200, "the stamina bar does not hide");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TheKnightRidesPegasusAndGoesGhost()
+        {
+            LevelScene scene = Run();
+            GameObject wings = PlayerAnimation.Instance.WingAnimation.gameObject;
+
+            Player.SwitchPegasus();
+            Assert.True(Player.IsPegasus);
+            Assert.True(wings.activeSelf);
+
+            // Back on the ground the wings fold and go once their clip is over.
+            Player.SwitchPegasus();
+            Assert.False(Player.IsPegasus);
+            scene.Until(() => !wings.activeSelf, 120, "the wings stay");
+
+            // The ghost pickup's skill: the knight goes through things on the ghost layer.
+            Equipment.OnSkillActivation(new SkillProperty { Activation = SkillProperty.ActivationEnum.OnActivation, Action = "TurnsToGhost" });
+            Assert.Equal(17, scene.Player.gameObject.layer);
+            Assert.Same(scene.Player.Ghostmaterial, scene.Player.PlayerMesh.sharedMaterial);
+            Equipment.OnSkillDeactivation(new SkillProperty { Activation = SkillProperty.ActivationEnum.OnActivation, Action = "TurnsToGhost" });
+            Assert.Equal(8, scene.Player.gameObject.layer);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void AHazardKillsTheKnightHeLosesALifeAndComesBack()
+        {
+            LevelScene scene = Run(armor: 1);
+            Assert.Equal(2, Equipment.LifeSlots);
+            int lives = Player.CurrentLives;
+            Obstacle boulder = scene.Spawned<Obstacle>();
+
+            // The boulder's trigger touches the knight.
+            boulder.SendMessage("OnTriggerEnter2D");
+            Assert.False(Player.isAlive);
+            Assert.Equal(lives - 1, Player.CurrentLives);
+            Assert.Equal(1, GameControl.CurrentLevelStat.LifeLoss);
+
+            // After the death sequence he is put back on the map and runs again.
+            scene.Until(() => Player.isAlive, 600, "the knight does not come back");
+            Assert.True(scene.StartAgain(), "the run does not go on");
+            Assert.False(DefeatGUI.Visible);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void WithNoLivesLeftTheDefeatScreenShowsItsContinueAndItsRestart()
+        {
+            // The first armor gives one life.
+            LevelScene scene = Run();
+            Assert.Equal(1, Player.CurrentLives);
+            scene.Spawned<Obstacle>().SendMessage("OnTriggerEnter2D");
+
+            scene.Until(() => DefeatGUI.Visible, 600, "the defeat screen does not show");
+            Assert.False(Player.isAlive);
+            // Pausing is refused over it.
+            IngameGUI.Instance.OnPauseButton();
+            Assert.False(PauseGUI.Initialized && PauseGUI.Instance.Visible);
+
+            // Continue: the lives are refilled and the knight comes back.
+            DefeatGUI.Instance.ContinueButton.onClick.Invoke();
+            scene.Until(() => Player.isAlive, 600, "continue does not bring the knight back");
+            Assert.False(DefeatGUI.Visible);
+            Assert.Equal(Equipment.LifeSlots, Player.CurrentLives);
+            Assert.Equal(1, GameControl.CurrentLevelStat.ContinueUsed);
+
+            // Dead again: restart plays the level again.
+            Assert.True(scene.StartAgain(), "the run does not go on\n" + string.Join("\n", scene.Errors));
+            Player.CurrentLives = 1;
+            scene.Spawned<Obstacle>().SendMessage("OnTriggerEnter2D");
+            scene.Until(() => DefeatGUI.Visible, 600, "the defeat screen does not show again");
+            scene.AssertNoErrors();
+            DefeatGUI.Instance.RestartButton.onClick.Invoke();
+            scene.Until(() => !DefeatGUI.Visible, 120, "the defeat screen stays");
+            // The level is loaded again (through the loading screen, which is not part of this scene).
+            scene.Until(() => GameManager.NextScene == "Level1", 120, "the level is not loaded again");
+        }
+    }
+}
