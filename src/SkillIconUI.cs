@@ -4,8 +4,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Base of the HUD icons that appear when a pickup's skill starts: the icon pops in, stays
-/// VisibleTime seconds and fades out. It runs on real time, so slow motion and pauses do not hold
-/// it.
+/// VisibleTime seconds and fades out. Its object stays active, so the singleton is found in the
+/// HUD; only the image shows and hides. It runs on real time, so slow motion and pauses do not
+/// hold it.
 /// </summary>
 public class SkillIconUI<T> : RalroRoSingleton<T> where T : SkillIconUI<T>
 {
@@ -22,7 +23,6 @@ public class SkillIconUI<T> : RalroRoSingleton<T> where T : SkillIconUI<T>
     /// </summary>
     public void Appear()
     {
-        gameObject.SetActive(true);
         if (appearing != null)
         {
             StopCoroutine(appearing);
@@ -32,6 +32,7 @@ public class SkillIconUI<T> : RalroRoSingleton<T> where T : SkillIconUI<T>
 
     private IEnumerator AppearCoroutine()
     {
+        Icon.enabled = true;
         Icon.color = Icon.color.SetAlpha(1);
         float t = 0;
         // Grows to 1.2 times its size by the middle of the pop and settles back to 1.
@@ -39,10 +40,10 @@ public class SkillIconUI<T> : RalroRoSingleton<T> where T : SkillIconUI<T>
         {
             t += Time.unscaledDeltaTime / PopTime;
             float scale = t < 0.5f ? Mathf.Lerp(0, 1.2f, t * 2) : Mathf.Lerp(1.2f, 1, (t - 0.5f) * 2);
-            transform.localScale = Vector3.one * scale;
+            Icon.rectTransform.localScale = Vector3.one * scale;
             yield return null;
         }
-        transform.localScale = Vector3.one;
+        Icon.rectTransform.localScale = Vector3.one;
 
         yield return new WaitForSecondsRealtime(VisibleTime);
 
@@ -55,6 +56,6 @@ public class SkillIconUI<T> : RalroRoSingleton<T> where T : SkillIconUI<T>
         }
 
         appearing = null;
-        gameObject.SetActive(false);
+        Icon.enabled = false;
     }
 }

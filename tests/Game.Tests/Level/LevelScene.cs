@@ -133,6 +133,60 @@ namespace Game.Tests.Level
         }
 
         /// <summary>
+        /// Places an element on the map ahead of the knight as the level's activator does: the
+        /// prefab spawned, reset with its element and come into view.
+        /// </summary>
+        public T Place<T>(string prefab, ElemType type, float ahead, Action<TileMapElement> setup = null) where T : TileMapPoolBehaviourBase
+        {
+            var element = new TileMapElement
+            {
+                Name = System.IO.Path.GetFileName(prefab),
+                GUID = prefab,
+                Type = type,
+                UUID = Guid.NewGuid().ToString("N"),
+                WorldPosition = Player.transform.position + new Vector3(ahead, 0, 0),
+                WorldRotation = Quaternion.identity,
+                WorldScale = Vector3.one
+            };
+            if (setup != null)
+                setup(element);
+            TileMapElementObject spawned = TileMapPool.SpawnObject(element, Vector3.zero);
+            TileMapPool.ResetElement(spawned.RalroRo, element);
+            spawned.RalroRo.SetVisible();
+            return (T)spawned.RalroRo;
+        }
+
+        /// <summary>
+        /// The shield pickup of the shop's catalogue has only the shield's looks (its skill on
+        /// activation); this gives it, as catalogue data would, the passive skill that protects the
+        /// knight from every object while it is on.
+        /// </summary>
+        public static void GiveTheShieldItsProtection()
+        {
+            if (SkillsSettings.Instance.Skills.Exists(k => k.Name == "ShieldProtection"))
+                return;
+            var skill = new Skill { Name = "ShieldProtection" };
+            skill.Properties.Add(new SkillProperty
+            {
+                Name = "ShieldProtection",
+                Activation = SkillProperty.ActivationEnum.Passive,
+                Action = "Protects",
+                Category = CategoryType.Object,
+                Glove = GloveType.None
+            });
+            SkillsSettings.Instance.Skills.Add(skill);
+            Shop.Store.Equipments.Find(i => i.ID == 71).GetLevel(0).SkillInfos.Add(new SkillInfo { SkillName = "ShieldProtection" });
+        }
+
+        /// <summary>
+        /// The knight's collider, on his body: what touches a trigger when he runs into it.
+        /// </summary>
+        public Collider2D KnightCollider
+        {
+            get { return GroundCollider.GetComponent<Collider2D>(); }
+        }
+
+        /// <summary>
         /// A press of a button of the HUD held for a few frames.
         /// </summary>
         public static void Press(Action down, Action up, int frames = 3)
