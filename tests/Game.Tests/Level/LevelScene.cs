@@ -123,6 +123,14 @@ namespace Game.Tests.Level
         }
 
         /// <summary>
+        /// After a death with lives left: the knight comes back and the run goes on.
+        /// </summary>
+        public bool Respawned()
+        {
+            return PlayerLoop.RunUntil(() => Player.isAlive, 600) && StartAgain();
+        }
+
+        /// <summary>
         /// The first object of the type that the level's activator has spawned.
         /// </summary>
         public T Spawned<T>() where T : Component
@@ -310,6 +318,9 @@ namespace Game.Tests.Level
             glove.AddComponent<BoxCollider2D>().isTrigger = true;
             Glove = glove.AddComponent<Glove>();
             Glove.Sprite = Child(glove, "Sprite").AddComponent<SpriteRenderer>();
+            // The glove hits what is ahead of the knight, above or below his lance.
+            Glove.ValidZoneBottom = -90;
+            Glove.ValidZoneTop = 90;
             Glove.Particle = Particles(glove, "Particle");
             Glove.Sprites = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
 

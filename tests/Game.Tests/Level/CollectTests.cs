@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Level
+{
+    /// <summary>
+    /// Coins and collectibles count up in the HUD and in the level's stats, and the achievements
+    /// that count them (and the knight's falls) fire and show their pop-up.
+    /// </summary>
+    public class CollectTests : LevelTest
+    {
+        [Fact]
+        public void CoinsAndACollectibleCountUpAndTheGoldAchievementFiresAtTheLevelsEnd()
+        {
+            LevelScene scene = KnightTests.Run();
+            int total = UserData.TotalCoins;
+            Text counter = IngameCoinsGUI.Instance.text;
+
+            // The level's first coin, then ten more on the way.
+            Coin first = scene.Spawned<Coin>();
+            first.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            Assert.Equal(1, GameControl.CurrentLevelStat.Coins);
+            Assert.Equal((total + 1).ToCoinFormattedString(), counter.text);
+            for (int i = 0; i < 10; i++)
+                scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 2 + i).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            Assert.Equal(11, GameControl.CurrentLevelStat.Coins);
+            Assert.Equal((total + 11).ToCoinFormattedString(), counter.text);
+
+            // The level's first collectible lights its icon and counts in the level's stats.
+            Collectible collectible = scene.Place<Collectible>("Terrain_Elements/Kingdom_Collectible1", ElemType.Collectible, 3);
+            collectible.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            scene.Until(() => CollectiblesGUI.Instance.Icons[(int)CollectibleType.Special1].IsOn, 60, "the collectible's icon does not light");
+            Assert.True(GameControl.CurrentLevelStat.MapSpecific[0]);
+
+            // At the end the coins, with the level's rewards, go to the total, which completes the
+            // gold achievement.
+            Assert.False(Achievements.Contains("collect_gold_10"));
+            GameControl.EndLevel();
+            Assert.True(GameControl.CurrentLevelStat.Coins >= 11);
+            Assert.Equal(total + GameControl.CurrentLevelStat.Coins, UserData.TotalCoins);
+            Assert.True(Achievements.Contains("collect_gold_10"));
+            Assert.True(AchievementsGUI.Instance.isVisible);
+            Assert.Equal(new LanguageKey("achievement_collect_gold_10_name").Value, AchievementsGUI.Instance.Title.text);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TheFirstFallShowsItsAchievementAndThePopUpGoesAway()
+        {
+            LevelScene scene = KnightTests.Run(armor: 1);
+            scene.Spawned<Obstacle>().SendMessage("OnTriggerEnter2D");
+            Assert.True(Achievements.Contains("first_fall"));
+            Assert.True(AchievementsGUI.Instance.isVisible);
+            scene.Until(() => !AchievementsGUI.Instance.isVisible, 600, "the pop-up stays");
+            scene.AssertNoErrors();
+        }
+    }
+}

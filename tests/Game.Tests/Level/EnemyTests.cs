@@ -1,0 +1,126 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Level
+{
+    /// <summary>
+    /// An enemy hurts the knight on contact and dies when he lands on it or hits it with his glove;
+    /// a trap, tar and poison gas kill him; a switch opens the next phase. Without a physics engine
+    /// the knight's controller finds no ground under a foot contact, so his landing on an enemy is
+    /// sent as his controller sends it on, to the enemy's player-collider side.
+    /// </summary>
+    public class EnemyTests : LevelTest
+    {
+        static GoblinTrooper PlaceGoblin(LevelScene scene, float ahead = 4)
+        {
+            return scene.Place<GoblinTrooper>("Enemies/Enemy_Goblin", ElemType.Enemy, ahead);
+        }
+
+        [Fact]
+        public void AnEnemyKillsTheKnightOnContact()
+        {
+            LevelScene scene = KnightTests.Run(armor: 1);
+            GoblinTrooper goblin = PlaceGoblin(scene);
+            Assert.True(goblin.isAlive);
+            // It walks toward the knight once in view.
+            Assert.True(goblin.MovementController.enabled);
+
+            // The goblin runs into the knight's body.
+            scene.Touch(goblin.GetComponent<Collider2D>(), Vector2.right);
+            Assert.False(Player.isAlive);
+            Assert.True(goblin.isAlive);
+            Assert.True(goblin.AnimationController.AttackEntry.cachedAnimation.IsPlaying("attack"));
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void AnEnemyDiesWhenTheKnightLandsOnItAndWhenHisGloveHitsIt()
+        {
+            LevelScene scene = KnightTests.Run();
+            int coins = GameControl.CurrentLevelStat.Coins;
+            int kills = GameControl.CurrentEnemiesKilled;
+
+            // Landing on it: it dies, the knight bounces off and gets its coins.
+            GoblinTrooper goblin = PlaceGoblin(scene);
+            ((IPlayerCollider)goblin).PlayerLegCollision(true);
+            Assert.False(goblin.isAlive);
+            Assert.True(Player.isAlive);
+            Assert.True(scene.Controller.JumpVelocity > 0);
+            Assert.Equal(coins + 2, GameControl.CurrentLevelStat.Coins);
+            Assert.Equal(kills + 1, GameControl.CurrentEnemiesKilled);
+            Assert.True(Achievements.Contains("first_kill"));
+            // Dead, it no longer hurts him.
+            scene.Touch(goblin.GetComponent<Collider2D>(), Vector2.right);
+            Assert.True(Player.isAlive);
+
+            // The glove's hit, during a charge.
+            GoblinTrooper other = PlaceGoblin(scene, 6);
+            ControllGUI.Instance.OnAttackButtonDown();
+            PlayerLoop.RunFrames(2);
+            scene.Glove.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+            ControllGUI.Instance.OnAttackButtonUp();
+            Assert.False(other.isAlive);
+            Assert.Equal(kills + 2, GameControl.CurrentEnemiesKilled);
+            Assert.True(other.AnimationController.DestroyEntry.cachedAnimation.IsPlaying("die"));
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ATrapTarAndPoisonGasKill()
+        {
+            LevelScene scene = KnightTests.Run(armor: 2);
+            Assert.Equal(3, Player.CurrentLives);
+
+            Trap trap = scene.Place<Trap>("Enemies/Trap_Spikes", ElemType.Trap, 3);
+            trap.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            Assert.False(Player.isAlive);
+            Assert.True(scene.Respawned(), "no respawn after the trap");
+
+            var tar = new GameObject("Tar").AddComponent<Tar>();
+            tar.SendMessage("OnCollisionEnter2D", new Collision2D(scene.KnightCollider, Vector2.zero, new ContactPoint2D(scene.Player.transform.position, Vector2.up)));
+            Assert.False(Player.isAlive);
+            Assert.True(scene.Respawned(), "no respawn after the tar");
+
+            var gas = new GameObject("PoisonGas").AddComponent<PoisonGas>();
+            gas.SendMessage("OnTriggerEnter2D");
+            Assert.False(Player.isAlive);
+            Assert.Equal(0, Player.CurrentLives);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ASwitchHitOrHitByAFireballOpensTheNextPhase()
+        {
+            LevelScene scene = KnightTests.Run();
+            int nextPhases = 0;
+            GameControl.CurrentMap.Activator.OnNextPhase += i => nextPhases++;
+
+            var switchObject = new GameObject("Switch", typeof(SkinnedMeshRenderer), typeof(BoxCollider2D)).AddComponent<SwitchObject>();
+            switchObject.MeshRenderer = switchObject.GetComponent<SkinnedMeshRenderer>();
+            switchObject.GreenTarget = new Mesh();
+            switchObject.transform.position = scene.Player.transform.position + new Vector3(2, 0, 0);
+            switchObject.RalroRoReset(new TileMapElement { Name = "Switch", ActivatesNextPhase = true });
+            scene.Glove.SendMessage("OnTriggerEnter2D", switchObject.GetComponent<Collider2D>());
+            Assert.Equal(1, nextPhases);
+            Assert.Same(switchObject.GreenTarget, switchObject.MeshRenderer.sharedMesh);
+
+            // The fire-thrown switch takes the fireball's event, once.
+            var fireSwitch = new GameObject("FireSwitch", typeof(SkinnedMeshRenderer), typeof(Animation)).AddComponent<FireThrowSwitch>();
+            fireSwitch.MeshRenderer = fireSwitch.GetComponent<SkinnedMeshRenderer>();
+            fireSwitch.AnimationController = fireSwitch.GetComponent<Animation>();
+            fireSwitch.AnimationController.AddClip(LevelScene.Clip(1), "burn");
+            fireSwitch.RalroRoReset(new TileMapElement { Name = "FireSwitch", ActivatesNextPhase = true });
+            RalroRoEventHandler.Invoke(new RalroRoEvent
+            {
+                Receiver = fireSwitch,
+                ReceiverMethod = "FireBallHit",
+                Parameters = new System.Collections.Generic.List<RalroRoEventParam> { new RalroRoEventParam { StringParameter = "burn" } }
+            });
+            Assert.Equal(2, nextPhases);
+            Assert.True(fireSwitch.AnimationController.IsPlaying("burn"));
+            fireSwitch.FireBallHit("burn");
+            Assert.Equal(2, nextPhases);
+            scene.AssertNoErrors();
+        }
+    }
+}
