@@ -91,6 +91,14 @@ public class AnimationEntry
             state.time = state.length;
     }
 
+    /// <summary>
+    /// False without a clip.
+    /// </summary>
+    public bool IsPlaying()
+    {
+        return State && cachedAnimation.IsPlaying(AnimationName);
+    }
+
     public void SetSpeed(float speed)
     {
         AnimationState state = State;

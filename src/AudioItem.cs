@@ -30,6 +30,11 @@ public class AudioItem
     /// </summary>
     public int BundleID;
 
+    /// <summary>
+    /// The clips as references into the asset bundles, one per variant, in the order of clipPaths.
+    /// </summary>
+    public readonly RalroRoBundleObjects AudioClips = new RalroRoBundleObjects();
+
     private readonly string[] clipPaths;
     private readonly AudioClip[] clips;
 
@@ -43,6 +48,10 @@ public class AudioItem
         Loop = loop;
         this.clipPaths = clipPaths;
         clips = new AudioClip[clipPaths.Length];
+        foreach (string path in clipPaths)
+        {
+            AudioClips.bundleObjects.Add(new RalroRoBundleObject { GUID = path });
+        }
         AudioManager.Register(this);
     }
 
@@ -65,7 +74,7 @@ public class AudioItem
         index %= clipPaths.Length;
         if (clips[index] == null)
         {
-            clips[index] = Resources.Load<AudioClip>(clipPaths[index]);
+            clips[index] = AudioClips.bundleObjects[index].LoadAsset<AudioClip>();
         }
         return clips[index];
     }

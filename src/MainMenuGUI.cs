@@ -299,7 +299,7 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
         // A pending menu cutscene reloads this scene instead of showing the menu.
         if (Cutscenes.GetNeedToShowCutScene("MainMenu") > -1)
         {
-            SceneManager.LoadLevel("MainMenu", cacheAssetBundle: true);
+            SceneManager.LoadLevel("MainMenu", isEligibleForCutscene: true);
         }
         else
         {
@@ -323,7 +323,7 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
 
     public void OnPlayButton()
     {
-		SceneManager.LoadLevel("PlayMenu", cacheAssetBundle: true);
+		SceneManager.LoadLevel("PlayMenu", isEligibleForCutscene: true);
         HideElements();
     }
 
@@ -331,7 +331,7 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
     {
         if (Shop.Store.Unlocked)
         {
-            SceneManager.LoadLevel("MarketMenu", cacheAssetBundle: true);
+            SceneManager.LoadLevel("MarketMenu", isEligibleForCutscene: true);
             HideElements();
             AudioManager.Assets_Sounds_SoundSFX_Enemies_Goblin_SFX_Goblin_Grunt_01_wav.Play();
         }
@@ -386,7 +386,7 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
         {
             FacebookManager.Logout();
             NeedSync = true;
-            SceneManager.LoadLevel("MainMenu", cacheAssetBundle: true);
+            SceneManager.LoadLevel("MainMenu", isEligibleForCutscene: true);
         }
         else
         {

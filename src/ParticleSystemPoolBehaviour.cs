@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -68,7 +69,7 @@ public class ParticleSystemPoolBehaviour : RalroRoBehaviour, IPoolEvents
 
     public virtual void ClearAllParticles()
     {
-        ParticleSystems.ForEach(p => p.Clear(true));
+        System.Array.ForEach(ParticleSystems, p => p.Clear(true));
     }
 
     public virtual void Free()
