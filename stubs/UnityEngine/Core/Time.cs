@@ -12,7 +12,9 @@ namespace UnityEngine
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float fixedTime { get { return s_FixedTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float s_FixedDeltaTime = 0.02f;
+        /// <summary>As in the engine, never below 0.0001, so a physics step always moves time on.</summary>
+        public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = Mathf.Max(value, 0.0001f); } }
         public static float realtimeSinceStartup { get { return s_Realtime; } }
         public static float timeSinceLevelLoad { get { return PlayerLoop.TimeSinceLevelLoad; } }
         public static float smoothDeltaTime { get { return s_DeltaTime; } }

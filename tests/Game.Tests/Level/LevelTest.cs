@@ -26,6 +26,7 @@ namespace Game.Tests.Level
             Equipment.SkillsRemoved.Clear();
             TileMapPool.ClearCaches();
             GameManager.NextScene = null;
+            TutorialSequenceManager.ActiveSequenceID = -1;
         }
     }
 }
