@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// Coins and collectibles count up in the HUD and in the level's stats, and the achievements

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// An enemy hurts the knight on contact and dies when he lands on it or hits it with his glove;

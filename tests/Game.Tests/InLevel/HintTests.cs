@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// Hints and tutorials: a hint opens its parchment and closes on a key; the finger tutorial's

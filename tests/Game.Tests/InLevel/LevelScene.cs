@@ -4,7 +4,7 @@ using RalroRo;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// Builds the root objects of a level scene as the game's code expects to find them: the knight

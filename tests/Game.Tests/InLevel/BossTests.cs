@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// Boss fights: the boss's intro with its title, its attack, the hits in its open window that

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// The knight in the first Kingdom level: he runs, jumps, charges, rides Pegasus and goes ghost;

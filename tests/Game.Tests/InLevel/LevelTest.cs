@@ -1,4 +1,4 @@
-namespace Game.Tests.Level
+namespace Game.Tests.InLevel
 {
     /// <summary>
     /// Base of the level's tests: besides a fresh engine loop and data folder, the game's static
