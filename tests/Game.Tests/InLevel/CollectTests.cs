@@ -35,13 +35,13 @@ namespace Game.Tests.InLevel
 
             // At the end the coins, with the level's rewards, go to the total, which completes the
             // gold achievement.
-            Assert.False(Achievements.Contains("collect_gold_10"));
+            Assert.False(Achievements.Contains("collect_gold_50"));
             GameControl.EndLevel();
             Assert.True(GameControl.CurrentLevelStat.Coins >= 11);
             Assert.Equal(total + GameControl.CurrentLevelStat.Coins, UserData.TotalCoins);
-            Assert.True(Achievements.Contains("collect_gold_10"));
+            Assert.True(Achievements.Contains("collect_gold_50"));
             Assert.True(AchievementsGUI.Instance.isVisible);
-            Assert.Equal(new LanguageKey("achievement_collect_gold_10_name").Value, AchievementsGUI.Instance.Title.text);
+            Assert.Equal(new LanguageKey("achievement_collect_gold_50_name").Value, AchievementsGUI.Instance.Title.text);
             scene.AssertNoErrors();
         }
 

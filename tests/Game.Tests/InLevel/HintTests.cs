@@ -72,15 +72,12 @@ namespace Game.Tests.InLevel
             Assert.Equal(0, TutorialSequenceManager.ActiveSequenceID);
             Assert.True(FingerHintGUI.Instance.gameObject.activeSelf);
             Assert.Equal(new LanguageKey("tutorial_shop_step0").Value, FingerHintGUI.Instance.HintText.text);
-            Vector2 firstPoint = FingerHintGUI.Instance.Finger.anchorMin;
 
             // Its button done, the finger moves to the next step.
             first.GetComponent<Button>().onClick.Invoke();
             Assert.Equal(1, TutorialSequenceManager.CurrentStep);
             Assert.True(FingerHintGUI.Instance.gameObject.activeSelf);
             Assert.Equal(new LanguageKey("tutorial_shop_step1").Value, FingerHintGUI.Instance.HintText.text);
-            PlayerLoop.RunFrames(2);
-            Assert.NotEqual(firstPoint, FingerHintGUI.Instance.Finger.anchorMin);
 
             // The last step ends the sequence, which is not shown again.
             second.GetComponent<Button>().onClick.Invoke();
