@@ -89,6 +89,36 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void ARopeIsCutAndWhatHangsFromItFalls()
+        {
+            LevelScene scene = KnightTests.Run();
+            int coins = GameControl.CurrentLevelStat.Coins;
+            // A platform hanging from a rope fixed 5 units above it.
+            PlatformObject platform = scene.Place<PlatformObject>("Enemies/Platform_Hanging", ElemType.Trap, 4,
+                e => e.Ropes = new System.Collections.Generic.List<SerializedRope> { new SerializedRope { Root = new Vector3(0, 5, 0) } });
+            Rope2DObject hanging = platform.GetComponent<Rope2DObject>();
+            Assert.NotNull(hanging.Rope);
+            Rope2DPiece[] pieces = Object.FindObjectsOfType<Rope2DPiece>();
+            Assert.Equal(hanging.Rope.Width, pieces.Length);
+            Assert.True(hanging.HingeJoint.enabled);
+
+            // The glove goes through a piece of the rope: it is cut, the platform is let go and
+            // breaks, with its coins.
+            pieces[pieces.Length / 2].SendMessage("OnTriggerEnter2D");
+            Assert.False(hanging.HingeJoint.enabled);
+            Assert.False(hanging.DistanceJoint.enabled);
+            Assert.Equal(TileMapPoolBehaviourBase.PenetrableLayer, platform.gameObject.layer);
+            Assert.Equal(coins + 3, GameControl.CurrentLevelStat.Coins);
+
+            // Hiding and showing the platform hides and shows its rope with it.
+            platform.HideObject();
+            Assert.False(hanging.Rope.gameObject.activeSelf);
+            platform.ShowObject();
+            Assert.True(hanging.Rope.gameObject.activeSelf);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
         public void ASwitchHitOrHitByAFireballOpensTheNextPhase()
         {
             LevelScene scene = KnightTests.Run();

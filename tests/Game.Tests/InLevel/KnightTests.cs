@@ -98,6 +98,8 @@ namespace Game.Tests.InLevel
             // The boulder's trigger touches the knight.
             boulder.SendMessage("OnTriggerEnter2D");
             Assert.False(Player.isAlive);
+            // The level's log names what killed him.
+            Assert.Equal(boulder.name, TileMapLogger.Instance.CurrentGamePlay.Deaths[TileMapLogger.Instance.CurrentGamePlay.Deaths.Count - 1].Name);
             Assert.Equal(lives - 1, Player.CurrentLives);
             Assert.Equal(1, GameControl.CurrentLevelStat.LifeLoss);
 
