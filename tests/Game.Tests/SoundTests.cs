@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -55,24 +56,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MutedMusicPlaysSilentlyUntilUnmuted()
+        public void TheSettingsSoundToggleSilencesMusicAndEffectsUntilItIsOnAgain()
         {
+            var settings = new GameObject("GeneralSettings");
+            settings.SetActive(false);
+            var general = settings.AddComponent<GeneralSettingsGUI>();
+            general.SoundToggle = new GameObject("SoundToggle").AddComponent<Toggle>();
+            general.InvertControl = new GameObject("InvertControl").AddComponent<Toggle>();
+            settings.SetActive(true);
+            Assert.True(general.SoundToggle.isOn);
+
             MusicManager.Preload(FieldTypes.Kingdom);
             MusicManager.StartMusic(FieldTypes.Kingdom, 7);
             AudioSourceComp music = Playing(AudioManager.Assets_Sounds_Music_Bosses_SmorgonMagma_BrisaBex_SmorgonMagma_wav);
             Assert.False(music.mute);
 
-            AudioManager.MuteMusic();
+            general.SoundToggle.isOn = false;
+            Assert.False(BrisabexData.Instance.MusicOn);
             Assert.True(music.mute);
             MusicManager.StartRace();
             Assert.True(Playing(AudioManager.Assets_Sounds_Music_Maps_Common_BrisaBex_RaceMusic_wav).mute);
+            Assert.True(AudioManager.Assets_Sounds_SoundSFX_Pickup_SFX_Pickup_General_wav.Play().mute);
 
-            AudioManager.UnMuteMusic();
+            general.SoundToggle.isOn = true;
             Assert.False(music.mute);
+            Assert.False(AudioManager.Assets_Sounds_SoundSFX_Pickup_SFX_Pickup_General_wav.Play().mute);
         }
 
         [Fact]
-        public void FireSpitSoundPlaysAtTheDragonWhenItFiresAndIsSilentWithSoundOff()
+        public void FireSpitSoundPlaysAtTheDragonWhenItFires()
         {
             var fireBall = new GameObject("FireBall");
             fireBall.SetActive(false);
@@ -88,11 +100,6 @@ namespace Game.Tests
             Assert.False(sound.mute);
             Assert.Equal(dragon.transform, sound.Target);
             Assert.Equal(new Vector3(4f, 2f, 0f), sound.transform.position);
-            sound.Stop();
-
-            AudioManager.MuteSoundEffects();
-            dragon.StartFire();
-            Assert.True(Playing(fireSpit).mute);
         }
     }
 }

@@ -40,5 +40,21 @@ namespace Game.Tests
             Assert.Equal(3, tips.Count);
             Assert.Contains(new LanguageKey("tip_") { pattern = true }.Value, tips);
         }
+
+        [Fact]
+        public void RalroRoTextDrawsEachSpriteTagOnAQuadRendererOfItsOwn()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var go = new GameObject("Reward", typeof(RectTransform));
+            go.transform.SetParent(canvas.transform, false);
+            var text = go.AddComponent<RalroRoText>();
+            text.font = new Font();
+
+            text.text = LanguageManager.Get("map_reward_star1") + " " + LanguageManager.Get("map_reward_star1");
+            Canvas.ForceUpdateCanvases();
+            Assert.Equal(2, go.transform.childCount);
+            Assert.Equal("<quad>", go.transform.GetChild(0).name);
+            Assert.NotNull(go.transform.GetChild(1).GetComponent<CanvasRenderer>());
+        }
     }
 }
