@@ -194,8 +194,8 @@ public class AdHandlerAndroidClient : IAdHandlerFactory
             return;
         if (!NeedAdCoordinator)
         {
-            CoroutineHandler.Instance.CancelInvoke("AdmobFetch");
-            CoroutineHandler.Instance.Invoke("AdmobFetch", 10);
+            CoroutineHandler.CancelMethodInvoke("AdmobFetch");
+            CoroutineHandler.Invoke(AdmobFetch, 10, "AdmobFetch", false);
         }
 
         AdMobReadyToShow = false;
@@ -237,8 +237,8 @@ public class AdHandlerAndroidClient : IAdHandlerFactory
             return;
         if (!NeedAdCoordinator)
         {
-            CoroutineHandler.Instance.CancelInvoke("AdmobFetch");
-            CoroutineHandler.Instance.Invoke("AmazonFetch", 5);
+            CoroutineHandler.CancelMethodInvoke("AdmobFetch");
+            CoroutineHandler.Invoke(AmazonFetch, 5, "AmazonFetch", false);
         }
         else
         {
@@ -246,17 +246,14 @@ public class AdHandlerAndroidClient : IAdHandlerFactory
             NeedAdCoordinator = false;
             if (!AdMobReadyToShow)
             {
-                CoroutineHandler.Instance.CancelInvoke("AdmobFetch");
-                CoroutineHandler.Instance.Invoke("AdmobFetch",10f);
+                CoroutineHandler.CancelMethodInvoke("AdmobFetch");
+                CoroutineHandler.Invoke(AdmobFetch, 10f, "AdmobFetch", false);
             }
         }
         AmazonReadyToShow = false;
     }
 
 
-    /// <summary>
-    /// Called by name through Invoke, so the method name must stay as it is.
-    /// </summary>
     public void AmazonFetch()
     {
         if (!AmazonActive)

@@ -15,17 +15,17 @@ public class CutSceneHandler : MonoBehaviour
     public Material ImageMaterial;
 
     /// <summary>
-    /// The setter ignores its value and only hides every remember sprite; the remeber field is set
-    /// elsewhere.
+    /// Turns the remember effect on or off, showing or hiding every remember sprite with it.
     /// </summary>
     public bool Remember
     {
         get { return remeber; }
         set
         {
+            remeber = value;
             foreach (var sprite in rememberSprites)
             {
-                sprite.gameObject.SetActive(false);
+                sprite.gameObject.SetActive(value);
             }
         }
     }
