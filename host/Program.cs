@@ -14,7 +14,8 @@ namespace Host
         const string Usage = @"Commands, one a line:
   frames N        run N frames
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
-  click NAME      click the active object named NAME (its pointer down, up and click handlers)
+  click NAME      click the active object named NAME (its pointer down, up and click handlers);
+                  with no object of that name, the active button whose child Text shows NAME
   key KEYCODE     press a key (a UnityEngine.KeyCode name) for one frame
   scene           print the loaded scene
   texts           print the texts on screen (the active Text components: object name and text)
@@ -53,6 +54,7 @@ namespace Host
             Screen.SetResolution(1280, 720, false);
             PlayerLoop.SetBuildScenes(BuildSettings.Scenes);
             Scenes.Register();
+            Physics.Enable();
             PlayerLoop.Boot(typeof(BuildSettings).Assembly, typeof(IAPHelperInterface).Assembly);
         }
 
@@ -112,15 +114,38 @@ namespace Host
                     Console.WriteLine("host: text " + text.name + ": " + text.text.Replace("\n", " / "));
         }
 
+        /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>
+        static GameObject ButtonShowing(string text)
+        {
+            foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
+            {
+                if (!button.isActiveAndEnabled) continue;
+                UnityEngine.UI.Text label = button.GetComponentInChildren<UnityEngine.UI.Text>();
+                if (label != null && label.text == text) return button.gameObject;
+            }
+            return null;
+        }
+
         /// <summary>Clicks an object as the engine's input module does: pointer down, up, then click.</summary>
         public static bool Click(string name)
         {
             GameObject target = GameObject.Find(name);
+            if (target == null) target = ButtonShowing(name);
             if (target == null) return false;
-            var data = new PointerEventData(EventSystem.current);
-            foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
-            foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
-            foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+            // A press released where it began, as the engine's input module marks it.
+            var data = new PointerEventData(EventSystem.current) { eligibleForClick = true };
+            // As the engine's event system does, a handler's exception is logged and the game goes on.
+            try
+            {
+                foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
+                foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
+                foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+                data.eligibleForClick = false;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
             PlayerLoop.RunFrame();
             return true;
         }

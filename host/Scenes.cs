@@ -14,6 +14,13 @@ namespace Host
             PlayerLoop.RegisterScene("Startup", Startup);
             PlayerLoop.RegisterScene("Logo", Logo);
             PlayerLoop.RegisterScene("MainMenu", MainMenu);
+            PlayerLoop.RegisterScene("PlayMenu", MapScenes.PlayMenu);
+            PlayerLoop.RegisterScene("Loading", Loading);
+            PlayerLoop.RegisterScene("MarketMenu", MapScenes.MarketMenu);
+            PlayerLoop.RegisterScene("LevelSelector", MapScenes.LevelSelector);
+            PlayerLoop.RegisterScene("DeveloperTools", DeveloperTools);
+            PlayerLoop.RegisterScene("Level1", LevelScene.Build);
+            PlayerLoop.RegisterScene("CutScene", CutScene);
         }
 
         /// <summary>Scene 0: the application state manager, which starts the services and loads the logo.</summary>
@@ -67,7 +74,41 @@ namespace Host
             menu.USERID = Ui<Text>("UserID", canvas);
         }
 
-        static Camera Camera()
+        /// <summary>The scene between two others: the loading screen (its own prefab) stays over it.</summary>
+        static void Loading()
+        {
+            Camera();
+        }
+
+        /// <summary>The developer's overlay, which edits the coins and goes to the world map.</summary>
+        static void DeveloperTools()
+        {
+            Camera();
+            new GameObject("DeveloperTools").AddComponent<global::DeveloperTools>();
+        }
+
+        /// <summary>
+        /// A cutscene's pages: the image (its material blends the pages), the text, the buttons
+        /// that turn the pages or skip, the credits and the remember effect's images.
+        /// </summary>
+        static void CutScene()
+        {
+            Camera();
+            Transform canvas = Canvas("Canvas", null);
+            var handler = canvas.gameObject.AddComponent<CutSceneHandler>();
+            handler.Image = Ui<Image>("Image", canvas);
+            handler.ImageMaterial = new Material(Shader.Find("Sprites/Default"));
+            handler.Label = Ui<Text>("Label", canvas);
+            handler.SkipButton = Button("SkipButton", canvas, handler.OnSkipButton);
+            handler.PrevButton = Button("PrevButton", canvas, handler.OnPrevButton);
+            handler.NextButton = Button("NextButton", canvas, handler.OnNextButton);
+            handler.Credits = Ui<RectTransform>("Credits", canvas).gameObject;
+            handler.Credits.SetActive(false);
+            handler.rememberSprites = new[] { Ui<RawImage>("Remember", canvas) };
+            handler.RememberMaterial = new Material(Shader.Find("Sprites/Default"));
+        }
+
+        internal static Camera Camera()
         {
             var go = new GameObject("Main Camera", typeof(Camera));
             go.tag = "MainCamera";
@@ -76,7 +117,7 @@ namespace Host
             return camera;
         }
 
-        static Transform Canvas(string name, Transform parent)
+        internal static Transform Canvas(string name, Transform parent)
         {
             var canvas = Ui<Canvas>(name, parent);
             canvas.gameObject.AddComponent<CanvasScaler>();
@@ -84,7 +125,7 @@ namespace Host
             return canvas.transform;
         }
 
-        static T Ui<T>(string name, Transform parent) where T : Component
+        internal static T Ui<T>(string name, Transform parent) where T : Component
         {
             var go = new GameObject(name, typeof(RectTransform));
             go.layer = 5;
@@ -92,7 +133,7 @@ namespace Host
             return typeof(T) == typeof(RectTransform) ? go.GetComponent<T>() : go.AddComponent<T>();
         }
 
-        static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+        internal static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
         {
             var button = Ui<Button>(name, parent);
             button.gameObject.AddComponent<Image>();

@@ -46,6 +46,12 @@ namespace UnityEngine
         /// <summary>Seconds of game time one frame lasts (the engine's 60 frames a second).</summary>
         public static float FrameDuration = 1f / 60f;
 
+        /// <summary>
+        /// The physics step that the engine runs after each FixedUpdate; there is no physics engine
+        /// here, so it is what the host gives (null: none).
+        /// </summary>
+        public static Action PhysicsStep;
+
         /// <summary>When set, each frame also waits out its duration on the wall clock.</summary>
         public static bool RealTime;
 
@@ -113,12 +119,16 @@ namespace UnityEngine
             DateTime started = DateTime.UtcNow;
             Time.BeginFrame(FrameDuration);
             ProcessSceneLoads();
+            // As in the engine, what waited on a scene's asynchronous load goes on once the scene is
+            // in, before the scene's objects Start.
+            ResumeWaiting(c => c.m_Waiting is AsyncOperation && ((AsyncOperation)c.m_Waiting).isDone);
             RunPendingStarts();
 
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.BeginFixedStep();
                 SendToBehaviours("FixedUpdate", true);
+                if (PhysicsStep != null) PhysicsStep();
                 ResumeWaiting(c => c.m_Waiting is WaitForFixedUpdate);
                 Time.EndFixedStep();
             }
@@ -168,6 +178,7 @@ namespace UnityEngine
             deferred.Clear();
             sceneLoads.Clear();
             builders.Clear();
+            PhysicsStep = null;
             buildScenes = new string[0];
             suspendDepth = 0;
             QuitRequested = false;
