@@ -18,6 +18,8 @@ namespace Game.Tests
         public ShopTests()
         {
             StorageManager.ClearAll();
+            // As in a new process: no level has been started (equipping waits for a level's end).
+            GameControl.FirstStart = false;
             Equipment.RefreshSkills();
             // As after a scene load: no shop panel open or moving.
             ShopGUIHolder.Clear();
