@@ -112,7 +112,7 @@ public class FlyingCoinPackManager : RalroRoSingleton<FlyingCoinPackManager>
 
     private void Loose(int count, int worth)
     {
-        // Count and worth are forced positive; StartLoose applies the sign itself.
+        // Count and worth are forced positive: the loss is already debited, the coins only fly away.
         count = Mathf.Abs(count);
         worth = Mathf.Abs(worth);
         float coinWorth = worth / (float)count;

@@ -15,6 +15,7 @@ namespace Game.Tests
     public class HostTests : GameTest
     {
         readonly List<string> errors = new List<string>();
+        readonly List<string> log = new List<string>();
 
         public HostTests()
         {
@@ -34,6 +35,7 @@ namespace Game.Tests
 
         void OnLog(string condition, string stackTrace, LogType type)
         {
+            log.Add(condition);
             if (type == LogType.Exception)
                 errors.Add(condition + "\n" + stackTrace);
         }
@@ -93,6 +95,8 @@ namespace Game.Tests
             Assert.Equal("1.0.1", GameObject.Find("Version").GetComponent<Text>().text);
             Assert.True(FacebookManager.IsInitialized);
             Assert.False(LoginManager.IsLoggedIn);
+            // The push service, started on the first frame, schedules the inactivity reminders.
+            Assert.Contains(log, line => line.StartsWith("Calling Function: ScheduleLocalNotification"));
 
             Quit();
             Assert.True(File.Exists(StorageManager.GetFileName(typeof(SessionHistory))));
