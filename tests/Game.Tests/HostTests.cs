@@ -98,8 +98,11 @@ namespace Game.Tests
             // The push service, started on the first frame, schedules the inactivity reminders.
             Assert.Contains(log, line => line.StartsWith("Calling Function: ScheduleLocalNotification"));
 
+            // Quitting ends the session in its history and saves it.
+            string history = StorageManager.GetFileName(typeof(SessionHistory));
+            File.Delete(history);
             Quit();
-            Assert.True(File.Exists(StorageManager.GetFileName(typeof(SessionHistory))));
+            Assert.True(File.Exists(history));
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
