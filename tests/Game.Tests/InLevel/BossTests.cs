@@ -9,23 +9,10 @@ namespace Game.Tests.InLevel
     /// </summary>
     public class BossTests : LevelTest
     {
-        static LevelScene Level(int armor = 0)
-        {
-            UserData.SelectedField = FieldTypes.Kingdom;
-            UserData.SelectedLevel = 1;
-            if (armor > 0)
-            {
-                Shop.PurchasedItem item = Shop.PurchasedItem.New(Shop.Store.Armors[armor]);
-                BrisabexData.Instance.PurchasedItems.Add(item);
-                Inventory.CurrentArmor = item;
-            }
-            return LevelScene.Load();
-        }
-
         [Fact]
         public void HugosIntroThenTheArmedWoodTrapsTakeHisLivesAndHisDeathEndsTheFight()
         {
-            LevelScene scene = Level();
+            LevelScene scene = LoadKingdomLevel();
             // Hugo waits behind the knight for the run to start.
             Hugo hugo = scene.Place<Hugo>("Bosses/Hugo", ElemType.Boss, -20);
             scene.StartRun();
@@ -63,7 +50,7 @@ namespace Game.Tests.InLevel
         [Fact]
         public void HugosMaceKillsTheKnightWhenHisAttackAnimationStrikes()
         {
-            LevelScene scene = Level(armor: 1);
+            LevelScene scene = LoadKingdomLevel(armor: 1);
             Hugo hugo = scene.Place<Hugo>("Bosses/Hugo", ElemType.Boss, -20);
             scene.StartRun();
 
@@ -83,7 +70,7 @@ namespace Game.Tests.InLevel
         [Fact]
         public void SmorgonRisesWhenTheKnightComesTakesHitsOutsideHisPainAndRidesOffAtTheLast()
         {
-            LevelScene scene = Level();
+            LevelScene scene = LoadKingdomLevel();
             SmorgonMagma smorgon = scene.Place<SmorgonMagma>("Bosses/Smorgon", ElemType.Boss, 30);
             scene.StartRun();
 

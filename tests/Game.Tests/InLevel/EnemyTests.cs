@@ -138,7 +138,7 @@ namespace Game.Tests.InLevel
             var fireSwitch = new GameObject("FireSwitch", typeof(SkinnedMeshRenderer), typeof(Animation)).AddComponent<FireThrowSwitch>();
             fireSwitch.MeshRenderer = fireSwitch.GetComponent<SkinnedMeshRenderer>();
             fireSwitch.AnimationController = fireSwitch.GetComponent<Animation>();
-            fireSwitch.AnimationController.AddClip(LevelScene.Clip(1), "burn");
+            fireSwitch.AnimationController.AddClip(global::Host.LevelScene.Clip(1), "burn");
             fireSwitch.RalroRoReset(new TileMapElement { Name = "FireSwitch", ActivatesNextPhase = true });
             RalroRoEventHandler.Invoke(new RalroRoEvent
             {

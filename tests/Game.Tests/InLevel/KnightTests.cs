@@ -13,16 +13,7 @@ namespace Game.Tests.InLevel
     {
         internal static LevelScene Run(int armor = 0)
         {
-            UserData.SelectedField = FieldTypes.Kingdom;
-            UserData.SelectedLevel = 1;
-            if (armor > 0)
-            {
-                // A better armor of the catalogue: each of its life skills is a life in the level.
-                Shop.PurchasedItem item = Shop.PurchasedItem.New(Shop.Store.Armors[armor]);
-                BrisabexData.Instance.PurchasedItems.Add(item);
-                Inventory.CurrentArmor = item;
-            }
-            LevelScene scene = LevelScene.Load();
+            LevelScene scene = LoadKingdomLevel(armor);
             scene.StartRun();
             return scene;
         }

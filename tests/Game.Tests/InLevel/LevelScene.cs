@@ -35,14 +35,6 @@ namespace Game.Tests.InLevel
         }
 
         /// <summary>
-        /// A clip of the given length, so that an Animation has something to play.
-        /// </summary>
-        public static AnimationClip Clip(float length)
-        {
-            return global::Host.LevelScene.Clip(length);
-        }
-
-        /// <summary>
         /// Loads the scene of the selected level (UserData.SelectedField, UserData.SelectedLevel) as the
         /// engine does, with its objects awake only once all are there, and runs it for some frames:
         /// after this GameControl has loaded the map. The other scenes load empty.

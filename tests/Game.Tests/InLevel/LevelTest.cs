@@ -17,6 +17,23 @@ namespace Game.Tests.InLevel
             Reset();
         }
 
+        /// <summary>
+        /// Loads the Kingdom's level 1; with an index, the knight wears that armor of the catalogue
+        /// (each of its life skills is a life in the level).
+        /// </summary>
+        internal static LevelScene LoadKingdomLevel(int armor = 0)
+        {
+            UserData.SelectedField = FieldTypes.Kingdom;
+            UserData.SelectedLevel = 1;
+            if (armor > 0)
+            {
+                Shop.PurchasedItem item = Shop.PurchasedItem.New(Shop.Store.Armors[armor]);
+                BrisabexData.Instance.PurchasedItems.Add(item);
+                Inventory.CurrentArmor = item;
+            }
+            return LevelScene.Load();
+        }
+
         static void Reset()
         {
             StorageManager.ClearAll();
