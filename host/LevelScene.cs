@@ -12,11 +12,13 @@ namespace Host
     {
         public static void Build()
         {
-            // The camera the level follows the knight with.
+            // The camera the level follows the knight with, under the holder that its shake moves; it
+            // keeps its height over the ground and the platforms.
             var cameraObject = new GameObject("Main Camera");
             cameraObject.tag = "MainCamera";
+            cameraObject.transform.SetParent(new GameObject("CameraHolder").transform, false);
             cameraObject.AddComponent<Camera>();
-            cameraObject.AddComponent<MainCamera>();
+            cameraObject.AddComponent<MainCamera>().GroundCheck = Layers.GROUND_LAYERMASK | Layers.PLATFORM_LAYERMASK;
 
             BuildKnight();
 
@@ -70,17 +72,22 @@ namespace Host
         static void BuildKnight()
         {
             var knight = new GameObject("Player");
-            knight.layer = 8;
+            knight.layer = Layers.PLAYER_LAYER;
             knight.tag = "Player";
             var body = knight.AddComponent<Rigidbody2D>();
-            // The knight's body on his horse, standing on his feet: what the level's triggers meet
-            // (the level's end looks for the knight himself on it).
+            // His origin is half a unit below the ground he stands on (where SetPosition puts him).
+            // His body on his horse, from his feet up: a trigger, what the level's triggers meet (the
+            // level's end looks for the knight himself on it).
             var bodyCollider = knight.AddComponent<BoxCollider2D>();
+            bodyCollider.isTrigger = true;
             bodyCollider.size = new Vector2(1f, 2.5f);
-            bodyCollider.offset = new Vector2(0f, 1.25f);
+            bodyCollider.offset = new Vector2(0f, 1.75f);
             var controller = knight.AddComponent<Controller2D>();
 
-            GameObject ground = Child(knight, "GroundCollider", 8);
+            // The horse's hooves: the solid circle he stands, lands and hits with, its bottom on the
+            // ground, so that the controller's ground probe (the circle 0.2 lower) finds the ground.
+            GameObject ground = Child(knight, "GroundCollider", Layers.PLAYER_LAYER);
+            ground.transform.localPosition = new Vector3(0f, 1f, 0f);
             ground.AddComponent<CircleCollider2D>().radius = 0.5f;
             var groundCollider = ground.AddComponent<Controller2DCollisionHelper>();
             groundCollider.controller = controller;
@@ -152,7 +159,7 @@ namespace Host
             playerAnimation.WingAnimation = AddAnimation(wings, 0.5f, "wings_flapp", "wings_on", "wings_fly", "wings_off");
             wings.SetActive(false);
 
-            GameObject gloveObject = Child(knight, "Glove");
+            GameObject gloveObject = Child(knight, "Glove", Layers.GLOVE_LAYER);
             gloveObject.AddComponent<BoxCollider2D>().isTrigger = true;
             var glove = gloveObject.AddComponent<Glove>();
             glove.Sprite = Child(gloveObject, "Sprite").AddComponent<SpriteRenderer>();
@@ -171,10 +178,14 @@ namespace Host
             equipment.Megasus = megasus.AddComponent<Megasus>();
             equipment.Megasus.cachedParticleSystem = Particles(megasus, "MegasusParticles");
 
-            GameObject magnet = Child(knight, "CoinMagnet");
+            // The coin circles meet coins only, each a body of its own that moves with him (a coin
+            // that a circle touches is not yet touched by him).
+            GameObject magnet = Child(knight, "CoinMagnet", Layers.COLLECTIBLE_LAYER);
+            magnet.AddComponent<Rigidbody2D>().isKinematic = true;
             magnet.AddComponent<CircleCollider2D>();
             magnet.AddComponent<CoinMagnet>();
-            GameObject antiMagnet = Child(knight, "AntiCoinMagnet");
+            GameObject antiMagnet = Child(knight, "AntiCoinMagnet", Layers.COLLECTIBLE_LAYER);
+            antiMagnet.AddComponent<Rigidbody2D>().isKinematic = true;
             antiMagnet.AddComponent<CircleCollider2D>();
             antiMagnet.AddComponent<AntiCoinMagnet>();
 

@@ -16,9 +16,11 @@ namespace Host
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME (its pointer down, up and click handlers);
                   with no object of that name, the active button whose child Text shows NAME
-  key KEYCODE     press a key (a UnityEngine.KeyCode name) for one frame
+  key KEYCODE [N] press a key (a UnityEngine.KeyCode name) and hold it for N frames (1)
+  background      send the app to the background for a frame and back (OnApplicationPause)
   scene           print the loaded scene
   texts           print the texts on screen (the active Text components: object name and text)
+  knight          print where the knight is in a level and how he does, and where the camera is
   quit            quit the game (Application.Quit)";
 
         public static int Main(string[] args)
@@ -54,7 +56,7 @@ namespace Host
             Screen.SetResolution(1280, 720, false);
             PlayerLoop.SetBuildScenes(BuildSettings.Scenes);
             Scenes.Register();
-            Physics.Enable();
+            ProjectSettings.Apply();
             PlayerLoop.Boot(typeof(BuildSettings).Assembly, typeof(IAPHelperInterface).Assembly);
         }
 
@@ -81,11 +83,23 @@ namespace Host
                         if (!Click(argument)) Console.WriteLine("host: no active object named " + argument);
                         break;
                     case "key":
-                        Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument));
+                        string[] key = argument.Split(' ');
+                        var code = (KeyCode)Enum.Parse(typeof(KeyCode), key[0]);
+                        Input.SetKey(code, true);
+                        PlayerLoop.RunFrames(key.Length > 1 ? int.Parse(key[1], CultureInfo.InvariantCulture) : 1);
+                        Input.SetKey(code, false);
                         PlayerLoop.RunFrame();
+                        break;
+                    case "background":
+                        PlayerLoop.Pause(true);
+                        PlayerLoop.RunFrame();
+                        PlayerLoop.Pause(false);
                         break;
                     case "texts":
                         PrintTexts();
+                        break;
+                    case "knight":
+                        PrintKnight();
                         break;
                     case "scene":
                         Console.WriteLine("host: scene " + Application.loadedLevelName);
@@ -112,6 +126,23 @@ namespace Host
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                     Console.WriteLine("host: text " + text.name + ": " + text.text.Replace("\n", " / "));
+        }
+
+        /// <summary>What the screen shows of the knight in a level: where he is, his state, his stamina bar; and the camera.</summary>
+        static void PrintKnight()
+        {
+            Player knight = UnityEngine.Object.FindObjectOfType<Player>();
+            if (knight == null)
+            {
+                Console.WriteLine("host: no knight in this scene");
+                return;
+            }
+            Vector3 at = knight.transform.position;
+            StaminaIndicator stamina = knight.StaminaIndicator;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "host: knight at ({0:0.0}, {1:0.0}) {2}, {3}{4}, stamina {5}; camera at ({6:0.0}, {7:0.0})",
+                at.x, at.y, Player.isAlive ? "alive" : "dead", knight.characterController2D.isGrounded ? "on the ground" : "in the air",
+                knight.attackController.Attacking ? ", attacking" : "", stamina.gameObject.activeSelf ? stamina.Percentage.ToString("0%", CultureInfo.InvariantCulture) : "full (hidden)",
+                Camera.main.transform.position.x, Camera.main.transform.position.y));
         }
 
         /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>

@@ -194,9 +194,9 @@ public class MainCamera : RalroRoSingleton<MainCamera>
 			targetY = TargetPos.y;
 			targetZ = -55f;
 
-			// Casts from 100 units below the target over 200 units so the ground is found whether
+			// Casts down from 100 units above the target over 200 units so the ground is found whether
 			// above or below.
-			var hit = Raycast2DHelper.RaycastPriority(TargetPos.Add(0f, -100), Vector2Extension.down, Vector2.up, 200, GroundCheck, true);
+			var hit = Raycast2DHelper.RaycastPriority(TargetPos.Add(0f, 100), Vector2Extension.down, Vector2.up, 200, GroundCheck, true);
 			float height = -cachedPosition.z * Tangent;
 			float belowY = hit.Hit.point.y - 2f + height / 1.25f;
 			float aboveY = deathPosition.y;
@@ -253,9 +253,10 @@ public class MainCamera : RalroRoSingleton<MainCamera>
 	private void CalculatePlayerOffset()
 	{
 		Vector3 playerPos = RalroRoSingleton<Player>.Instance.KnightHeadNode.transform.position;
-		// Samples the ground 20 units ahead of the player so the view anticipates terrain.
-		var hit = Raycast2DHelper.RaycastPriority(playerPos.Add(20f, -100), Vector2Extension.down, Vector2.up, 200, GroundCheck, true);
-		Debug.DrawLine(hit.Hit.point.SetZ(-1), playerPos.Add(20f, -100), Color.red);
+		// Samples the ground 20 units ahead of the player so the view anticipates terrain, casting
+		// down from 100 units above him.
+		var hit = Raycast2DHelper.RaycastPriority(playerPos.Add(20f, 100), Vector2Extension.down, Vector2.up, 200, GroundCheck, true);
+		Debug.DrawLine(hit.Hit.point.SetZ(-1), playerPos.Add(20f, 100), Color.red);
 
 		if (hit.DidHit)
 		{

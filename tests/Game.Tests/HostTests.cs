@@ -107,7 +107,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALevelChosenOnTheWorldMapIsPlayedPausedAndFinishedAndTheNextStartFindsItsSave()
+        public void ALevelChosenOnTheWorldMapIsPlayedPausedAndFinishedAndQuitOnItsResultTheNextStartFindsItsSave()
         {
             StartToTheMainMenu();
             Click("PlayButton");
@@ -134,12 +134,18 @@ namespace Game.Tests
             Press(KeyCode.Escape);
             Until(() => !GameManager.isPaused, 120, "the pause did not end");
 
+            // He jumps the gap in the ground at 60 (holding the key jumps further).
+            Until(() => Player.Instance.transform.position.x > 59.3f, 600, "the knight did not reach the gap");
+            Input.SetKey(KeyCode.Space, true);
+            PlayerLoop.RunFrames(30);
+            Input.SetKey(KeyCode.Space, false);
+            Until(() => Player.Instance.transform.position.x > 67f, 120, "the knight did not cross the gap");
+            Assert.True(Player.isAlive && Player.Instance.transform.position.y > -1f, "the knight fell into the gap");
+
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             int coins = UserData.TotalCoins;
             Assert.True(coins > 1000);
-            // The game saves as it leaves a scene.
-            Click("Menu");
-            Until(() => Application.loadedLevelName == "LevelSelector", 600, "the result screen did not go back to the level selector");
+            // Quitting on the result screen keeps the level: the app is paused, and saves, before it quits.
             Quit();
 
             StorageManager.ClearAll();

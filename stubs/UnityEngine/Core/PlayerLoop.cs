@@ -46,12 +46,6 @@ namespace UnityEngine
         /// <summary>Seconds of game time one frame lasts (the engine's 60 frames a second).</summary>
         public static float FrameDuration = 1f / 60f;
 
-        /// <summary>
-        /// The physics step that the engine runs after each FixedUpdate; there is no physics engine
-        /// here, so it is what the host gives (null: none).
-        /// </summary>
-        public static Action PhysicsStep;
-
         /// <summary>When set, each frame also waits out its duration on the wall clock.</summary>
         public static bool RealTime;
 
@@ -66,6 +60,9 @@ namespace UnityEngine
 
         /// <summary>The scene names in build order; a scene's index is its build index.</summary>
         public static void SetBuildScenes(string[] scenes) { buildScenes = scenes.ToArray(); }
+
+        /// <summary>Names a layer of the project (layers 8 to 31; the engine's own are named already).</summary>
+        public static void SetLayerName(int layer, string name) { LayerMask.SetName(layer, name); }
 
         /// <summary>The builder creates the root objects of the scene when it loads.</summary>
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
@@ -128,7 +125,7 @@ namespace UnityEngine
             {
                 Time.BeginFixedStep();
                 SendToBehaviours("FixedUpdate", true);
-                if (PhysicsStep != null) PhysicsStep();
+                PhysicsWorld.Step();
                 ResumeWaiting(c => c.m_Waiting is WaitForFixedUpdate);
                 Time.EndFixedStep();
             }
@@ -152,10 +149,14 @@ namespace UnityEngine
 
         internal static void RequestQuit() { QuitRequested = true; }
 
-        /// <summary>Ends the game as the engine does: OnApplicationQuit, then every object is destroyed.</summary>
+        /// <summary>
+        /// Ends the game as the phone's player does: OnApplicationPause(true), OnApplicationQuit, then
+        /// every object is destroyed.
+        /// </summary>
         public static void Shutdown()
         {
             QuitRequested = true;
+            Pause(true);
             foreach (Component c in ActiveComponents()) Messages.Send(c, "OnApplicationQuit", null, false);
             DestroyAll();
         }
@@ -178,7 +179,7 @@ namespace UnityEngine
             deferred.Clear();
             sceneLoads.Clear();
             builders.Clear();
-            PhysicsStep = null;
+            PhysicsWorld.Reset();
             buildScenes = new string[0];
             suspendDepth = 0;
             QuitRequested = false;

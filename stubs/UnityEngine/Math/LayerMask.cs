@@ -1,4 +1,5 @@
-// Engine stand-in: UnityEngine.LayerMask, with the engine's built-in layer names.
+// Engine stand-in: UnityEngine.LayerMask, with the engine's built-in layer names and the project's
+// own, which the host gives (PlayerLoop.SetLayerName) as the engine reads them from the project.
 using System;
 
 namespace UnityEngine
@@ -6,7 +7,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        static readonly string[] builtInNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 
         int m_Mask;
 
@@ -17,14 +18,16 @@ namespace UnityEngine
 
         public static string LayerToName(int layer)
         {
-            return layer >= 0 && layer < builtInNames.Length ? builtInNames[layer] : "";
+            return layer >= 0 && layer < names.Length ? names[layer] : "";
         }
 
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
-            return Array.IndexOf(builtInNames, layerName);
+            return Array.IndexOf(names, layerName);
         }
+
+        internal static void SetName(int layer, string name) { names[layer] = name; }
 
         public static int GetMask(params string[] layerNames)
         {

@@ -1,6 +1,6 @@
-// Engine stand-in: UnityEngine.Collider2D and its shapes. A collider holds its shape and settings;
-// with no physics engine it detects nothing (contact and trigger messages come from whoever drives
-// the scene). Its bounds are the world box around its shape.
+// Engine stand-in: UnityEngine.Collider2D and its shapes. A collider holds its shape and settings and
+// gives the physics world (PhysicsWorld) its shape in world space. Its bounds are the world box
+// around its shape.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -42,6 +42,20 @@ namespace UnityEngine
 
         /// <summary>The shape's outline in local space, before the offset.</summary>
         internal virtual List<Vector2> Outline() { return new List<Vector2>(); }
+
+        /// <summary>The shape in world space as convex pieces: a box or polygon whole, an edge segment by segment.</summary>
+        internal virtual void AddPieces(List<Piece> pieces)
+        {
+            List<Vector2> outline = Outline();
+            var points = new Vector2[outline.Count];
+            for (int i = 0; i < points.Length; i++) points[i] = transform.TransformPoint(outline[i] + m_Offset);
+            if (!(this is EdgeCollider2D))
+            {
+                if (points.Length > 0) pieces.Add(new Piece { Points = points });
+                return;
+            }
+            for (int i = 0; i + 1 < points.Length; i++) pieces.Add(new Piece { Points = new[] { points[i], points[i + 1] } });
+        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -68,6 +82,12 @@ namespace UnityEngine
             Vector3 scale = transform.lossyScale;
             float r = m_Radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
             return new Bounds(transform.TransformPoint(offset), new Vector3(2f * r, 2f * r, 0f));
+        }
+
+        internal override void AddPieces(List<Piece> pieces)
+        {
+            Bounds box = WorldBounds();
+            pieces.Add(new Piece { Center = box.center, Radius = box.extents.x });
         }
     }
 

@@ -1,6 +1,6 @@
-// Engine stand-in: UnityEngine.Physics2D and RaycastHit2D. The 2D physics settings are held; with
-// no physics engine (and no shapes in a world to test) raycasts hit nothing and overlap queries
-// find nothing. Which colliders and layers ignore each other is remembered.
+// Engine stand-in: UnityEngine.Physics2D and RaycastHit2D. The 2D physics settings are held (which
+// colliders and layers ignore each other too), and the queries test the shapes of the active
+// colliders of the physics world (PhysicsWorld) by layer mask and queriesHitTriggers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,11 +10,22 @@ namespace UnityEngine
         Collider2D m_Collider;
         Vector2 m_Point;
         Vector2 m_Normal;
+        float m_Distance;
+
+        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance)
+        {
+            m_Collider = collider;
+            m_Point = point;
+            m_Normal = normal;
+            m_Distance = distance;
+        }
 
         /// <summary>The collider hit; null for a miss.</summary>
         public Collider2D collider { get { return m_Collider; } }
         public Vector2 point { get { return m_Point; } set { m_Point = value; } }
         public Vector2 normal { get { return m_Normal; } }
+        /// <summary>How far along the ray the hit is.</summary>
+        public float distance { get { return m_Distance; } }
         /// <summary>The transform of the collider hit; null for a miss.</summary>
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 
@@ -31,22 +42,26 @@ namespace UnityEngine
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
 
-        /// <summary>A miss: there is no physics world here for the ray to hit.</summary>
+        /// <summary>The first collider the ray meets within the distance; a miss when none.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            return new RaycastHit2D();
+            RaycastHit2D[] hits = PhysicsWorld.Raycast(origin, direction, distance, layerMask);
+            return hits.Length > 0 ? hits[0] : new RaycastHit2D();
         }
 
-        /// <summary>Hits nothing (there is no physics world here): no hits.</summary>
+        /// <summary>Every collider the ray meets within the distance, nearest first.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            return new RaycastHit2D[0];
+            return PhysicsWorld.Raycast(origin, direction, distance, layerMask);
         }
 
-        /// <summary>Finds no collider (there is no physics world here): fills nothing and returns 0.</summary>
+        /// <summary>Fills the results with the colliders that the circle touches (as many as fit) and returns how many.</summary>
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = ~(1 << 2))
         {
-            return 0;
+            List<Collider2D> found = PhysicsWorld.OverlapCircle(point, radius, layerMask);
+            int count = Mathf.Min(found.Count, results.Length);
+            for (int i = 0; i < count; i++) results[i] = found[i];
+            return count;
         }
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)

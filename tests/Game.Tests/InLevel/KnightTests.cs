@@ -4,10 +4,9 @@ using Xunit;
 namespace Game.Tests.InLevel
 {
     /// <summary>
-    /// The knight in the first Kingdom level: he runs, jumps, charges, rides Pegasus and goes ghost;
-    /// a hazard kills him, he loses a life and comes back, and without lives the defeat screen shows.
-    /// There is no physics engine here, so running and jumping show as his body's velocity, and
-    /// standing on the ground is the controller's state that the engine's ground probe would set.
+    /// The knight in the Kingdom's second level: he runs, jumps and lands, charges, rides Pegasus and
+    /// goes ghost; a hazard kills him, he loses a life and comes back, and without lives the defeat
+    /// screen shows.
     /// </summary>
     public class KnightTests : LevelTest
     {
@@ -26,16 +25,18 @@ namespace Game.Tests.InLevel
             Assert.True(scene.Player.PlayerRigidbody.velocity.x > 0, "the knight does not run");
             float runSpeed = scene.Player.PlayerRigidbody.velocity.x;
 
-            // On the ground, the jump button sends him up.
-            scene.Controller.isGrounded = true;
+            // He stands on the ground; the jump button sends him up, and he lands where he left it.
+            Assert.True(scene.Controller.isGrounded);
+            float ground = scene.Player.transform.position.y;
             ControllGUI.Instance.OnJumpButtonDown();
             PlayerLoop.RunFrames(2);
             Assert.True(scene.Player.PlayerRigidbody.velocity.y > 0, "the knight does not jump");
+            scene.Until(() => !scene.Controller.isGrounded, 10, "the knight does not leave the ground");
             ControllGUI.Instance.OnJumpButtonUp();
-            PlayerLoop.RunFrames(30);
+            scene.Until(() => scene.Controller.isGrounded, 60, "the knight does not land");
+            Assert.Equal(ground, scene.Player.transform.position.y, 1);
 
             // Holding attack on the ground charges: faster, with the stamina bar draining.
-            scene.Controller.isGrounded = true;
             ControllGUI.Instance.OnAttackButtonDown();
             PlayerLoop.RunFrames(30);
             Assert.True(scene.Player.attackController.Attacking);
@@ -51,6 +52,30 @@ namespace Game.Tests.InLevel
             PlayerLoop.RunFrames(30);
             Assert.True(stamina.Percentage > drained, "the stamina does not refill: " + stamina.Percentage + " attacking " + scene.Player.attackController.Attacking + " grounded " + scene.Controller.isGrounded + " alive " + Player.isAlive);
             scene.Until(() => !stamina.gameObject.activeSelf, 1200, "the stamina bar does not hide");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void PlacedOnTheMapHeStandsOnTheGroundBelowThroughHisOwnBody()
+        {
+            LevelScene scene = LoadKingdomLevel();
+            // The ray from above leaves his own layer out of its mask, so it passes through his
+            // body to the ground.
+            Player.SetPosition(scene.Player.transform.position + new Vector3(0f, 2f, 0f), true);
+            Assert.Equal(-0.5f, scene.Player.transform.position.y, 3);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void HeCollectsTheCoinInHisWayAndNotTheOneAboveHim()
+        {
+            LevelScene scene = Run();
+            float x = scene.Player.transform.position.x + 6;
+            Coin inHisWay = scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 6, e => e.WorldPosition = new Vector3(x, 1.5f, 0f));
+            Coin above = scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 6, e => e.WorldPosition = new Vector3(x, 5f, 0f));
+            scene.Until(() => !inHisWay.gameObject.activeSelf, 120, "the coin in his way is not collected");
+            scene.Until(() => scene.Player.transform.position.x > x + 2, 60, "the knight does not run on");
+            Assert.True(above.gameObject.activeSelf, "the coin above him is collected");
             scene.AssertNoErrors();
         }
 

@@ -42,6 +42,7 @@ namespace Game.Tests.InLevel
         public static LevelScene Load(int frames = 3)
         {
             var scene = new LevelScene();
+            global::Host.ProjectSettings.Apply();
             PlayerLoop.SetBuildScenes(BuildSettings.Scenes);
             foreach (string name in BuildSettings.Scenes)
                 PlayerLoop.RegisterScene(name, () => { });

@@ -18,6 +18,7 @@ namespace Game.Tests.InLevel
         public void TheMagnetDrawsCoinsForItsTime()
         {
             LevelScene scene = KnightTests.Run();
+            Player.SetMovementSpeed(0);
             Pickup magnet = PlacePickup(scene, 8);
             magnet.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
 
@@ -29,7 +30,6 @@ namespace Game.Tests.InLevel
             // A coin inside the circle flies to the knight.
             Coin coin = scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 2.5f);
             Vector3 start = coin.transform.position;
-            scene.Magnet.SendMessage("OnTriggerEnter2D", coin.GetComponent<Collider2D>());
             PlayerLoop.RunFrames(10);
             Assert.True(Vector3.Distance(coin.transform.position, scene.Player.transform.position) < Vector3.Distance(start, scene.Player.transform.position));
 
@@ -45,6 +45,7 @@ namespace Game.Tests.InLevel
         {
             LevelScene.GiveTheShieldItsProtection();
             LevelScene scene = KnightTests.Run();
+            Player.SetMovementSpeed(0);
             Pickup shield = PlacePickup(scene, 71);
             shield.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
 

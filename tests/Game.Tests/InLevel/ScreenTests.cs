@@ -56,6 +56,8 @@ namespace Game.Tests.InLevel
         static LevelScene FinishLevel(int coins)
         {
             LevelScene scene = KnightTests.Run();
+            // He halts where he is, before the level's own coins.
+            Player.SetMovementSpeed(0);
             for (int i = 0; i < coins; i++)
                 scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 2 + i).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
             GameControl.EndLevel();
@@ -118,6 +120,7 @@ namespace Game.Tests.InLevel
         public void ABossLevelsResultScreenDropsTheStatueCountsAndGoesToTheMenu()
         {
             LevelScene scene = KnightTests.Run();
+            Player.SetMovementSpeed(0);
             scene.Place<Coin>("Terrain_Elements/Coin", ElemType.Coin, 2).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
             GameControl.EndLevel();
             PlayerLoop.RunFrames(150);
