@@ -6,8 +6,8 @@ using Shop;
 /// <summary>
 /// The description bubble that a long press opens over the shop's rows, the level selector's
 /// levels and the Bugaboo bags and fields: a title and the lines that tell about the pressed
-/// thing. A shop item or an owned copy whose description has been read is no longer flagged as
-/// new.
+/// thing, or a hint's text (the level selector's warnings). A shop item or an owned copy whose
+/// description has been read is no longer flagged as new.
 /// </summary>
 public class DescriptionGUI : DescriptionGUIBase<DescriptionGUI>
 {
@@ -37,6 +37,10 @@ public class DescriptionGUI : DescriptionGUIBase<DescriptionGUI>
         else if (item is TileMapState)
         {
             Describe((TileMapState)item);
+        }
+        else if (item is HintMessage)
+        {
+            base.SetDescriptionFromType(((HintMessage)item).Hint);
         }
         else
         {

@@ -104,6 +104,7 @@ namespace Game.Tests.Levels
             Assert.Null(SceneManager.NextLevelName);
             // The shop's hint opens instead, with the worn-out warning.
             Assert.True(DescriptionGUI.Instance.gameObject.activeInHierarchy);
+            Assert.Contains(DescriptionGUI.Instance.GetComponentsInChildren<Text>(), text => text.text == "Needs repair");
         }
     }
 }
