@@ -1,7 +1,9 @@
 // The scenes between the main menu and a level as the host creates them: the world map
-// (PlayMenu), a field's level selector, and the shop (MarketMenu). Of the fields, the world map and
-// the level selector hold the Kingdom, the one field whose levels there are data for.
+// (PlayMenu), a field's level selector, and the shop (MarketMenu). The world map and the level
+// selector hold the fields of Levels.json.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,8 +12,10 @@ namespace Host
     public static class MapScenes
     {
         /// <summary>
-        /// The world map: its camera that zooms in on a chosen field, the map, the Kingdom's field
-        /// (open from the start, a click on it picks it) and the back button to the main menu.
+        /// The world map: its camera that zooms in on a chosen field, the map, a field for each section
+        /// of Levels.json (the Kingdom open from the start; each later one opens once the field before it
+        /// is finished and 16 stars for each field before it are earned, or is bought with tokens; a
+        /// click on an open one picks it) and the back button to the main menu.
         /// </summary>
         public static void PlayMenu()
         {
@@ -21,15 +25,22 @@ namespace Host
             camera.gameObject.AddComponent<WorldMapCamera>().KeepDistance = new Vector3(0, 0, 10);
 
             var map = new GameObject("WorldMap").AddComponent<WorldMap>();
-            WorldMapElement kingdom = Field(map.transform, FieldTypes.Kingdom);
-            kingdom.visible = true;
+            List<Section> sections = Levels.Instance.Sections;
+            for (int i = 0; i < sections.Count; i++)
+            {
+                WorldMapElement element = Field(map.transform, sections[i].Field);
+                element.transform.localPosition = new Vector3(4 * i, 0, 0);
+                element.visible = i == 0;
+                element.RequireField = sections[Math.Max(i - 1, 0)].Field;
+                element.StarsNeeded = 16 * i;
+            }
 
             Transform canvas = Scenes.Canvas("Canvas", null);
             Scenes.Button("BackButton", canvas, map.OnBackButton);
         }
 
         /// <summary>
-        /// A field on the world map with its star panel and big lock; the object takes the click
+        /// A field on the world map with its name, star panel and big lock; the object takes the click
         /// (a button calling OnClick, as the scene wires it).
         /// </summary>
         static WorldMapElement Field(Transform map, FieldTypes field)
@@ -49,6 +60,7 @@ namespace Host
             element.GUI.Lock = Scenes.Ui<Image>("Lock", canvas);
             element.GUI.Lock.enabled = false;
             element.GUI.Label = Scenes.Ui<Text>("Label", canvas);
+            element.GUI.Label.text = LanguageManager.Get("field_" + field.ToString().ToLower() + "_name");
             element.GUI.StarsGUI = Scenes.Ui<WorldMapStarGUI>("Stars", canvas);
             Transform stars = element.GUI.StarsGUI.transform;
             element.GUI.StarsGUI.Panel = Scenes.Ui<Image>("Panel", stars);
@@ -60,8 +72,9 @@ namespace Host
 
         /// <summary>
         /// The level selector of the field chosen on the world map: the world map's camera (it zooms
-        /// in on a chosen level), and on its canvas the selector, which puts the field's levels
-        /// (their prefab) under itself, with the back button and the shop's door.
+        /// in on a chosen level, and its canvas is drawn by it), and on its canvas the selector, which
+        /// puts the field's levels (their prefab; the list is indexed by FieldTypes, as the sections
+        /// of Levels.json are ordered) under itself, with the back button and the shop's door.
         /// </summary>
         public static void LevelSelector()
         {
@@ -70,11 +83,13 @@ namespace Host
             camera.gameObject.AddComponent<WorldMapCamera>();
 
             Transform canvas = Scenes.Canvas("Canvas", null);
+            canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.GetComponent<Canvas>().worldCamera = camera;
             var panel = Scenes.Ui<RectTransform>("LevelSelector", canvas);
             panel.gameObject.SetActive(false);
             var selector = panel.gameObject.AddComponent<global::LevelSelector>();
             selector.TitleText = Scenes.Ui<Text>("Title", panel);
-            selector.Fieldpaths = new[] { new RalroRoBundleMonoObjectRef { GUID = "LevelSelector/" + FieldTypes.Kingdom } };
+            selector.Fieldpaths = Levels.Instance.Sections.Select(section => new RalroRoBundleMonoObjectRef { GUID = "LevelSelector/" + section.Field }).ToArray();
             var buttons = Scenes.Ui<HerpElement>("Buttons", panel);
             Scenes.Button("BackButton", buttons.transform, selector.OnBackButton);
             Scenes.Button("Shop", buttons.transform, selector.OnShopButton);

@@ -153,6 +153,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWorldMapShowsEveryFieldAndAFieldBoughtWithTokensOpensItsOwnLevelSelector()
+        {
+            // The save of a player who has finished the Kingdom with a star a level: 8 of the
+            // Forest's 16 stars, so its price is 800 tokens.
+            for (int level = 0; level < 8; level++)
+                TileMapStates.GetTileMapState(FieldTypes.Kingdom, level).AddStat(new TileMapStat());
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Forest") != null, 600, "the world map did not open");
+            foreach (Section section in global::Levels.Instance.Sections)
+                Assert.NotNull(GameObject.Find(section.Field.ToString()));
+            Assert.Equal("8/24", GameObject.Find("Kingdom").GetComponent<WorldMapElement>().GUI.StarsGUI.Text.text);
+            Assert.Equal("8/16", GameObject.Find("Forest").GetComponent<WorldMapElement>().GUI.StarsGUI.Text.text);
+
+            // Refused with too few tokens, bought with enough.
+            foreach (int tokens in new[] { 0, 1000 })
+            {
+                UserData.TotalTokens = tokens;
+                Click("Forest");
+                Until(() => GameObject.Find("Yes") != null, 120, "the offer did not open");
+                Click("Yes");
+                PlayerLoop.RunFrames(60);
+            }
+            Assert.Equal(200, UserData.TotalTokens);
+            Assert.Equal(new[] { (int)FieldTypes.Forest }, BrisabexData.Instance.FieldsUnlockedForToken);
+
+            Click("Forest");
+            Until(() => LevelSelector.Field != null && LevelSelector.Field.name.StartsWith("Forest"), 600, "the Forest's level selector did not open");
+            Assert.Equal("Forest", GameObject.Find("Title").GetComponent<Text>().text);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void OnceTheSecondLevelIsDoneTheShopOpensAndAnItemIsBoughtWithCoins()
         {
             // The save of a player who has finished the Kingdom's first two levels.
