@@ -16,6 +16,8 @@ namespace Host
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME (its pointer down, up and click handlers);
                   with no object of that name, the active button whose child Text shows NAME
+  hold NAME       press and hold the object NAME (found as click finds it) as long as a long press
+                  needs (until the game takes the press, at most 2 s), then release it
   key KEYCODE     press a key (a UnityEngine.KeyCode name) for one frame
   scene           print the loaded scene
   texts           print the texts on screen (the active Text components: object name and text)
@@ -79,6 +81,9 @@ namespace Host
                         break;
                     case "click":
                         if (!Click(argument)) Console.WriteLine("host: no active object named " + argument);
+                        break;
+                    case "hold":
+                        if (!Hold(argument)) Console.WriteLine("host: no active object named " + argument);
                         break;
                     case "key":
                         Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument));
@@ -144,6 +149,40 @@ namespace Host
             }
             catch (Exception e)
             {
+                Debug.LogException(e);
+            }
+            PlayerLoop.RunFrame();
+            return true;
+        }
+
+        /// <summary>
+        /// A long press as the engine's input module reports it: pointer down over the object (the
+        /// raycaster of its canvas under the pointer), the mouse button held while the frames run
+        /// until a handler takes the press (it marks it no longer a click) or 2 s pass, then up, and
+        /// the click only if the press is still one.
+        /// </summary>
+        public static bool Hold(string name)
+        {
+            GameObject target = GameObject.Find(name);
+            if (target == null) target = ButtonShowing(name);
+            if (target == null) return false;
+            var hit = new RaycastResult { gameObject = target, module = target.GetComponentInParent<BaseRaycaster>() };
+            var data = new PointerEventData(EventSystem.current) { eligibleForClick = true, pointerCurrentRaycast = hit, pointerPressRaycast = hit };
+            if (data.enterEventCamera != null) data.position = data.pressPosition = data.enterEventCamera.WorldToScreenPoint(target.transform.position);
+            Input.mousePosition = data.position;
+            Input.SetKey(KeyCode.Mouse0, true);
+            try
+            {
+                foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
+                PlayerLoop.RunUntil(() => !data.eligibleForClick, 120);
+                Input.SetKey(KeyCode.Mouse0, false);
+                foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
+                if (data.eligibleForClick)
+                    foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+            }
+            catch (Exception e)
+            {
+                Input.SetKey(KeyCode.Mouse0, false);
                 Debug.LogException(e);
             }
             PlayerLoop.RunFrame();

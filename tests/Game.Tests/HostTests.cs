@@ -189,6 +189,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlayedLevelShowsItsStarsAndAHoldOpensItsDescription()
+        {
+            // The Kingdom's first level played with half its enemies beaten: two stars of three.
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat { EnemyPercentages = 0.5f });
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Star1") != null, 600, "the Kingdom's level selector did not open");
+            OnOffSprite star = Collectibles.Instance.GlobalSprites[0];
+            Transform scores = GameObject.Find("Level1").transform.Find("Scores");
+            Assert.Same(star.On, scores.Find("Star2").GetComponent<SpriteRenderer>().sprite);
+            Assert.Same(star.Off, scores.Find("Star3").GetComponent<SpriteRenderer>().sprite);
+            Assert.False(GameObject.Find("Level3").transform.Find("Scores").gameObject.activeSelf);
+
+            Assert.True(Host.Program.Hold("Level1"));
+            Assert.Contains(DescriptionGUI.Instance.GetComponentsInChildren<Text>(), text => text.text == "Stars: 2/3");
+            Assert.Equal("LevelSelector", Application.loadedLevelName);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void OnceTheSecondLevelIsDoneTheShopOpensAndAnItemIsBoughtWithCoins()
         {
             // The save of a player who has finished the Kingdom's first two levels.
