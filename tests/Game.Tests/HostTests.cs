@@ -159,6 +159,67 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWorldMapShowsEveryFieldAndAFieldBoughtWithTokensOpensItsOwnLevelSelector()
+        {
+            // The save of a player who has finished the Kingdom with a star a level: 8 of the
+            // Forest's 16 stars, so its price is 800 tokens.
+            for (int level = 0; level < 8; level++)
+                TileMapStates.GetTileMapState(FieldTypes.Kingdom, level).AddStat(new TileMapStat());
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Forest") != null, 600, "the world map did not open");
+            foreach (Section section in global::Levels.Instance.Sections)
+                Assert.NotNull(GameObject.Find(section.Field.ToString()));
+            Assert.Equal("8/24", GameObject.Find("Kingdom").GetComponent<WorldMapElement>().GUI.StarsGUI.Text.text);
+            Assert.Equal("8/16", GameObject.Find("Forest").GetComponent<WorldMapElement>().GUI.StarsGUI.Text.text);
+
+            // Refused with too few tokens, bought with enough.
+            foreach (int tokens in new[] { 0, 1000 })
+            {
+                UserData.TotalTokens = tokens;
+                Click("Forest");
+                Until(() => GameObject.Find("Yes") != null, 120, "the offer did not open");
+                Click("Yes");
+                PlayerLoop.RunFrames(60);
+            }
+            Assert.Equal(200, UserData.TotalTokens);
+            Assert.Equal(new[] { (int)FieldTypes.Forest }, BrisabexData.Instance.FieldsUnlockedForToken);
+
+            Click("Forest");
+            Until(() => LevelSelector.Field != null && LevelSelector.Field.name.StartsWith("Forest"), 600, "the Forest's level selector did not open");
+            Assert.Equal("Forest", GameObject.Find("Title").GetComponent<Text>().text);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
+        public void APlayedLevelShowsItsStarsAndAHoldOpensItsDescription()
+        {
+            // The Kingdom's first level played with half its enemies beaten: two stars of three.
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat { EnemyPercentages = 0.5f });
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Star1") != null, 600, "the Kingdom's level selector did not open");
+            OnOffSprite star = Collectibles.Instance.GlobalSprites[0];
+            Transform scores = GameObject.Find("Level1").transform.Find("Scores");
+            Assert.Same(star.On, scores.Find("Star2").GetComponent<SpriteRenderer>().sprite);
+            Assert.Same(star.Off, scores.Find("Star3").GetComponent<SpriteRenderer>().sprite);
+            Assert.False(GameObject.Find("Level3").transform.Find("Scores").gameObject.activeSelf);
+
+            Assert.True(Host.Program.Hold("Level1"));
+            Assert.Contains(DescriptionGUI.Instance.GetComponentsInChildren<Text>(), text => text.text == "Stars: 2/3");
+            Assert.Equal("LevelSelector", Application.loadedLevelName);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void OnceTheSecondLevelIsDoneTheShopOpensAndAnItemIsBoughtWithCoins()
         {
             // The save of a player who has finished the Kingdom's first two levels.
