@@ -107,6 +107,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCloudSaveWarningsLoginAsksForTheAccountAndItsCancelOpensTheMenu()
+        {
+            Host.Program.Start();
+            Until(() => Application.loadedLevelName == "MainMenu" && Host.Program.Click("Login"), 1200, "the main menu's cloud-save warning did not open");
+            // The account choice is the scene's second warning, in the same dialog.
+            Until(() => RalroRoSingleton<WarningGUI>.Instance.text.text == "Please select account.", 300, "the account choice did not show");
+            Click("Cancel");
+            Until(() => GameObject.Find("PlayButton") != null, 600, "the main menu's buttons did not show");
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void ALevelChosenOnTheWorldMapIsPlayedPausedAndFinishedAndTheNextStartFindsItsSave()
         {
             StartToTheMainMenu();
