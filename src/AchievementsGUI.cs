@@ -38,7 +38,7 @@ public class AchievementsGUI : ShopGUI<AchievementsGUI>
         else
         {
             Instance.Title.text = ach.Name.Value;
-            if (ach.CheckCompletition())
+            if (ach.Completed)
             {
                 Instance.Description.text = ach.Description.Value;
             }

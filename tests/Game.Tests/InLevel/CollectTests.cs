@@ -42,6 +42,8 @@ namespace Game.Tests.InLevel
             Assert.True(Achievements.Contains("collect_gold_50"));
             Assert.True(AchievementsGUI.Instance.isVisible);
             Assert.Equal(new LanguageKey("achievement_collect_gold_50_name").Value, AchievementsGUI.Instance.Title.text);
+            // Its pop-up tells the achievement as done.
+            Assert.Equal(new LanguageKey("achievement_collect_gold_50_description").Value, AchievementsGUI.Instance.Description.text);
             scene.AssertNoErrors();
         }
 
