@@ -1321,7 +1321,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
         GameControl.CurrentEnemiesKilled = GameControl.CurrentEnemiesKilledSaved;
         GameControl.CurrentLevelStat.LifeLoss += 1;
 
-        RalroRoLogger.LogError("Die (" + (CurrentLives - 1) + "): " + cod.Name + "  with type: " + cod.type, cod.PingObject);
+        RalroRoLogger.LogError("Die (" + (CurrentLives - 1) + "): " + (cod != null ? cod.Name : "Unknown source") + "  with type: " + (cod != null ? cod.type.ToString() : "Unknown source"), cod != null ? cod.PingObject : null);
 
         Instance.AttackFinished();
         ReduceLives();
@@ -1338,7 +1338,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
             Instance.OnPlayerDie();
 
             TileMapLogger.Instance.LogPath();
-            TileMapLogger.Instance.LogDeath((cod.PingObject != null) ? cod.PingObject.name : "something");
+            TileMapLogger.Instance.LogDeath((cod != null && cod.PingObject != null) ? cod.PingObject.name : "something");
 
             Instance.CurrentGroundType = GroundEffectType.None;
 
