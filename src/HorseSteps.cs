@@ -65,7 +65,7 @@ public class HorseSteps : RalroRoBehaviour
 
                 break;
             case GroundEffectType.Wood:
-                audioSrc = AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Front_01_wav.PlayAt(LastHorseStepIndex, cachedTransform);
+                audioSrc = AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Front_01_wav.PlayAt(LastHorseStepIndex, cachedTransform);
                 AudioManager.Assets_Sounds_SoundSFX_Boss_Smorgon_SFX_Armor_Smorgan_01_wav.Play(cachedTransform);
                 break;
             case GroundEffectType.Stone:
@@ -104,7 +104,7 @@ public class HorseSteps : RalroRoBehaviour
                 AudioManager.Assets_Sounds_SoundSFX_Boss_Smorgon_SFX_Armor_Smorgan_01_wav.Play(cachedTransform);
                 break;
             case GroundEffectType.Wood:
-                audioSrc = AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Back_01_wav.PlayAt(LastHorseStepIndex, cachedTransform);
+                audioSrc = AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Back_01_wav.PlayAt(LastHorseStepIndex, cachedTransform);
                 AudioManager.Assets_Sounds_SoundSFX_Boss_Smorgon_SFX_Armor_Smorgan_01_wav.Play(cachedTransform);
                 break;
             case GroundEffectType.Stone:

@@ -1217,7 +1217,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Grass_SFX_HorseSteps_Grass_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Wood:
-                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
+                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Stone:
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Front_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
@@ -1243,7 +1243,7 @@ public class Player : RalroRoSingleton<Player>, IWaterEnter
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Grass_SFX_HorseSteps_Grass_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Wood:
-                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
+                AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;
                 break;
             case GroundEffectType.Stone:
                 AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Stone_SFX_HorseSteps_Stone_Back_01_wav.PlayAt(LastHorseStepIndex).panLevel = 0;

@@ -102,4 +102,25 @@ namespace Game.Tests
             Assert.Equal(new Vector3(4f, 2f, 0f), sound.transform.position);
         }
     }
+
+    /// <summary>
+    /// The knight's hooves sound by the ground he runs on: the run clip's step events play the
+    /// ground's clips.
+    /// </summary>
+    public class StepSoundTests : InLevel.LevelTest
+    {
+        [Fact]
+        public void OnWoodTheKnightsStepsPlayTheWaterClips()
+        {
+            InLevel.LevelScene scene = LoadKingdomLevel();
+            scene.Controller.isGrounded = true;
+            scene.Player.CurrentGroundType = GroundEffectType.Wood;
+
+            PlayerAnimation.Instance.FrontHorseStep();
+            PlayerAnimation.Instance.BackHorseStep();
+            Assert.True(AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Front_01_wav.IsPlaying());
+            Assert.True(AudioManager.Assets_Sounds_SoundSFX_HorseSteps_Water_SFX_HorseSteps_Water_Back_01_wav.IsPlaying());
+            scene.AssertNoErrors();
+        }
+    }
 }
