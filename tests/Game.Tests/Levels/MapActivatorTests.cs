@@ -9,27 +9,26 @@ namespace Game.Tests.Levels
     /// and elements around the knight as it moves on, phase by phase, and takes them back when they
     /// are left behind.
     /// </summary>
-    public class MapActivatorTests : GameTest
+    public class MapActivatorTests : InLevel.LevelTest
     {
-        LevelScene scene;
+        InLevel.LevelScene scene;
         TileMap map;
 
         public MapActivatorTests()
         {
-            StorageManager.ClearAll();
             LevelSelector.FieldType = FieldTypes.Kingdom;
-            UserData.SelectedField = FieldTypes.Kingdom;
-            UserData.SelectedLevel = 1;
-            scene = LevelScene.Build();
-            GameControl.ResetStaticVariables();
-            GameControl.LoadMap();
+            scene = LoadKingdomLevel();
             map = GameControl.CurrentMap;
         }
 
-        public override void Dispose()
+        /// <summary>
+        /// Moves the knight to x (on the ground line) and runs a frame, so the map activates around
+        /// it.
+        /// </summary>
+        void MoveTo(float x)
         {
-            StorageManager.ClearAll();
-            base.Dispose();
+            Player.SetPosition(new Vector3(x, 1, 0));
+            PlayerLoop.RunFrame();
         }
 
         static int InUse(string name)
@@ -71,7 +70,7 @@ namespace Game.Tests.Levels
         [Fact]
         public void ElementsSpawnPhaseByPhaseAsTheKnightMovesOnAndGoWhenLeftBehind()
         {
-            scene.MoveTo(5);
+            MoveTo(5);
             PlayerLoop.RunFrame();
             // The first phase (up to the checkpoint) is in range at the start.
             Assert.Equal(3, InUse("Coin"));
@@ -79,14 +78,15 @@ namespace Game.Tests.Levels
             Assert.Equal(0, InUse("Totem"));
             Assert.Equal(1, map.Activator.currentPhaseIndex);
 
-            // The checkpoint's phase comes in range 50 units ahead.
-            scene.MoveTo(45);
+            // The checkpoint's phase comes in range 50 units ahead, scaled by the camera's depth
+            // (sqrt(30 / 45)): about 41.
+            MoveTo(50);
             Assert.Equal(1, InUse("Totem"));
             Assert.Equal(3, InUse("Coin"));
-            scene.MoveTo(60);
+            MoveTo(65);
             Assert.Equal(5, InUse("Coin"));
             Assert.Equal(0, InUse("Mage_Fireworks"));
-            scene.MoveTo(135);
+            MoveTo(140);
             Assert.Equal(1, InUse("Mage_Fireworks"));
 
             // A coin seen and then left behind goes back to the pool.
@@ -108,21 +108,21 @@ namespace Game.Tests.Levels
         [Fact]
         public void TheCheckpointIsTakenAndARestartBringsBackItsPhase()
         {
-            scene.MoveTo(5);
+            MoveTo(5);
             PlayerLoop.RunFrame();
-            scene.MoveTo(92);
+            MoveTo(92);
             PlayerLoop.RunFrame();
             var totem = Spawned("k1-checkpoint-1");
             Assert.Equal(new Vector3(90, 0, 0), totem.transform.position);
 
-            totem.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+            totem.SendMessage("OnTriggerEnter2D", scene.Player.GetComponent<Collider2D>());
             Assert.Equal(new Vector2(90, 1), map.Activator.LastCheckPointPos);
             Assert.Equal(CategoryType.Player_Running, map.Activator.LastCheckPointPlayerState);
 
             // A coin after the checkpoint is picked up (it is taken out of the map), then the
             // knight dies and the map restarts from the checkpoint.
             var coin = Spawned("k1-coin-4");
-            coin.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+            coin.SendMessage("OnTriggerEnter2D", scene.Player.GetComponent<Collider2D>());
             Assert.False(coin.activeSelf);
             Assert.Contains("k1-coin-4", GameControl.CurrentLevelState.IgnoredObjectsUUID);
 
@@ -130,7 +130,7 @@ namespace Game.Tests.Levels
             // it the controls back (those need the knight's rig and the in-game controls).
             map.Activator.RestartLastCheckpoint();
             PlayerLoop.RunFrame();
-            scene.MoveTo(93);
+            MoveTo(93);
             PlayerLoop.RunFrame();
             // The checkpoint's phase is back, without the coin already taken; the phase before it
             // is not spawned again.
@@ -143,13 +143,13 @@ namespace Game.Tests.Levels
         public void ReachingTheEndFinishesTheLevelWithItsRewards()
         {
             int coins = UserData.TotalCoins;
-            scene.MoveTo(5);
+            MoveTo(5);
             PlayerLoop.RunFrame();
-            scene.MoveTo(178);
+            MoveTo(178);
             PlayerLoop.RunFrame();
             var end = Spawned("k1-end");
 
-            end.SendMessage("OnTriggerEnter2D", scene.PlayerCollider);
+            end.SendMessage("OnTriggerEnter2D", scene.Player.GetComponent<Collider2D>());
 
             var state = TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1);
             Assert.True(state.IsCompleted);
@@ -165,10 +165,14 @@ namespace Game.Tests.Levels
         [Fact]
         public void AMagicBlastStrikesAnEnemyAndHidesIt()
         {
-            scene.MoveTo(5);
+            MoveTo(5);
             PlayerLoop.RunFrame();
             var enemy = Spawned("k1-enemy-1");
             enemy.GetComponent<Obstacle>().MagicBlast();
+            // It waits for the enemy to come in view.
+            PlayerLoop.RunFrames(30);
+            Assert.True(enemy.activeSelf);
+            MainCamera.Setposition(enemy.transform.position);
             PlayerLoop.RunFrames(30);
 
             Assert.False(enemy.activeSelf);
@@ -189,7 +193,7 @@ namespace Game.Tests.Levels
         [Fact]
         public void AnElementSeenBeforeTheStartWaitsForItAndStopsWaitingWhenItGoesBackToThePool()
         {
-            scene.MoveTo(5);
+            MoveTo(5);
             PlayerLoop.RunFrame();
             int before = LevelStartHandlers();
             var coin = Spawned("k1-coin-1").transform.Find("Visibility");
@@ -197,7 +201,7 @@ namespace Game.Tests.Levels
             coin.SendMessage("OnBecameVisible");
             Assert.Equal(before + 1, LevelStartHandlers());
 
-            scene.MoveTo(60);
+            MoveTo(60);
             coin.SendMessage("OnBecameInvisible");
             PlayerLoop.RunFrame();
             Assert.False(coin.parent.gameObject.activeSelf);
