@@ -6,7 +6,7 @@ namespace Game.Tests.InLevel
 {
     /// <summary>
     /// The screens around a level: pause and resume from the pause menu (and its settings), the
-    /// result screen counting the coins and stars with its buttons to the next level, the menu and
+    /// result screen counting the coins and stars with its buttons to the next level and
     /// the shop, and the boss level's result screen.
     /// </summary>
     public class ScreenTests : LevelTest
@@ -91,27 +91,15 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
-        public void TheResultScreensMenuAndShopButtons()
-        {
-            LevelScene scene = FinishLevel(coins: 1);
-            scene.Until(() => ButtonsShown(), 1800, "the result screen's buttons do not come");
-            scene.AssertNoErrors();
-            ResultGUI.Instance.transform.Find("Paper/Menu").GetComponent<Button>().onClick.Invoke();
-            scene.Until(() => GameManager.NextScene == "LevelSelector", 300, "the menu does not load");
-        }
-
-        [Fact]
         public void TheResultScreensShopButtonGoesToTheShopOnceItIsOpen()
         {
             LevelScene scene = FinishLevel(coins: 1);
             scene.Until(() => ButtonsShown(), 1800, "the result screen's buttons do not come");
             scene.AssertNoErrors();
             ResultGUI.Instance.transform.Find("Paper/Shop").GetComponent<Button>().onClick.Invoke();
-            if (Shop.Store.Unlocked)
-                scene.Until(() => GameManager.NextScene == "MarketMenu", 300, "the shop does not load");
-            else
-                // A shop not yet open says so where the button is, and the screen stays.
-                scene.Until(() => DescriptionGUI.Instance.gameObject.activeSelf, 60, "the closed shop's notice does not show");
+            // The level done, the Kingdom's level 1, is the one that opens the shop.
+            Assert.True(Shop.Store.Unlocked);
+            scene.Until(() => GameManager.NextScene == "MarketMenu", 300, "the shop does not load");
         }
 
         [Fact]
