@@ -75,13 +75,11 @@ namespace Game.Tests.InLevel
             Assert.Equal(coins + 1, GameControl.CurrentLevelStat.Coins);
             Assert.True(OGGControllGUI.InstanceOGG.CoinEffect.isPlaying);
 
-            // Slow motion: time slows down while the skill is on, with its icon.
-            var slow = new SkillProperty { Activation = SkillProperty.ActivationEnum.OnActivation, Action = "SlowsGameplay" };
-            Equipment.OnSkillActivation(slow);
+            // Slow motion: time slows down for the pickup's time, with its icon.
+            PlacePickup(scene, 73).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
             Assert.True(BulletTimeUI.Instance.Icon.enabled);
             scene.Until(() => Mathf.Abs(Time.timeScale - 0.65f) < 0.001f, 300, "time does not slow down");
-            Equipment.OnSkillDeactivation(slow);
-            scene.Until(() => Time.timeScale == 1f, 300, "time does not come back");
+            scene.Until(() => Time.timeScale == 1f, 900, "time does not come back");
 
             // A life: the knight who lost one gets it back, and the hearts show it.
             Player.CurrentLives = 1;
