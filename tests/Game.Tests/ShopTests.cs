@@ -167,7 +167,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARealMoneyItemIsNotPaidAndNothingIsGranted()
+        public void ARealMoneyItemIsGrantedOnlyOncePaid()
         {
             IAPHelper.init();
             PlayerLoop.RunFrames(3);
@@ -196,6 +196,13 @@ namespace Game.Tests
             WarningGUI dialog = RalroRoSingleton<WarningGUI>.Instance;
             Assert.Equal("Purchase failed", dialog.text.text);
             Assert.True(PlayerLoop.RunUntil(() => !dialog.gameObject.activeSelf, 300));
+
+            // Paid, the game's success callback credits the pack.
+            IAPHelperInterface.ApproveNextPurchase();
+            PurchasedItem bought = null;
+            Store.TryToPurchase(tokens, 0, p => bought = p, Fail);
+            Assert.True(PlayerLoop.RunUntil(() => bought != null, 5));
+            Assert.Equal(tokens.Quantity, UserData.TotalTokens);
         }
 
         [Fact]
