@@ -4,6 +4,7 @@
 // to the main menu and a number of frames, then quits through Application.Quit.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -15,27 +16,33 @@ namespace Host
   frames N        run N frames
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME (its pointer down, up and click handlers);
-                  with no object of that name, the active button whose child Text shows NAME
+                  with no object of that name, the active button whose child Text shows NAME,
+                  else the immediate-mode button (or text field, to focus it) drawn with the text NAME
+  type TEXT       type TEXT into the focused immediate-mode text field (replacing its text)
   key KEYCODE     press a key (a UnityEngine.KeyCode name) for one frame
   scene           print the loaded scene
-  texts           print the texts on screen (the active Text components: object name and text)
+  texts           print the texts on screen (the active Text components: object name and text),
+                  then what the immediate-mode GUI drew (kind and text)
+  sounds          print each playing audio source (object, clip, mute, volume)
   quit            quit the game (Application.Quit)";
 
         public static int Main(string[] args)
         {
             int frames = 120;
+            string scene = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i], CultureInfo.InvariantCulture);
                 else if (args[i] == "--realtime") PlayerLoop.RealTime = true;
+                else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
                 else if (args[i] == "--help")
                 {
-                    Console.WriteLine("dotnet run --project host [-- --frames N] [--realtime]\n" + Usage);
+                    Console.WriteLine("dotnet run --project host [-- --frames N] [--realtime] [--scene SCENE]\n" + Usage);
                     return 0;
                 }
             }
 
-            Start();
+            Start(scene);
             if (!Console.IsInputRedirected || !RunCommands())
             {
                 RunUntilScene("MainMenu");
@@ -48,14 +55,17 @@ namespace Host
             return 0;
         }
 
-        /// <summary>Registers the scenes and boots the game from scene 0, as the engine does.</summary>
-        public static void Start()
+        /// <summary>
+        /// Registers the scenes and boots the game from scene 0, as the engine does, or in the named
+        /// scene, as the editor plays the scene open in it.
+        /// </summary>
+        public static void Start(string scene = null)
         {
             Screen.SetResolution(1280, 720, false);
             PlayerLoop.SetBuildScenes(BuildSettings.Scenes);
             Scenes.Register();
             Physics.Enable();
-            PlayerLoop.Boot(typeof(BuildSettings).Assembly, typeof(IAPHelperInterface).Assembly);
+            PlayerLoop.Boot(scene == null ? 0 : Array.IndexOf(BuildSettings.Scenes, scene), typeof(BuildSettings).Assembly, typeof(IAPHelperInterface).Assembly);
         }
 
         /// <summary>Runs the commands of standard input; false when it gave none.</summary>
@@ -84,8 +94,15 @@ namespace Host
                         Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                         PlayerLoop.RunFrame();
                         break;
+                    case "type":
+                        if (GUI.Type(argument)) PlayerLoop.RunFrame();
+                        else Console.WriteLine("host: no text field on screen");
+                        break;
                     case "texts":
                         PrintTexts();
+                        break;
+                    case "sounds":
+                        PrintSounds();
                         break;
                     case "scene":
                         Console.WriteLine("host: scene " + Application.loadedLevelName);
@@ -112,6 +129,17 @@ namespace Host
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                     Console.WriteLine("host: text " + text.name + ": " + text.text.Replace("\n", " / "));
+            foreach (var control in GUI.Drawn)
+                if (control.Value.Trim() != "")
+                    Console.WriteLine("host: gui " + control.Key + ": " + string.Join(" / ", control.Value.Split('\n').Select(l => l.Trim()).Where(l => l != "")));
+        }
+
+        static void PrintSounds()
+        {
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+                if (source.isPlaying)
+                    Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "host: sound {0}: clip {1}, playing, mute {2}, volume {3:0.00}",
+                        source.name, source.clip != null ? source.clip.name : "none", source.mute, source.volume));
         }
 
         /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>
@@ -131,7 +159,13 @@ namespace Host
         {
             GameObject target = GameObject.Find(name);
             if (target == null) target = ButtonShowing(name);
-            if (target == null) return false;
+            if (target == null)
+            {
+                // Else the immediate-mode GUI's button or text field drawn with that text.
+                if (!GUI.Click(name)) return false;
+                PlayerLoop.RunFrame();
+                return true;
+            }
             // A press released where it began, as the engine's input module marks it.
             var data = new PointerEventData(EventSystem.current) { eligibleForClick = true };
             // As the engine's event system does, a handler's exception is logged and the game goes on.

@@ -73,8 +73,14 @@ namespace UnityEngine
         /// <summary>Starts the game as the engine does: initialise-on-load methods, then scene 0.</summary>
         public static void Boot(params Assembly[] assemblies)
         {
+            Boot(0, assemblies);
+        }
+
+        /// <summary>Boots in the scene of that build index, as the editor plays the scene open in it.</summary>
+        public static void Boot(int firstScene, params Assembly[] assemblies)
+        {
             RunInitializeMethods(assemblies, RuntimeInitializeLoadType.BeforeSceneLoad);
-            LoadSceneNow(0);
+            LoadSceneNow(firstScene);
             RunInitializeMethods(assemblies, RuntimeInitializeLoadType.AfterSceneLoad);
         }
 
@@ -139,7 +145,9 @@ namespace UnityEngine
             ResumeWaiting(IsReadyInUpdate);
             RunPendingStarts();
             SendToBehaviours("LateUpdate", true);
+            GUI.BeginPass();
             SendToBehaviours("OnGUI", true);
+            GUI.EndPass();
             ResumeWaiting(c => c.m_Waiting is WaitForEndOfFrame);
             ProcessDestroys();
 
