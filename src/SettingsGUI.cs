@@ -10,9 +10,7 @@ public class SettingsGUI : BasePergamenGUI<SettingsGUI>
 
     protected override void init()
     {
-        // Only the general page is registered, so the control settings page is never paged to by
-        // the base class.
-        Pages = new RectTransform[] { GeneralSettingsPage };
+        Pages = new RectTransform[] { GeneralSettingsPage, ControlSettingsPage };
         base.init();
     }
 }
