@@ -64,7 +64,8 @@ public class ShopBaseGUI : ShopGUI<ShopBaseGUI>
     }
 
     /// <summary>
-    /// The screen opens once the pop-ups of items that broke or ran out while away are closed.
+    /// The screen opens once the pop-ups of items that broke or ran out while away are closed, and
+    /// with it the bar of the player's coins, tokens and lives, which stays over every panel.
     /// </summary>
     public override void Start()
     {
@@ -72,6 +73,7 @@ public class ShopBaseGUI : ShopGUI<ShopBaseGUI>
         ItemDamagedGUI.Show(() =>
         {
             Show(false);
+            RalroRoSingleton<TopCurrencyBarGUI>.Instance.Show();
         });
     }
 
