@@ -171,6 +171,14 @@ public class ApplicationStateHandler
             }
         }
 
+        // The banner at the bottom, asked to show from the start: a banner that arrives later
+        // follows that request.
+        if (PlatformSettings.Instance.AdMob || PlatformSettings.Instance.AmazonAd)
+        {
+            RalroRoSingleton<AdHandler>.Instance.Init();
+            AdHandler.Show();
+        }
+
         // This runs after every service above is set up and hides the cursor for the whole app.
         OnStartInternal();
     }

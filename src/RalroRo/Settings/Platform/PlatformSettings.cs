@@ -33,6 +33,10 @@ namespace RalroRo.Settings.Platform
         public Provider GameCenterProvider;
 
         public bool AdMob;
+        /// <summary>
+        /// The AdMob banner's ad unit, which the Android build writes into its resources.
+        /// </summary>
+        public string AdMobId;
         public bool AmazonAd;
         public bool Chartboost;
         public bool AdColony;
