@@ -137,9 +137,9 @@ namespace Game.Tests
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             int coins = UserData.TotalCoins;
             Assert.True(coins > 1000);
-            // The game saves as it leaves a scene.
+            // The game saves as it leaves a scene; the cutscene due after the level plays on the way.
             Click("Menu");
-            Until(() => Application.loadedLevelName == "LevelSelector", 600, "the result screen did not go back to the level selector");
+            Until(() => Application.loadedLevelName == "LevelSelector", 1800, "the result screen did not go back to the level selector");
             Quit();
 
             StorageManager.ClearAll();
@@ -155,9 +155,10 @@ namespace Game.Tests
         [Fact]
         public void OnceTheSecondLevelIsDoneTheShopOpensAndAnItemIsBoughtWithCoins()
         {
-            // The save of a player who has finished the Kingdom's first two levels.
+            // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
             TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
             TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
+            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
             BrisabexData.SaveLocal();
             StorageManager.ClearAll();
 
