@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -75,6 +77,7 @@ namespace Game.Tests
         /// <summary>The process ends: the boot's handlers on the game's static events go with it.</summary>
         static void EndProcess()
         {
+            typeof(AdHandler).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             UserManager.OnUpdateFacebook -= LeaderBoardManager.HandleFacebookUpdate;
             UserManager.OnAuthenticateComplete -= SessionManager.HandleAuthenticateComplete;
             UserManager.OnUpdateFacebook -= SessionManager.HandleFacebookUpdate;
@@ -97,6 +100,12 @@ namespace Game.Tests
             Assert.False(LoginManager.IsLoggedIn);
             // The push service, started on the first frame, schedules the inactivity reminders.
             Assert.Contains(log, line => line.StartsWith("Calling Function: ScheduleLocalNotification"));
+            // A banner is asked for at the start and shown when it comes; it fails, and is asked for again.
+            Assert.Contains("Showing Admob coordinator off", log);
+            int requests = log.Count(line => line.StartsWith("AdMob RequestBannerAd"));
+            Assert.Equal(1, requests);
+            PlayerLoop.RunFrames(660);
+            Assert.Equal(2, log.Count(line => line.StartsWith("AdMob RequestBannerAd")));
 
             // Quitting ends the session in its history and saves it.
             string history = StorageManager.GetFileName(typeof(SessionHistory));
@@ -192,6 +201,164 @@ namespace Game.Tests
             Click("AchievementsButton");
             Until(() => AchievementsPanelGUI.Instance.Visible, 600, "the achievements panel did not show");
             Assert.True(AchievementsPanelGUI.Instance.Content.childCount > 1);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        /// <summary>Runs frames until the condition holds, clicking the cloud-save warning's Cancel whenever it shows.</summary>
+        void UntilPastTheWarning(Func<bool> condition, int frames, string what)
+        {
+            Until(() => condition() || (Host.Program.Click("Cancel") && false), frames, what);
+        }
+
+        [Fact]
+        public void ACutsceneDueAfterALevelPlaysOnceOnTheWayAndTheGalleryPlaysASeenOneButNotALockedOne()
+        {
+            // The save of a player who has finished the Kingdom's first level.
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            var scenes = new List<string>();
+            Func<bool> track = () =>
+            {
+                if (scenes.Count == 0 || scenes[scenes.Count - 1] != Application.loadedLevelName) scenes.Add(Application.loadedLevelName);
+                return false;
+            };
+            Host.Program.Start();
+            UntilPastTheWarning(() => track() || scenes.Contains("CutScene") && Application.loadedLevelName == "MainMenu" && GameObject.Find("PlayButton") != null, 3600, "the main menu did not open");
+            Assert.Equal(new[] { "Startup", "Logo", "MainMenu", "CutScene", "MainMenu" }, scenes.Where(scene => scene != "Loading"));
+            Assert.Contains("cutscene_kingdom_name", BrisabexData.Instance.SeenCutScenes);
+
+            Click("CinematicButton");
+            Until(() => CinematicGUI.Instance.Title.text == "The Kingdom" && GameObject.Find("Content/PlayButton") != null, 600, "the gallery did not open");
+            // The gallery takes clicks once it has come in.
+            PlayerLoop.RunFrames(30);
+            Click("Content/PlayButton");
+            Until(() => Application.loadedLevelName == "CutScene", 600, "the gallery did not play the cutscene");
+            Until(() => GameObject.Find("Label") != null && GameObject.Find("Label").GetComponent<Text>().text == "The knight has cleared the first road of the Kingdom", 300, "the cutscene's first page did not show");
+            UntilPastTheWarning(() => Application.loadedLevelName == "MainMenu" && GameObject.Find("CinematicButton") != null, 3600, "the cutscene did not go back to the main menu");
+
+            // The next cutscene, after the Forest's first level, is locked: its lock shows and it can't be played.
+            Click("CinematicButton");
+            Until(() => CinematicGUI.Instance.Title.text == "The Kingdom" && GameObject.Find("Content/Next") != null, 600, "the gallery did not open");
+            PlayerLoop.RunFrames(30);
+            Click("Content/Next");
+            Until(() => CinematicGUI.Instance.Title.text == "The Forest", 120, "the gallery did not turn to the next cutscene");
+            Assert.True(CinematicGUI.Instance.Lock.enabled);
+            Assert.Null(GameObject.Find("Content/PlayButton"));
+
+            // The cutscene seen is not shown again on the way.
+            PlayerLoop.RunFrames(30);
+            Click("BackButton");
+            Until(() => GameObject.Find("PlayButton") != null, 600, "the gallery did not close");
+            scenes.Clear();
+            Click("PlayButton");
+            Until(() => track() || Application.loadedLevelName == "PlayMenu", 600, "the world map did not open");
+            Assert.DoesNotContain("CutScene", scenes);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
+        public void TheControlPageRebindsAttackToAFreeKeyAndTheLevelObeysIt()
+        {
+            StartToTheMainMenu();
+            Click("SettingsButton");
+            Until(() => GameObject.Find("PageButton") != null, 600, "the settings did not open");
+            Click("PageButton");
+            Assert.Equal("Left Control", GameObject.Find("AttackKey").GetComponent<Text>().text);
+            Click("AttackButton");
+            Press(KeyCode.LeftAlt);
+            Assert.Equal(KeyCode.LeftAlt, UserData.GetKey("attack"));
+            Assert.Equal("Left Alt", GameObject.Find("AttackKey").GetComponent<Text>().text);
+            // A key that another action has is refused.
+            Click("JumpButton");
+            Press(KeyCode.LeftAlt);
+            Assert.Equal(KeyCode.Space, UserData.GetKey("jump"));
+            Assert.Equal("Space", GameObject.Find("JumpKey").GetComponent<Text>().text);
+            Click("ExitButton");
+
+            Until(() => GameObject.Find("PlayButton") != null, 600, "the settings did not close");
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Level1") != null, 600, "the Kingdom's level selector did not open");
+            Click("Level1");
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
+            Press(KeyCode.LeftControl);
+            PlayerLoop.RunFrames(60);
+            Assert.True(IntroGUI.Instance.IsOpen);
+            Press(KeyCode.LeftAlt);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftAlt);
+            Until(() => GameControl.GameStarted, 600, "the run did not start");
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
+        public void TheDeveloperToolsSceneSetsTheCoinsAndSavesThem()
+        {
+            // As the editor plays the scene open in it.
+            Host.Program.Start("DeveloperTools");
+            PlayerLoop.RunFrames(2);
+            Assert.Contains(new KeyValuePair<string, string>("field", UserData.TotalCoins.ToString()), GUI.Drawn);
+            Assert.True(GUI.Type("5000"));
+            PlayerLoop.RunFrame();
+            Assert.Equal(5000, UserData.TotalCoins);
+            Click("Save and Back");
+            Until(() => Application.loadedLevelName == "PlayMenu", 600, "the world map did not open");
+
+            StorageManager.ClearAll();
+            Assert.Equal(5000, UserData.TotalCoins);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
+        public void ShowLogShowsTheLogAndHidesItAgain()
+        {
+            StartToTheMainMenu();
+            Assert.DoesNotContain(GUI.Drawn, control => control.Key == "area");
+            Click("Show Log");
+            PlayerLoop.RunFrame();
+            Assert.Contains(GUI.Drawn, control => control.Key == "area" && control.Value.Contains("StartSync"));
+            Click("Show Log");
+            PlayerLoop.RunFrame();
+            Assert.DoesNotContain(GUI.Drawn, control => control.Key == "area");
+        }
+
+        [Fact]
+        public void TheShopShowsTheCurrenciesAndTheInAppPanelSellsEachBundleButARealMoneyOneFails()
+        {
+            // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
+            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("ShopButton");
+            Until(() => Application.loadedLevelName == "MarketMenu" && GameObject.Find("TokensButton") != null && !ShopGUIHolder.translating, 600, "the shop's top bar did not show");
+            Func<string, string> text = name => GameObject.Find(name).GetComponent<Text>().text;
+            int coins = UserData.TotalCoins, lives = UserData.TotalLives;
+            Assert.Equal(coins.ToCoinFormattedString(), text("Coins"));
+            Assert.Equal("0", text("Tokens"));
+            Assert.Equal(lives.ToCoinFormattedString(), text("Lives"));
+
+            Click("TokensButton");
+            Until(() => GameObject.Find("LivesCount") != null, 600, "the in-app panel did not open");
+            Assert.Equal(new[] { "Lives", "Tokens", "Coins" }, ShopInAppGUI.Instance.GetComponentsInChildren<InAppSwitcherItemGUI>().Select(row => row.Title.text));
+            // The lives bundle, paid with coins.
+            Click("Row/PriceButton");
+            Assert.Equal((coins - 500).ToCoinFormattedString(), text("Coins"));
+            Assert.Equal((lives + 5).ToCoinFormattedString(), text("Lives"));
+            Assert.Equal((lives + 5).ToString(), text("LivesCount"));
+            // The tokens bundle, paid with real money: the payment fails and nothing is credited.
+            Click("Row(Clone)/PriceButton");
+            Until(() => log.Any(line => line.StartsWith("Handle Fail")), 60, "the purchase did not fail");
+            PlayerLoop.RunFrames(10);
+            Assert.Equal(0, UserData.TotalTokens);
+            Assert.Equal("0", text("TokensCount"));
+            Assert.Equal(coins - 500, UserData.TotalCoins);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
     }

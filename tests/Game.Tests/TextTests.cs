@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,6 +26,35 @@ namespace Game.Tests
 
             label.Key = new LanguageKey("no_such_key");
             Assert.Equal("no_such_key", text.text);
+        }
+
+        [Fact]
+        public void EveryTextKeyOfTheShippedDataAndScreensHasItsEnglishText()
+        {
+            var missing = new List<string>();
+            foreach (string file in Directory.GetFiles(Resources.Root, "*.json", SearchOption.AllDirectories))
+                using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
+                    AddMissing(document.RootElement, Path.GetFileName(file), missing);
+            // An achievement not yet done shows its description's "_incomplete" text.
+            foreach (RalroRo.Achievement achievement in Achievements.Instance.AchievementList)
+                if (achievement.InCompletedDescription.Value == achievement.InCompletedDescription.Key)
+                    missing.Add(achievement.InCompletedDescription.Key);
+            Assert.Empty(missing);
+        }
+
+        /// <summary>The keys of the LanguageKeys in the JSON ({"key": ..., "pattern": ...}) that show as they are.</summary>
+        static void AddMissing(JsonElement json, string file, List<string> missing)
+        {
+            JsonElement key, pattern;
+            if (json.ValueKind == JsonValueKind.Object && json.TryGetProperty("key", out key) && key.ValueKind == JsonValueKind.String && key.GetString() != "")
+            {
+                var languageKey = new LanguageKey(key.GetString()) { pattern = json.TryGetProperty("pattern", out pattern) && pattern.GetBoolean() };
+                if (languageKey.Value == languageKey.Key) missing.Add(file + ": " + languageKey.Key);
+            }
+            else if (json.ValueKind == JsonValueKind.Object)
+                foreach (JsonProperty property in json.EnumerateObject()) AddMissing(property.Value, file, missing);
+            else if (json.ValueKind == JsonValueKind.Array)
+                foreach (JsonElement item in json.EnumerateArray()) AddMissing(item, file, missing);
         }
 
         [Fact]
