@@ -136,6 +136,7 @@ namespace UnityEngine
             ResumeWaiting(IsReadyInUpdate);
             RunPendingStarts();
             SendToBehaviours("LateUpdate", true);
+            Renderer.SendVisibility(sceneObjects.ToArray(), Camera.main);
             SendToBehaviours("OnGUI", true);
             ResumeWaiting(c => c.m_Waiting is WaitForEndOfFrame);
             ProcessDestroys();

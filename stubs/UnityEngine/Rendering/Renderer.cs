@@ -15,7 +15,42 @@ namespace UnityEngine
         /// <summary>The copies that this renderer made of its shared materials.</summary>
         [NonSerialized] List<Material> m_Instances = new List<Material>();
 
+        [NonSerialized] bool m_Visible;
+
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+
+        /// <summary>Whether the main camera sees what the renderer draws (its bounds, or its position when it draws nothing).</summary>
+        public bool isVisible { get { return m_Visible; } }
+
+        /// <summary>
+        /// The engine's visibility messages, once a frame: a renderer that comes into the camera's view
+        /// sends OnBecameVisible to the scripts of its object, one that leaves it (or is disabled or
+        /// deactivated) OnBecameInvisible.
+        /// </summary>
+        internal static void SendVisibility(GameObject[] objects, Camera camera)
+        {
+            foreach (GameObject go in objects)
+            {
+                if (go.m_Destroyed) continue;
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    var renderer = c as Renderer;
+                    if (renderer == null || renderer.m_Destroyed) continue;
+                    bool visible = camera != null && renderer.m_Enabled && go.activeInHierarchy && renderer.InView(camera);
+                    if (visible == renderer.m_Visible) continue;
+                    renderer.m_Visible = visible;
+                    foreach (Component receiver in go.m_Components.ToArray())
+                        if (receiver is MonoBehaviour && !receiver.m_Destroyed) Messages.Send(receiver, visible ? "OnBecameVisible" : "OnBecameInvisible", null, false);
+                }
+            }
+        }
+
+        bool InView(Camera camera)
+        {
+            Bounds box = bounds;
+            Vector3 min = camera.WorldToViewportPoint(box.min), max = camera.WorldToViewportPoint(box.max);
+            return max.z > 0f && max.x >= 0f && min.x <= 1f && max.y >= 0f && min.y <= 1f;
+        }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
         public Material sharedMaterial
