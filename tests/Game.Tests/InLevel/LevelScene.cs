@@ -125,28 +125,6 @@ namespace Game.Tests.InLevel
         }
 
         /// <summary>
-        /// The shield pickup of the shop's catalogue has only the shield's looks (its skill on
-        /// activation); this gives it, as catalogue data would, the passive skill that protects the
-        /// knight from every object while it is on.
-        /// </summary>
-        public static void GiveTheShieldItsProtection()
-        {
-            if (SkillsSettings.Instance.Skills.Exists(k => k.Name == "ShieldProtection"))
-                return;
-            var skill = new Skill { Name = "ShieldProtection" };
-            skill.Properties.Add(new SkillProperty
-            {
-                Name = "ShieldProtection",
-                Activation = SkillProperty.ActivationEnum.Passive,
-                Action = "Protects",
-                Category = CategoryType.Object,
-                Glove = GloveType.None
-            });
-            SkillsSettings.Instance.Skills.Add(skill);
-            Shop.Store.Equipments.Find(i => i.ID == 71).GetLevel(0).SkillInfos.Add(new SkillInfo { SkillName = "ShieldProtection" });
-        }
-
-        /// <summary>
         /// The knight's collider, on his body: what touches a trigger when he runs into it.
         /// </summary>
         public Collider2D KnightCollider

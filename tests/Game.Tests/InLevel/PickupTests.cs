@@ -43,7 +43,6 @@ namespace Game.Tests.InLevel
         [Fact]
         public void TheShieldProtectsTheKnightAndFlickersBeforeItEnds()
         {
-            LevelScene.GiveTheShieldItsProtection();
             LevelScene scene = KnightTests.Run();
             Player.SetMovementSpeed(0);
             Pickup shield = PlacePickup(scene, 71);
