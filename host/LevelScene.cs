@@ -21,11 +21,36 @@ namespace Host
             cameraObject.AddComponent<MainCamera>().GroundCheck = Layers.GROUND_LAYERMASK | Layers.PLATFORM_LAYERMASK;
 
             BuildKnight();
+            BuildBackground();
 
             // The HUD is a child of the screen canvas, as its prefab is when the scene holds it.
             Object.Instantiate(Resources.Load("GUI/IngameGUI"));
 
             new GameObject("GameControl").AddComponent<GameControl>();
+        }
+
+        /// <summary>
+        /// The level's background: layers that the pointer (or the device's tilt) moves through the
+        /// parallax mover, each by its distance, and a far layer that follows the parallax
+        /// camera's moves.
+        /// </summary>
+        static void BuildBackground()
+        {
+            var background = new GameObject("Background");
+            background.AddComponent<ParallaxMover>().AutoReposition = true;
+            float[] distances = { 0.5f, 1f, 2f };
+            for (int i = 0; i < distances.Length; i++)
+            {
+                GameObject layer = Child(background, "Layer" + i);
+                layer.transform.localPosition = new Vector3(0f, 0f, 200f * (i + 1));
+                layer.AddComponent<SpriteRenderer>();
+                var follower = layer.AddComponent<ParallaxMoverFollower>();
+                follower.distanceX = follower.distanceY = distances[i];
+            }
+            GameObject far = Child(background, "Far");
+            far.transform.localPosition = new Vector3(0f, 0f, 1000f);
+            far.AddComponent<SpriteRenderer>();
+            far.AddComponent<Parallax>().distanceX = far.GetComponent<Parallax>().distanceY = 0.1f;
         }
 
         /// <summary>
@@ -159,8 +184,12 @@ namespace Host
             playerAnimation.WingAnimation = AddAnimation(wings, 0.5f, "wings_flapp", "wings_on", "wings_fly", "wings_off");
             wings.SetActive(false);
 
+            // The glove is at the lance's tip, ahead of the knight at the height of what he meets.
             GameObject gloveObject = Child(knight, "Glove", Layers.GLOVE_LAYER);
-            gloveObject.AddComponent<BoxCollider2D>().isTrigger = true;
+            gloveObject.transform.localPosition = new Vector3(1.5f, 1.5f, 0f);
+            var gloveCollider = gloveObject.AddComponent<BoxCollider2D>();
+            gloveCollider.isTrigger = true;
+            gloveCollider.size = new Vector2(2f, 2f);
             var glove = gloveObject.AddComponent<Glove>();
             glove.Sprite = Child(gloveObject, "Sprite").AddComponent<SpriteRenderer>();
             // The glove hits what is ahead of the knight, above or below his lance.
