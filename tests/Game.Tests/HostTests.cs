@@ -243,6 +243,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheKingdomsThirdLevelIsPlayedThroughItsEnemyPickupGoldCollectibleAndPegasusZone()
+        {
+            // The save of a player who has finished the Kingdom's first two levels.
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Level3") != null, 600, "the Kingdom's level selector did not open");
+            Click("Level3");
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
+            Press(KeyCode.LeftControl);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftControl);
+            Until(() => GameControl.GameStarted, 600, "the run did not start");
+
+            // The wild boar and its rider come at him: his charge beats both, with their coins.
+            Until(() => Player.Instance.transform.position.x > 25f, 600, "the knight did not reach the boar");
+            Input.SetKey(KeyCode.LeftControl, true);
+            PlayerLoop.RunFrames(45);
+            Input.SetKey(KeyCode.LeftControl, false);
+            Assert.True(Player.isAlive, "the boar killed the knight");
+            Assert.Equal(2, GameControl.CurrentEnemiesKilled);
+
+            // The gold, the collectible, the hourglass's slow motion, then the Pegasus zone.
+            Until(() => CollectiblesGUI.Instance.Icons[(int)CollectibleType.Special1].IsOn, 900, "the collectible was not found");
+            Until(() => Time.timeScale < 1f, 600, "the hourglass did not slow the game");
+            Until(() => Player.IsPegasus, 3000, "the knight did not ride Pegasus");
+            Until(() => !Player.IsPegasus, 900, "the Pegasus zone did not end");
+            Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 2).Completed(MapRewardSettingEnum.Collectible1));
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void TheSettingsToggleTheSoundAndTheAchievementsPanelShows()
         {
             StartToTheMainMenu();
