@@ -142,6 +142,7 @@ namespace UnityEngine
             ResumeWaiting(IsReadyInUpdate);
             RunPendingStarts();
             SendToBehaviours("LateUpdate", true);
+            Renderer.SendVisibility(sceneObjects.ToArray(), Camera.main);
             GUI.BeginPass();
             SendToBehaviours("OnGUI", true);
             GUI.EndPass();

@@ -43,7 +43,6 @@ namespace Game.Tests.InLevel
         [Fact]
         public void TheShieldProtectsTheKnightAndFlickersBeforeItEnds()
         {
-            LevelScene.GiveTheShieldItsProtection();
             LevelScene scene = KnightTests.Run();
             Player.SetMovementSpeed(0);
             Pickup shield = PlacePickup(scene, 71);
@@ -77,7 +76,7 @@ namespace Game.Tests.InLevel
             Assert.True(OGGControllGUI.InstanceOGG.CoinEffect.isPlaying);
 
             // Slow motion: time slows down for the pickup's time, with its icon.
-            PlacePickup(scene, 73).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            PlacePickup(scene, 40).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
             Assert.True(BulletTimeUI.Instance.Icon.enabled);
             scene.Until(() => Mathf.Abs(Time.timeScale - 0.65f) < 0.001f, 300, "time does not slow down");
             scene.Until(() => Time.timeScale == 1f, 900, "time does not come back");
