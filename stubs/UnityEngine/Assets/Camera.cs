@@ -61,6 +61,13 @@ namespace UnityEngine
             return new Vector3(local.x / (halfHeight * aspect) * 0.5f + 0.5f, local.y / halfHeight * 0.5f + 0.5f, local.z);
         }
 
+        /// <summary>Whether some of the box is in the view, in front of the camera.</summary>
+        internal bool Sees(Bounds box)
+        {
+            Vector3 a = WorldToViewportPoint(box.min), b = WorldToViewportPoint(box.max);
+            return Mathf.Max(a.z, b.z) > 0f && Mathf.Max(a.x, b.x) >= 0f && Mathf.Min(a.x, b.x) <= 1f && Mathf.Max(a.y, b.y) >= 0f && Mathf.Min(a.y, b.y) <= 1f;
+        }
+
         /// <summary>A world point on the screen in pixels ((0,0) bottom left; z the distance in front).</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

@@ -14,6 +14,8 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_PropertyBlock;
         /// <summary>The copies that this renderer made of its shared materials.</summary>
         [NonSerialized] List<Material> m_Instances = new List<Material>();
+        /// <summary>Whether a camera saw it at the last frame's end (see SendVisibility).</summary>
+        [NonSerialized] bool m_Visible;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
@@ -96,6 +98,29 @@ namespace UnityEngine
                 for (int i = 1; i < 8; i++)
                     box.Encapsulate(t.TransformPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
                 return box;
+            }
+        }
+
+        /// <summary>
+        /// As the engine does after LateUpdate: a renderer that came into an enabled camera's view gets
+        /// OnBecameVisible on its object, one that left every view (or went inactive or disabled) gets
+        /// OnBecameInvisible (not sent to an inactive object).
+        /// </summary>
+        internal static void SendVisibility()
+        {
+            Camera[] cameras = Object.FindObjectsOfType<Camera>();
+            foreach (GameObject go in PlayerLoop.SceneObjects.ToArray())
+            {
+                if (go.m_Destroyed) continue;
+                foreach (Component c in go.GetComponents<Component>())
+                {
+                    var renderer = c as Renderer;
+                    if (renderer == null) continue;
+                    bool seen = go.activeInHierarchy && renderer.m_Enabled && Array.Exists(cameras, camera => camera.isActiveAndEnabled && camera.Sees(renderer.bounds));
+                    if (seen == renderer.m_Visible) continue;
+                    renderer.m_Visible = seen;
+                    if (go.activeInHierarchy) go.SendMessage(seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
 
