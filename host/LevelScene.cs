@@ -159,8 +159,13 @@ namespace Host
             playerAnimation.WingAnimation = AddAnimation(wings, 0.5f, "wings_flapp", "wings_on", "wings_fly", "wings_off");
             wings.SetActive(false);
 
+            // The glove's reach: the circle its code reads (Glove.CalculateRayCastPosition), ahead of
+            // the horse at its height, so that an attack meets what comes before it touches him.
             GameObject gloveObject = Child(knight, "Glove", Layers.GLOVE_LAYER);
-            gloveObject.AddComponent<BoxCollider2D>().isTrigger = true;
+            var reach = gloveObject.AddComponent<CircleCollider2D>();
+            reach.isTrigger = true;
+            reach.offset = new Vector2(1.5f, 1.25f);
+            reach.radius = 1f;
             var glove = gloveObject.AddComponent<Glove>();
             glove.Sprite = Child(gloveObject, "Sprite").AddComponent<SpriteRenderer>();
             // The glove hits what is ahead of the knight, above or below his lance.
