@@ -14,7 +14,7 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_PropertyBlock;
         /// <summary>The copies that this renderer made of its shared materials.</summary>
         [NonSerialized] List<Material> m_Instances = new List<Material>();
-
+        /// <summary>Whether a camera saw it at the last frame's end (see SendVisibility).</summary>
         [NonSerialized] bool m_Visible;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
