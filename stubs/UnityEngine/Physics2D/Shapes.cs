@@ -82,7 +82,10 @@ namespace UnityEngine
                 float minA, maxA, minB, maxB;
                 Project(a, axis, out minA, out maxA);
                 Project(b, axis, out minB, out maxB);
-                float overlap = Mathf.Min(maxA, maxB) - Mathf.Max(minA, minB);
+                // How far a must move along the axis, one way or the other, to leave b (a segment
+                // is as thin as a point on its normal, and may lie inside a's extent).
+                float up = maxB - minA, down = maxA - minB;
+                float overlap = Mathf.Min(up, down);
                 if (overlap <= -margin)
                 {
                     point = Vector2.zero;
@@ -91,10 +94,9 @@ namespace UnityEngine
                 if (overlap < depth)
                 {
                     depth = overlap;
-                    normal = axis;
+                    normal = up <= down ? axis : -axis;
                 }
             }
-            if (Vector2.Dot(normal, Centroid(a) - Centroid(b)) < 0f) normal = -normal;
             // Where they meet: a's points deepest along the normal into b.
             float deepest = float.MaxValue;
             foreach (Vector2 p in a) deepest = Mathf.Min(deepest, Vector2.Dot(p, normal));
@@ -133,13 +135,6 @@ namespace UnityEngine
                 min = Mathf.Min(min, d);
                 max = Mathf.Max(max, d);
             }
-        }
-
-        static Vector2 Centroid(Vector2[] polygon)
-        {
-            Vector2 sum = Vector2.zero;
-            foreach (Vector2 p in polygon) sum += p;
-            return sum / polygon.Length;
         }
 
         static Vector2 Closest(Vector2 c, Vector2 p, Vector2 q)

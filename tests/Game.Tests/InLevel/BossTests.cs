@@ -71,7 +71,8 @@ namespace Game.Tests.InLevel
         public void SmorgonRisesWhenTheKnightComesTakesHitsOutsideHisPainAndRidesOffAtTheLast()
         {
             LevelScene scene = LoadKingdomLevel();
-            SmorgonMagma smorgon = scene.Place<SmorgonMagma>("Bosses/Smorgon", ElemType.Boss, 30);
+            // He stands clear of the ground, which his trigger would take for a hit.
+            SmorgonMagma smorgon = scene.Place<SmorgonMagma>("Bosses/Smorgon", ElemType.Boss, 30, e => e.WorldPosition += new Vector3(0f, 3f, 0f));
             scene.StartRun();
 
             // The knight comes near: the intro, four lives, then the chase.
