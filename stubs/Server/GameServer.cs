@@ -3,23 +3,26 @@
 // what it is sent in memory (ServerStore) and serving the data files of its data folder. Start and
 // Stop let a test run it in-process; Program runs it from the command line.
 using System;
+using System.Collections.Generic;
 using System.Net;
+using System.Net.WebSockets;
 using System.Threading.Tasks;
-using WebSocketSharp.Server;
 
 namespace ServerStandIn
 {
     public sealed class GameServer : IDisposable
     {
         readonly HttpListener http = new HttpListener();
-        readonly WebSocketServer socket;
         readonly HttpOperations operations;
+        readonly HashSet<WebSocket> sockets = new HashSet<WebSocket>();
         Task listening;
 
         public readonly int HttpPort;
         public readonly int SocketPort;
         public readonly string DataFolder;
         public readonly ServerStore Store = new ServerStore();
+        /// <summary>Told each request's method and address as it comes; null for none.</summary>
+        public Action<string> Log;
 
         /// <param name="dataFolder">The folder of the data files it serves; null for none.</param>
         public GameServer(int httpPort, int socketPort, string dataFolder)
@@ -29,22 +32,21 @@ namespace ServerStandIn
             DataFolder = dataFolder;
             operations = new HttpOperations(Store, dataFolder);
             http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
-            socket = new WebSocketServer(IPAddress.Loopback, socketPort);
-            socket.AddWebSocketService<SocketRpc>("/", rpc => rpc.Store = Store);
+            http.Prefixes.Add("http://127.0.0.1:" + socketPort + "/");
         }
 
         public void Start()
         {
             http.Start();
-            socket.Start();
             listening = Task.Run(Listen);
         }
 
         public void Stop()
         {
             if (!http.IsListening) return;
+            lock (sockets)
+                foreach (WebSocket socket in sockets) socket.Abort();
             http.Stop();
-            socket.Stop();
             try { listening.Wait(); }
             catch (AggregateException) { }
         }
@@ -64,7 +66,18 @@ namespace ServerStandIn
                 catch (HttpListenerException) { return; }
                 catch (ObjectDisposedException) { return; }
                 catch (InvalidOperationException) { return; }
-                _ = Task.Run(() => operations.Handle(context));
+                if (Log != null) Log(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery);
+                if (context.Request.LocalEndPoint.Port == SocketPort) _ = SocketRpc.Serve(context, Store, Track);
+                else _ = Task.Run(() => operations.Handle(context));
+            }
+        }
+
+        void Track(WebSocket socket, bool open)
+        {
+            lock (sockets)
+            {
+                if (open) sockets.Add(socket);
+                else sockets.Remove(socket);
             }
         }
     }

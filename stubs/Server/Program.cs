@@ -1,8 +1,9 @@
 // Stand-in for the game's server (a plain stand-in, not a rebuild of a game's server), from the
 // command line:
 //   dotnet run --project stubs/Server -- <http port> <socket port> [data folder]
-// It listens on 127.0.0.1 until Ctrl+C. The game finds it through the server entry of its
-// ComponentSettings (URLNamespaces[URLNamespaceSelected]: Host, Port, SocketPort).
+// It listens on 127.0.0.1 until Ctrl+C, printing each request it takes. The game finds it through
+// the server entry of its ComponentSettings (URLNamespaces[URLNamespaceSelected]: Host, Port,
+// SocketPort).
 using System;
 using System.Threading;
 
@@ -27,6 +28,7 @@ namespace ServerStandIn
                     e.Cancel = true;
                     stop.Set();
                 };
+                server.Log = Console.WriteLine;
                 server.Start();
                 Console.WriteLine("Game server stand-in: http://127.0.0.1:" + httpPort + "/ and ws://127.0.0.1:" + socketPort +
                     "/, data folder " + (server.DataFolder ?? "(none)") + ". Ctrl+C stops it.");

@@ -7,16 +7,22 @@
 // Calls: 1 backup (user id, serialization type, class name, class data, time), 2 restore (user id,
 // class name; or provider, provider id, class name), 3 merge (kept user id, deleted user id; or kept
 // provider and id, deleted provider and id), 5 user name (name, for the account logged in on this
-// connection), 6 login (pairs of provider and id), 7 providers (user id).
+// connection, or for the next login on it), 6 login (pairs of provider and id), 7 providers (user id).
+// A connection is .NET's own WebSocket, read in one loop: a frame is answered in the order it came,
+// however early after the opening it comes.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
 using System.Text;
-using WebSocketSharp;
-using WebSocketSharp.Server;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace ServerStandIn
 {
-    internal sealed class SocketRpc : WebSocketBehavior
+    internal sealed class SocketRpc
     {
         const byte CallBackup = 1;
         const byte CallRestore = 2;
@@ -34,27 +40,74 @@ namespace ServerStandIn
         const byte Mergeable = 1;
         const byte NotMergeable = 2;
 
-        /// <summary>Set by the server when it opens a session.</summary>
-        internal ServerStore Store;
+        readonly ServerStore Store;
+        readonly WebSocket socket;
+        readonly List<KeyValuePair<byte[], WebSocketMessageType>> replies = new List<KeyValuePair<byte[], WebSocketMessageType>>();
         byte[] header;
         int expected = -1;
         readonly List<byte[]> parameters = new List<byte[]>();
         string loggedIn;
+        string userName;
 
-        protected override void OnMessage(MessageEventArgs e)
+        SocketRpc(ServerStore store, WebSocket socket)
+        {
+            Store = store;
+            this.socket = socket;
+        }
+
+        /// <summary>Opens the connection of the request and answers its calls until it closes.</summary>
+        internal static async Task Serve(HttpListenerContext context, ServerStore store, Action<WebSocket, bool> track)
+        {
+            WebSocket socket;
+            try { socket = (await context.AcceptWebSocketAsync(null).ConfigureAwait(false)).WebSocket; }
+            catch (WebSocketException) { return; }
+            track(socket, true);
+            try { await new SocketRpc(store, socket).Receive().ConfigureAwait(false); }
+            catch (WebSocketException) { }
+            catch (ObjectDisposedException) { }
+            finally
+            {
+                track(socket, false);
+                socket.Dispose();
+            }
+        }
+
+        async Task Receive()
+        {
+            var buffer = new byte[8192];
+            var message = new MemoryStream();
+            while (socket.State == WebSocketState.Open)
+            {
+                WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).ConfigureAwait(false);
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).ConfigureAwait(false);
+                    return;
+                }
+                message.Write(buffer, 0, result.Count);
+                if (!result.EndOfMessage) continue;
+                OnMessage(message.ToArray());
+                message.SetLength(0);
+                foreach (KeyValuePair<byte[], WebSocketMessageType> reply in replies)
+                    await socket.SendAsync(new ArraySegment<byte>(reply.Key), reply.Value, true, CancellationToken.None).ConfigureAwait(false);
+                replies.Clear();
+            }
+        }
+
+        void OnMessage(byte[] frame)
         {
             if (header == null)
             {
-                header = e.RawData;
+                header = frame;
                 return;
             }
             if (expected < 0)
             {
-                expected = e.RawData.Length > 0 ? e.RawData[0] : 0;
+                expected = frame.Length > 0 ? frame[0] : 0;
             }
             else
             {
-                parameters.Add(e.RawData);
+                parameters.Add(frame);
             }
             if (parameters.Count < expected) return;
 
@@ -79,6 +132,17 @@ namespace ServerStandIn
                 case CallProviders: Providers(text); break;
                 default: Error("Unknown call " + call); break;
             }
+        }
+
+        /// <summary>Queues a frame of the reply; it goes once the call is answered.</summary>
+        void Send(byte[] data)
+        {
+            replies.Add(new KeyValuePair<byte[], WebSocketMessageType>(data, WebSocketMessageType.Binary));
+        }
+
+        void Send(string data)
+        {
+            replies.Add(new KeyValuePair<byte[], WebSocketMessageType>(Encoding.UTF8.GetBytes(data), WebSocketMessageType.Text));
         }
 
         #region Replies
@@ -190,15 +254,20 @@ namespace ServerStandIn
             OK();
         }
 
+        /// <summary>
+        /// The name of the account logged in on this connection; the game sends it before it logs in,
+        /// so a name that comes first is the next login's.
+        /// </summary>
         void UserName(List<string> text)
         {
-            ServerStore.Account account = Store.FindAccount(loggedIn);
-            if (text.Count != 1 || account == null)
+            if (text.Count != 1)
             {
-                Error(account == null ? "Not logged in" : "User name takes 1 parameter");
+                Error("User name takes 1 parameter");
                 return;
             }
-            account.UserName = text[0];
+            ServerStore.Account account = Store.FindAccount(loggedIn);
+            if (account != null) account.UserName = text[0];
+            else userName = text[0];
             OK();
         }
 
@@ -235,6 +304,8 @@ namespace ServerStandIn
                 status = shared ? NotMergeable : Mergeable;
             }
             loggedIn = found[0].UserId;
+            if (userName != null) found[0].UserName = userName;
+            userName = null;
 
             var parts = new List<object> { new[] { status } };
             parts.AddRange(found.Select(a => (object)a.UserId));
