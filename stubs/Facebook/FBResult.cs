@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity: FBResult, what a Facebook call answers (Text, the JSON
-// body, and Error). Here every answer is a cancellation or a failure.
+// body, and Error, null for an answer that is no cancellation or failure).
 using System.Text.Json.Nodes;
 
 public class FBResult
@@ -21,6 +21,11 @@ public class FBResult
     public string Error
     {
         get { return error; }
+    }
+
+    internal static FBResult Answered(JsonObject body)
+    {
+        return new FBResult(body.ToJsonString(), null);
     }
 
     internal static FBResult Cancelled(string reason)

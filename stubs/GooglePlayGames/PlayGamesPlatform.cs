@@ -1,18 +1,25 @@
 // Stand-in for Google Play Games for Unity: PlayGamesPlatform, the social platform that Activate
-// makes the game's. No one is ever signed in to it here.
+// makes the game's. Its Authenticate signs in the player that GAME_PLAY_GAMES_PLAYER names
+// ("id:name"); unset, no one is signed in (see SignInPlatform). Each Activate is a new start of the
+// platform: no one is signed in until Authenticate answers.
 using UnityEngine;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : NotSignedInPlatform
+    public class PlayGamesPlatform : SignInPlatform
     {
-        static PlayGamesPlatform instance;
+        public const string PlayerVariable = "GAME_PLAY_GAMES_PLAYER";
+
+        PlayGamesPlatform() : base(PlayerVariable)
+        {
+        }
 
         public static PlayGamesPlatform Activate()
         {
-            if (instance == null) instance = new PlayGamesPlatform();
+            var instance = new PlayGamesPlatform();
             Social.Active = instance;
-            Debug.Log("PlayGamesPlatform.Activate: Play Games stand-in, no one signed in");
+            Debug.Log("PlayGamesPlatform.Activate: Play Games stand-in, signs in " + PlayerVariable + " (" +
+                (SignedInPlayer.Named(PlayerVariable) != null ? "set" : "unset: no one") + ")");
             return instance;
         }
     }
