@@ -51,6 +51,10 @@ public class WarningGUI : RalroRoSingleton<WarningGUI> {
 
     void show(Warning warning) {
         cachedGameObject.SetActive(true);
+        // The panel that the last hide switched off is shown before its buttons are filled.
+        foreach (HerpElement herp in GetComponentsInChildren<HerpElement>(true)) {
+            herp.show();
+        }
 
         // The pool is sized to the button count before it is indexed below.
         buttons.Capacity = warning.buttons.Count;
@@ -72,9 +76,6 @@ public class WarningGUI : RalroRoSingleton<WarningGUI> {
         currentWarning.closeAction = (s) => hide(s);
         text.text = warning.title;
 
-        foreach (HerpElement herp in GetComponentsInChildren<HerpElement>()) {
-            herp.show();
-        }
         // Set last. While this is true, Show queues new warnings instead of showing them.
         isOpen = true;
     }

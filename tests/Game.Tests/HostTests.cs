@@ -107,6 +107,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNoPlayerNamedEveryLoginOfTheCloudSaveWarningEndsCancelled()
+        {
+            Host.Program.Start();
+            Until(() => Application.loadedLevelName == "MainMenu" && Host.Program.Click("Login"), 1200, "the main menu's cloud-save warning did not open");
+            Until(() => Host.Program.Click("GameCenter"), 120, "the accounts to sign in with did not show");
+            Until(() => log.Contains("Authentication failed") && Host.Program.Click("Login"), 600, "the warning did not open again");
+            Until(() => Host.Program.Click("Facebook"), 120, "the accounts to sign in with did not show again");
+            Until(() => log.Exists(l => l.Contains("cancelled")) && !FacebookManager.IsLoggingIn, 600, "the Facebook login did not end");
+
+            Assert.False(FacebookManager.IsLoggedIn);
+            Assert.False(LoginManager.EligibleToLogIn);
+            Assert.False(LoginManager.IsLoggedIn);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void ALevelChosenOnTheWorldMapIsPlayedPausedAndFinishedAndTheNextStartFindsItsSave()
         {
             StartToTheMainMenu();
