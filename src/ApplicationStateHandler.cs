@@ -59,6 +59,21 @@ public class ApplicationStateHandler
          GoogleAnalytics.Dispatch();
          GoogleAnalytics.LogEvent("Session", "Start");
      };
+
+    /// <summary>
+    /// Binds the Facebook account to the stored user on the server; the answer comes through
+    /// UserManager.OnUpdateFacebook.
+    /// </summary>
+    static System.Action<FBResult> UpdateFacebookInfo = result =>
+    {
+        if (FacebookManager.IsLoggedIn)
+        {
+            User user = StorageManager.Data<User>();
+            user.FBID = FB.UserId;
+            user.FBName = FacebookManager.CurrentName;
+            UserManager.UpdateFacebookInfo(user);
+        }
+    };
     #endregion
 
     public static void OnStart()
@@ -94,6 +109,7 @@ public class ApplicationStateHandler
                 FacebookManager.OnFacebookLogin += GetFriends;
             }
 
+            FacebookManager.OnFacebookLogin += UpdateFacebookInfo;
             FacebookManager.Init();
 
             if (ComponentSettings.Instance.Analytics_Google)
@@ -126,6 +142,8 @@ public class ApplicationStateHandler
             UserManager.OnAuthenticateComplete += SessionManager.HandleAuthenticateComplete;
             UserManager.OnUpdateFacebook += SessionManager.HandleFacebookUpdate;
         }
+
+        UserManager.Login();
 
         // Amazon builds route Social to GameCircle; every other provider uses Play Games.
         if (PlatformSettings.Instance.GameCenter)

@@ -122,6 +122,18 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
         Invoke("SetFacebookName", 7);
     }
 
+    /// <summary>
+    /// Once the bubble has gone, the Facebook button asks the signed-in player by name whether
+    /// the account is theirs.
+    /// </summary>
+    void SetFacebookName()
+    {
+        if (FacebookManager.IsLoggedIn && !string.IsNullOrEmpty(FacebookManager.CurrentName))
+        {
+            FacebookButtonAlt.text = "Not " + FacebookManager.CurrentName + "?";
+        }
+    }
+
     public void Update()
     {
         var providers = "Providers: ";
@@ -224,6 +236,11 @@ public class MainMenuGUI : RalroRoSingleton<MainMenuGUI>
             }
 
             yield return StartCoroutine(StorageManager.RestoreFromCloud(message => { Progress.Label = message; }));
+            // The restore has logged in to the cloud: the user is known, and so is its role.
+            if (RalroRo.Settings.Component.ComponentSettings.Instance.Roles && LoginManager.IsLoggedIn)
+            {
+                RoleManager.CheckRole();
+            }
             // The pause leaves the last restore message on screen long enough to be read.
             yield return new WaitForSeconds(2);
         }

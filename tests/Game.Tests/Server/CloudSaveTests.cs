@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using GooglePlayGames;
 using RalroRo.Helpers;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -35,6 +36,9 @@ namespace Game.Tests
 
         public override void Dispose()
         {
+            Environment.SetEnvironmentVariable(FB.PlayerVariable, null);
+            Environment.SetEnvironmentVariable(PlayGamesPlatform.PlayerVariable, null);
+            FacebookManager.Logout();
             Social.Active = previousPlatform;
             base.Dispose();
         }
@@ -88,6 +92,50 @@ namespace Game.Tests
             RunUntil(() => message != null);
             Assert.Equal("Sync done.", message);
             Assert.Equal(99, StorageManager.Data<BrisabexData>().totalCoins);
+        }
+
+        [Fact]
+        public void APlayGamesPlayerWhoseFacebookAccountHoldsAnotherSaveIsOfferedTheMergeAndKeepsOneAccount()
+        {
+            // The Facebook player's account, with a save.
+            Environment.SetEnvironmentVariable(FB.PlayerVariable, "fb-9:Eve");
+            FacebookManager.Login();
+            RunUntil(() => FB.IsLoggedIn);
+            Assert.Equal("Sync done.", Sync());
+            string facebookAccount = LoginManager.UserId;
+            StorageManager.Data<BrisabexData>().totalCoins = 111;
+            StorageManager.Save<BrisabexData>();
+            RunUntil(() => Server.Store.BackupTime(facebookAccount, "BrisabexData") != null);
+            FacebookManager.Logout();
+
+            // On another device, the Play Games player's account, with another save.
+            NewDevice();
+            Environment.SetEnvironmentVariable(PlayGamesPlatform.PlayerVariable, "g-9:Eve");
+            bool signedIn = false;
+            PlayGamesPlatform.Activate().localUser.Authenticate(success => signedIn = success);
+            RunUntil(() => signedIn);
+            Assert.Equal("Sync done.", Sync());
+            string playGamesAccount = LoginManager.UserId;
+            Assert.NotEqual(facebookAccount, playGamesAccount);
+            StorageManager.Data<BrisabexData>().totalCoins = 222;
+            StorageManager.Save<BrisabexData>();
+            RunUntil(() => Server.Store.BackupTime(playGamesAccount, "BrisabexData") != null);
+
+            // Signed in to both, the player keeps the Facebook account's save: one account is left.
+            FacebookManager.Login();
+            RunUntil(() => FB.IsLoggedIn);
+            string message = null;
+            CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Length == 2);
+            Click("FacebookId");
+            RunUntil(() => message != null);
+            Assert.Equal("Sync done.", message);
+            Assert.Equal(facebookAccount, LoginManager.UserId);
+            Assert.Equal(111, StorageManager.Data<BrisabexData>().totalCoins);
+            Assert.Null(Server.Store.BackupTime(playGamesAccount, "BrisabexData"));
+            FacebookManager.Logout();
+            Assert.Equal("Sync done.", Sync());
+            Assert.Equal(facebookAccount, LoginManager.UserId);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 extern alias ServerStandIn;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -36,6 +37,9 @@ namespace Game.Tests
             server.Port = Server.HttpPort;
             server.SocketPort = Server.SocketPort;
             PlayerLoop.RealTime = true;
+            // No socket call of another test's server waits for its answer.
+            typeof(WebSocketController).GetField("currentMessage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ((Queue<WSMessage>)typeof(WebSocketController).GetField("eventQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             NewRun();
         }
 
@@ -55,13 +59,17 @@ namespace Game.Tests
 
         /// <summary>
         /// What a new start of the app begins with: nothing loaded from the save yet, no one logged in
-        /// to the cloud, no session history read.
+        /// to the cloud, no role or special offers known, no session history read, the main menu's sync
+        /// to run.
         /// </summary>
         protected static void NewRun()
         {
             StorageManager.ClearAll();
+            SpecialOfferManager.CurrentSpecialOffers = null;
             CoroutineHandler.AsyncActions.Clear();
             LoginManager.UserId = null;
+            MainMenuGUI.NeedSync = true;
+            typeof(RoleManager).GetField("CurrentRole", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             foreach (string field in new[] { "sessionHistory", "sessionEnd" })
                 typeof(SessionManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
