@@ -16,6 +16,7 @@ namespace Host
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME (its pointer down, up and click handlers);
                   with no object of that name, the active button whose child Text shows NAME
+                  (or, for a text of several lines, shows it as its first line)
   key KEYCODE     press a key (a UnityEngine.KeyCode name) for one frame
   scene           print the loaded scene
   texts           print the texts on screen (the active Text components: object name and text)
@@ -114,14 +115,17 @@ namespace Host
                     Console.WriteLine("host: text " + text.name + ": " + text.text.Replace("\n", " / "));
         }
 
-        /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>
+        /// <summary>
+        /// The active button whose child Text shows the text, or shows it as the first of its lines (a
+        /// dialog's buttons are clones named alike; a save's button shows its account, then its time).
+        /// </summary>
         static GameObject ButtonShowing(string text)
         {
             foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
             {
                 if (!button.isActiveAndEnabled) continue;
                 UnityEngine.UI.Text label = button.GetComponentInChildren<UnityEngine.UI.Text>();
-                if (label != null && label.text == text) return button.gameObject;
+                if (label != null && (label.text == text || label.text.Split('\n')[0] == text)) return button.gameObject;
             }
             return null;
         }
