@@ -16,8 +16,9 @@ namespace Host
   frames N        run N frames
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME (its pointer down, up and click handlers);
-                  with no object of that name, the active button whose child Text shows NAME,
-                  else the immediate-mode button (or text field, to focus it) drawn with the text NAME
+                  with no object of that name, the active button whose child Text shows NAME
+                  (or, for a text of several lines, shows it as its first line), else the
+                  immediate-mode button (or text field, to focus it) drawn with the text NAME
   hold NAME       press and hold the object NAME (found as click finds it) as long as a long press
                   needs (until the game takes the press, at most 2 s), then release it
   type TEXT       type TEXT into the focused immediate-mode text field (replacing its text)
@@ -178,14 +179,17 @@ namespace Host
                 Camera.main.transform.position.x, Camera.main.transform.position.y));
         }
 
-        /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>
+        /// <summary>
+        /// The active button whose child Text shows the text, or shows it as the first of its lines (a
+        /// dialog's buttons are clones named alike; a save's button shows its account, then its time).
+        /// </summary>
         static GameObject ButtonShowing(string text)
         {
             foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
             {
                 if (!button.isActiveAndEnabled) continue;
                 UnityEngine.UI.Text label = button.GetComponentInChildren<UnityEngine.UI.Text>();
-                if (label != null && label.text == text) return button.gameObject;
+                if (label != null && (label.text == text || label.text.Split('\n')[0] == text)) return button.gameObject;
             }
             return null;
         }

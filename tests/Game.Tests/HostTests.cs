@@ -116,14 +116,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCloudSaveWarningsLoginAsksForTheAccountAndItsCancelOpensTheMenu()
+        public void WithNoPlayerNamedEveryLoginOfTheCloudSaveWarningEndsCancelled()
         {
             Host.Program.Start();
             Until(() => Application.loadedLevelName == "MainMenu" && Host.Program.Click("Login"), 1200, "the main menu's cloud-save warning did not open");
-            // The account choice is the scene's second warning, in the same dialog.
-            Until(() => RalroRoSingleton<WarningGUI>.Instance.text.text == "Please select account.", 300, "the account choice did not show");
-            Click("Cancel");
-            Until(() => GameObject.Find("PlayButton") != null, 600, "the main menu's buttons did not show");
+            Until(() => Host.Program.Click("GameCenter"), 120, "the accounts to sign in with did not show");
+            Until(() => log.Contains("Authentication failed") && Host.Program.Click("Login"), 600, "the warning did not open again");
+            Until(() => Host.Program.Click("Facebook"), 120, "the accounts to sign in with did not show again");
+            Until(() => log.Exists(l => l.Contains("cancelled")) && !FacebookManager.IsLoggingIn, 600, "the Facebook login did not end");
+
+            Assert.False(FacebookManager.IsLoggedIn);
+            Assert.False(LoginManager.EligibleToLogIn);
+            Assert.False(LoginManager.IsLoggedIn);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 

@@ -203,9 +203,13 @@ namespace UnityEngine
 
         static void DestroyAll()
         {
-            foreach (GameObject go in sceneObjects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
-            sceneObjects.Clear();
+            // What a script creates as it is destroyed (a singleton looked up in OnDestroy) goes too.
+            while (sceneObjects.Count > 0)
+                foreach (GameObject go in sceneObjects.ToArray())
+                {
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+                    else if (go.m_Destroyed) sceneObjects.Remove(go);
+                }
         }
 
         // ---- scenes ----
