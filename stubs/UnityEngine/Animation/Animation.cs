@@ -2,7 +2,8 @@
 // It holds a state per clip and plays them without blending: playing or cross-fading to a clip
 // stops the others at once, a blend sets the state's weight. Each frame a playing state's time moves
 // on by Time.deltaTime times its speed, and a state that does not loop stops at the end of a clip of
-// known length. Queued clips start when the others have stopped.
+// known length. Queued clips start when the others have stopped. A clip's events are sent to the
+// object's scripts as the state's time passes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,6 +161,23 @@ namespace UnityEngine
             return m_WrapMode;
         }
 
+        /// <summary>The events of the state's clip between the two times (each loop of a looping clip).</summary>
+        void SendEvents(AnimationState state, float from, float to, bool loops)
+        {
+            if (state.clip == null || to <= from) return;
+            float length = state.length;
+            foreach (AnimationEvent e in state.clip.Events)
+            {
+                if (loops && length > 0f)
+                {
+                    for (float t = e.time + length * Mathf.Floor(from / length); t <= to; t += length)
+                        if (t > from || (t == 0f && from == 0f)) Messages.SendAnimationEvent(gameObject, e);
+                }
+                else if (e.time > from && e.time <= to || (e.time == 0f && from == 0f))
+                    Messages.SendAnimationEvent(gameObject, e);
+            }
+        }
+
         void OnEnable()
         {
             if (m_PlayAutomatically && m_Animation != null) Play();
@@ -171,8 +189,10 @@ namespace UnityEngine
             foreach (AnimationState state in States.ToArray())
             {
                 if (!state.m_Enabled) continue;
+                float from = state.m_Time;
                 state.m_Time += delta * state.speed;
                 WrapMode mode = EffectiveWrapMode(state);
+                SendEvents(state, from, state.m_Time, mode == WrapMode.Loop);
                 bool stopsAtEnd = mode == WrapMode.Default || mode == WrapMode.Once;
                 if (stopsAtEnd && state.length > 0f && (state.m_Time >= state.length || state.m_Time < 0f)) StopState(state);
             }

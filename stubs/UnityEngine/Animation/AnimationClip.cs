@@ -1,6 +1,7 @@
-// Engine stand-in: UnityEngine.AnimationClip, AnimationCurve, Keyframe and WrapMode. A clip holds its
-// length, its wrap mode and the curves set on it; nothing samples them. Missing clips load blank (of
-// unknown length); a clip's JSON ("$type": "AnimationClip") may give "m_Length" and "m_WrapMode".
+// Engine stand-in: UnityEngine.AnimationClip, AnimationCurve, Keyframe, WrapMode and AnimationEvent. A
+// clip holds its length, its wrap mode, its events and the curves set on it; nothing samples the
+// curves. Missing clips load blank (of unknown length); a clip's JSON ("$type": "AnimationClip") may
+// give "m_Length", "m_WrapMode" and "m_Events" (each with "time", "functionName" and a parameter).
 using System;
 using System.Collections.Generic;
 
@@ -50,6 +51,20 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// A call that a clip makes at a time of its own: the Animation playing it sends functionName to
+    /// the scripts of its object, with the parameter that the receiving method takes.
+    /// </summary>
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
+        public Object objectReferenceParameter;
+    }
+
     public sealed class AnimationClip : Object, IArtAsset
     {
         sealed class Curve
@@ -63,11 +78,14 @@ namespace UnityEngine
         /// <summary>Seconds; 0 when not known.</summary>
         [SerializeField] float m_Length;
         [SerializeField] WrapMode m_WrapMode;
+        [SerializeField] AnimationEvent[] m_Events = new AnimationEvent[0];
         [NonSerialized] List<Curve> m_Curves = new List<Curve>();
 
         public float length { get { return m_Length; } }
 
         internal WrapMode wrapMode { get { return m_WrapMode; } }
+
+        internal AnimationEvent[] Events { get { return m_Events; } }
 
         /// <summary>Sets (or with null removes) the curve that animates a property of the object at the path; the clip lasts at least until the curve's last key.</summary>
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)

@@ -76,6 +76,36 @@ namespace UnityEngine
             return received;
         }
 
+        /// <summary>
+        /// An animation event: each script of the object with a method of its name gets the event's
+        /// parameter of the type that method takes (none, int, float, string, an object or the event).
+        /// </summary>
+        internal static void SendAnimationEvent(GameObject go, AnimationEvent e)
+        {
+            bool received = false;
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (c.m_Destroyed || !(c is MonoBehaviour)) continue;
+                MethodInfo method = Find(c.GetType(), e.functionName).FirstOrDefault(m => m.GetParameters().Length <= 1);
+                if (method == null) continue;
+                received = true;
+                ParameterInfo[] ps = method.GetParameters();
+                object arg = ps.Length == 0 ? null : EventParameter(ps[0].ParameterType, e);
+                IEnumerator routine = Invoke(c, method, arg) as IEnumerator;
+                if (routine != null && go.activeInHierarchy) ((MonoBehaviour)c).StartCoroutine(routine);
+            }
+            if (!received) Debug.LogError("AnimationEvent '" + e.functionName + "' on " + go.name + " has no receiver!");
+        }
+
+        static object EventParameter(Type type, AnimationEvent e)
+        {
+            if (type == typeof(int)) return e.intParameter;
+            if (type == typeof(float)) return e.floatParameter;
+            if (type == typeof(string)) return e.stringParameter;
+            if (type == typeof(AnimationEvent)) return e;
+            return e.objectReferenceParameter;
+        }
+
         /// <summary>Calls a method by name and hands back what it returns (Invoke, StartCoroutine(string)).</summary>
         internal static object Call(object target, string name, object arg)
         {
