@@ -136,6 +136,7 @@ namespace UnityEngine
             ResumeWaiting(IsReadyInUpdate);
             RunPendingStarts();
             SendToBehaviours("LateUpdate", true);
+            Renderer.UpdateVisibility();
             SendToBehaviours("OnGUI", true);
             ResumeWaiting(c => c.m_Waiting is WaitForEndOfFrame);
             ProcessDestroys();

@@ -1,6 +1,8 @@
 // Engine stand-in: UnityEngine.Renderer and the sprite and mesh renderers. A renderer holds what it
 // would draw (materials, sprite, colour, sorting, property block) and draws nothing. Reading
-// `material(s)` gives this renderer its own copies of the shared materials, as the engine does.
+// `material(s)` gives this renderer its own copies of the shared materials, as the engine does. As the
+// engine does when it renders, a renderer coming into the main camera's view sends OnBecameVisible to
+// its object's scripts and one leaving it OnBecameInvisible (tested at the renderer's position).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +16,7 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_PropertyBlock;
         /// <summary>The copies that this renderer made of its shared materials.</summary>
         [NonSerialized] List<Material> m_Instances = new List<Material>();
+        [NonSerialized] bool m_Visible;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
@@ -63,6 +66,34 @@ namespace UnityEngine
             var copy = new Material(shared) { name = shared.name + " (Instance)" };
             m_Instances.Add(copy);
             return copy;
+        }
+
+        /// <summary>
+        /// Run after the frame's LateUpdate. A renderer that is off or on an inactive object is out of
+        /// view without a message; it sends OnBecameVisible again when it comes back in view.
+        /// </summary>
+        internal static void UpdateVisibility()
+        {
+            Camera camera = Camera.main;
+            foreach (GameObject go in PlayerLoop.SceneObjects.ToArray())
+            {
+                if (go.m_Destroyed) continue;
+                foreach (Component c in go.m_Components.ToArray())
+                {
+                    Renderer renderer = c as Renderer;
+                    if (renderer == null || renderer.m_Destroyed) continue;
+                    if (!renderer.m_Enabled || !go.activeInHierarchy || camera == null)
+                    {
+                        renderer.m_Visible = false;
+                        continue;
+                    }
+                    Vector3 view = camera.WorldToViewportPoint(go.transform.position);
+                    bool visible = view.z > 0f && view.x >= 0f && view.x <= 1f && view.y >= 0f && view.y <= 1f;
+                    if (visible == renderer.m_Visible) continue;
+                    renderer.m_Visible = visible;
+                    Messages.SendToObject(go, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+                }
+            }
         }
 
         /// <summary>Fills the block with this renderer's per-renderer values (empty when it has none).</summary>
