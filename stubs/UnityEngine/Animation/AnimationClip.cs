@@ -55,6 +55,7 @@ namespace UnityEngine
     /// A call that a clip makes at a time of its own: the Animation playing it sends functionName to
     /// the scripts of its object, with the parameter that the receiving method takes.
     /// </summary>
+    [Serializable]
     public sealed class AnimationEvent
     {
         public float time;
