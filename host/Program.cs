@@ -20,9 +20,12 @@ namespace Host
                   needs (until the game takes the press, at most 2 s), then release it
   key KEYCODE [N] press a key (a UnityEngine.KeyCode name) and hold it for N frames (1)
   background      send the app to the background for a frame and back (OnApplicationPause)
+  done FIELD N    the save gets the field's first N levels (0 to N-1) as played to their end with every
+                  enemy beaten (three stars each), as the game records a finished level, and is saved
   scene           print the loaded scene
   texts           print the texts on screen (the active Text components: object name and text)
-  knight          print where the knight is in a level and how he does, and where the camera is
+  knight          print where the knight is in a level and how he does, where the camera is, and the
+                  slow motion (bullet time) when time runs slower
   quit            quit the game (Application.Quit)";
 
         public static int Main(string[] args)
@@ -95,6 +98,9 @@ namespace Host
                         Input.SetKey(code, false);
                         PlayerLoop.RunFrame();
                         break;
+                    case "done":
+                        Done(argument);
+                        break;
                     case "background":
                         PlayerLoop.Pause(true);
                         PlayerLoop.RunFrame();
@@ -118,6 +124,17 @@ namespace Host
                 }
             }
             return any;
+        }
+
+        /// <summary>Levels recorded as finished through the game's own level states, then the save written.</summary>
+        static void Done(string argument)
+        {
+            string[] parts = argument.Split(' ');
+            var field = (FieldTypes)Enum.Parse(typeof(FieldTypes), parts[0]);
+            int count = int.Parse(parts[1], CultureInfo.InvariantCulture);
+            for (int level = 0; level < count; level++)
+                TileMapStates.GetTileMapState(field, level).AddStat(new TileMapStat { EnemyPercentages = 1 });
+            BrisabexData.SaveLocal();
         }
 
         static void RunUntilScene(string scene)
@@ -144,10 +161,11 @@ namespace Host
             }
             Vector3 at = knight.transform.position;
             StaminaIndicator stamina = knight.StaminaIndicator;
-            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "host: knight at ({0:0.0}, {1:0.0}) {2}, {3}{4}, stamina {5}; camera at ({6:0.0}, {7:0.0})",
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "host: knight at ({0:0.0}, {1:0.0}) {2}, {3}{4}, stamina {5}; camera at ({6:0.0}, {7:0.0}){8}",
                 at.x, at.y, Player.isAlive ? "alive" : "dead", knight.characterController2D.isGrounded ? "on the ground" : "in the air",
                 knight.attackController.Attacking ? ", attacking" : "", stamina.gameObject.activeSelf ? stamina.Percentage.ToString("0%", CultureInfo.InvariantCulture) : "full (hidden)",
-                Camera.main.transform.position.x, Camera.main.transform.position.y));
+                Camera.main.transform.position.x, Camera.main.transform.position.y,
+                Time.timeScale < 1f ? string.Format(CultureInfo.InvariantCulture, "; slow motion, time x{0:0.00}", Time.timeScale) : ""));
         }
 
         /// <summary>The active button whose child Text shows the text (a dialog's buttons are clones named alike).</summary>
