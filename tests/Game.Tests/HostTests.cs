@@ -243,6 +243,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBossLevelChosenOnTheLevelSelectorEndsOnTheBossResultScreenWhoseMenuGoesBackCountingItDone()
+        {
+            // The save of a player who has finished the Kingdom's levels 0 to 6.
+            for (int level = 0; level < 7; level++)
+                TileMapStates.GetTileMapState(FieldTypes.Kingdom, level).AddStat(new TileMapStat());
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+
+            StartToTheMainMenu();
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Level8") != null, 600, "the Kingdom's level selector did not open");
+            Click("Level8");
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the boss level's intro did not open");
+            Press(KeyCode.LeftControl);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftControl);
+
+            // Smorgon's title, then his traps jumped.
+            Until(() => BossTitle.Initialized && BossTitle.Instance.Title.text == "Smorgon", 1200, "Smorgon's title did not show");
+            foreach (float trap in new[] { 120f, 220f, 320f })
+            {
+                Until(() => Player.Instance.transform.position.x > trap - 3.5f, 1800, "the knight did not reach the trap at " + trap);
+                Input.SetKey(KeyCode.Space, true);
+                PlayerLoop.RunFrames(30);
+                Input.SetKey(KeyCode.Space, false);
+            }
+            Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 2400, "the boss result screen did not show");
+            Until(() => { Host.Program.Click("Menu"); return Application.loadedLevelName == "LevelSelector"; }, 1200, "the result screen's menu did not go to the level selector");
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 7).IsCompleted);
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        [Fact]
         public void TheSettingsToggleTheSoundAndTheAchievementsPanelShows()
         {
             StartToTheMainMenu();

@@ -4,104 +4,160 @@ using Xunit;
 namespace Game.Tests.InLevel
 {
     /// <summary>
-    /// Boss fights: the boss's intro with its title, its attack, the hits in its open window that
-    /// take its lives with the health bar following, and its death that ends the fight.
+    /// The boss levels (each field's level 7) as the shipped maps hold them, from a save with the
+    /// field's levels 0 to 6 done: the boss's intro with its title and slow motion, what hurts it,
+    /// its end with the result screen, and the knight beaten.
     /// </summary>
     public class BossTests : LevelTest
     {
-        [Fact]
-        public void HugosIntroThenTheArmedWoodTrapsTakeHisLivesAndHisDeathEndsTheFight()
+        static LevelScene Start(FieldTypes field)
         {
-            LevelScene scene = LoadKingdomLevel();
-            // Hugo waits behind the knight for the run to start.
-            Hugo hugo = scene.Place<Hugo>("Bosses/Hugo", ElemType.Boss, -20);
+            for (int level = 0; level < 7; level++)
+                TileMapStates.GetTileMapState(field, level).AddStat(new TileMapStat());
+            UserData.SelectedField = field;
+            UserData.SelectedLevel = 7;
+            // As the game's start leaves it (GameManager's initialise-on-load): the camera follows
+            // the knight, and what comes into its view shows.
+            GameManager.pausedTimeScale = 1;
+            LevelScene scene = LevelScene.Load();
             scene.StartRun();
+            return scene;
+        }
 
-            // The intro: three lives, a full bar and his title.
-            Assert.Equal(3, BaseBoss.Lives);
-            Assert.Equal(1f, BossHealthBar.Instance.RedLine.fillAmount);
-            Assert.Equal(new LanguageKey("boss_hugo_title").Value, BossTitle.Instance.Title.text);
-            scene.Until(() => !hugo.IsInvoking("StartMovement") && hugo.GetComponent<Rigidbody2D>().velocity.x > 0, 600, "Hugo does not chase the knight");
+        static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            PlayerLoop.RunFrames(frames);
+            Input.SetKey(key, false);
+            PlayerLoop.RunFrame();
+        }
 
-            // A trap that is not armed passes through him.
-            Trap trap = scene.Place<Trap>("Enemies/Trap_Wood_Inverse", ElemType.Trap, -10);
-            trap.SwitchState();
-            Assert.False(trap.State);
-            hugo.SendMessage("OnTriggerEnter2D", trap.GetComponent<Collider2D>());
-            Assert.Equal(3, BaseBoss.Lives);
+        /// <summary>A long jump taken a little before x, as one over a gap or a trap is taken.</summary>
+        static void JumpAt(LevelScene scene, float x)
+        {
+            scene.Until(() => scene.Player.transform.position.x > x - 3.5f, 3600, "the knight does not reach " + x);
+            Hold(KeyCode.Space, 30);
+        }
 
-            // Armed traps take a life each, and the bar follows.
-            for (int lives = 2; lives >= 0; lives--)
+        static void Intro(LevelScene scene, string title)
+        {
+            scene.Until(() => BossTitle.Initialized && BossTitle.Instance.Title.text == new LanguageKey(title).Value, 1200, "the boss's title does not show");
+            Assert.True(Time.timeScale < 1f, "no slow motion with the intro");
+        }
+
+        [Fact]
+        public void SmorgonRidesIntoTheTrapsTheKnightJumpsAndLeavesAtHisLastLifeThenTheResultScreenGoesToTheShop()
+        {
+            LevelScene scene = Start(FieldTypes.Kingdom);
+            Intro(scene, "boss_smorgon_title");
+            Assert.Equal(4, BaseBoss.Lives);
+
+            // Ahead of the knight he rides into each trap first: a life each.
+            foreach (int trap in new[] { 120, 220, 320 })
             {
-                Trap armed = scene.Place<Trap>("Enemies/Trap_Wood_Inverse", ElemType.Trap, -10);
-                Assert.True(armed.State);
-                hugo.SendMessage("OnTriggerEnter2D", armed.GetComponent<Collider2D>());
-                Assert.Equal(lives, BaseBoss.Lives);
-                Assert.Equal(lives / 3f, BossHealthBar.Instance.RedLine.fillAmount, 3);
+                int lives = BaseBoss.Lives;
+                JumpAt(scene, trap);
+                scene.Until(() => BaseBoss.Lives == lives - 1 || !Player.isAlive, 600, "Smorgon is not hurt");
+                Assert.True(Player.isAlive);
             }
+            SmorgonMagma smorgon = UnityEngine.Object.FindObjectOfType<SmorgonMagma>();
+            scene.Until(() => !smorgon.gameObject.activeSelf, 1200, "Smorgon does not ride off at his last life");
 
-            // Dead: his death clip, the boss kill counted, and the map goes on to the fight's end.
-            Assert.True(hugo.Animation.IsPlaying("hugo_death"));
-            Assert.Equal(1, GameControl.CurrentEnemiesKilled);
-            Assert.Equal(2, GameControl.CurrentMap.Activator.OverrideNextPhase(0, 0));
+            // The mage ends the level: the boss result screen, the level done.
+            scene.Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 1800, "no boss result screen");
+            Assert.False(ResultGUI.Initialized && ResultGUI.Instance.gameObject.activeSelf);
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 7).IsCompleted);
+            scene.Until(() => { BossResultGUI.Instance.OnShopButton(); return GameManager.NextScene == "MarketMenu"; }, 600, "the shop button does not go to the shop");
             scene.AssertNoErrors();
         }
 
         [Fact]
-        public void HugosMaceKillsTheKnightWhenHisAttackAnimationStrikes()
+        public void TheKnightWhoRunsIntoSmorgonsTrapIsBeaten()
         {
-            LevelScene scene = LoadKingdomLevel(armor: 1);
-            Hugo hugo = scene.Place<Hugo>("Bosses/Hugo", ElemType.Boss, -20);
-            scene.StartRun();
+            LevelScene scene = Start(FieldTypes.Kingdom);
+            scene.Until(() => DefeatGUI.Visible, 3600, "the defeat screen does not show");
+            Assert.Equal(3, BaseBoss.Lives);
+            scene.AssertNoErrors();
+        }
 
-            // The attack clip's event arms the mace; a mace not armed does nothing.
-            hugo.Mace.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+        [Fact]
+        public void HugoChasesTheKnightAndLosesALifeInTheWoodTrapHeJumps()
+        {
+            LevelScene scene = Start(FieldTypes.Forest);
+            Intro(scene, "boss_hugo_title");
+            Hugo hugo = UnityEngine.Object.FindObjectOfType<Hugo>();
+            scene.Until(() => hugo.GetComponent<Rigidbody2D>().velocity.x > 0, 600, "Hugo does not chase the knight");
+
+            // His attack cycle, then his running phase with the armed wood trap behind the knight.
+            JumpAt(scene, 350);
+            scene.Until(() => BaseBoss.Lives == 2, 300, "Hugo does not lose a life in the trap");
             Assert.True(Player.isAlive);
-            object groundHit = (int)Hugo.AttackType.AttackGroundHit;
-            hugo.SendMessage("AttackEvent", groundHit);
-            Assert.True(hugo.Mace.Active, "the mace is not armed\n" + string.Join("\n", scene.Errors));
-            Assert.True(hugo.Animation.IsPlaying("hugo_hit1"));
-            hugo.Mace.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
-            Assert.False(Player.isAlive);
-            Assert.False(hugo.Mace.Active);
+            Assert.True(hugo.transform.position.x < scene.Player.transform.position.x);
+            Assert.Equal(2 / 3f, BossHealthBar.Instance.RedLine.fillAmount, 3);
             scene.AssertNoErrors();
         }
 
         [Fact]
-        public void SmorgonRisesWhenTheKnightComesTakesHitsOutsideHisPainAndRidesOffAtTheLast()
+        public void BrunhildeThrowsHerPumpkinsThenComesDownWhereTheKnightsChargeHurtsHer()
         {
-            LevelScene scene = LoadKingdomLevel();
-            SmorgonMagma smorgon = scene.Place<SmorgonMagma>("Bosses/Smorgon", ElemType.Boss, 30);
-            scene.StartRun();
+            LevelScene scene = Start(FieldTypes.Village);
+            Intro(scene, "boss_brunhilde_title");
+            Brunhilde brunhilde = UnityEngine.Object.FindObjectOfType<Brunhilde>();
+            scene.Until(() => UnityEngine.Object.FindObjectOfType<BrunhildeStaticPumpkin>() != null, 900, "no pumpkin is thrown");
 
-            // The knight comes near: the intro, four lives, then the chase.
-            Player.SetPosition(smorgon.transform.position - new Vector3(5, 0, 0));
-            scene.Until(() => BaseBoss.Lives == 4, 60, "Smorgon does not rise");
-            Assert.Equal(new LanguageKey("boss_smorgon_title").Value, BossTitle.Instance.Title.text);
-            scene.Until(() => smorgon.SmorgonAnimation.IsPlaying("run"), 300, "Smorgon does not run");
+            // Open to a hit, her flag pulses: the knight's charge reaches her.
+            scene.Until(() => brunhilde.WarningFlag.color.a > 0f, 1800, "she does not come down");
+            Hold(KeyCode.LeftControl, 60);
+            scene.Until(() => BaseBoss.Lives == 2, 120, "the charge does not hurt her");
+            scene.AssertNoErrors();
+        }
 
-            // A hit takes a life; more hits while he is in pain do not.
-            var rock = new GameObject("Rock").AddComponent<BoxCollider2D>();
-            smorgon.SendMessage("OnTriggerEnter2D", rock);
-            smorgon.SendMessage("OnTriggerEnter2D", rock);
-            Assert.Equal(3, BaseBoss.Lives);
-            Assert.Equal(0.75f, BossHealthBar.Instance.RedLine.fillAmount, 3);
+        [Fact]
+        public void TheDragonSpitsHisFireballAndComesDownWhereTheKnightsChargeReachesHisHead()
+        {
+            LevelScene scene = Start(FieldTypes.Wasteland);
+            // The bone bridge falls once it is seen; the knight jumps its gap.
+            JumpAt(scene, 97);
+            Intro(scene, "boss_dragon_title");
+            DragonBossFront dragon = UnityEngine.Object.FindObjectOfType<DragonBossFront>();
+            scene.Until(() => UnityEngine.Object.FindObjectOfType<DragonFireBall>() != null, 900, "the Dragon does not spit his fireball");
+            scene.Until(() => dragon.WarningFlag.color.a > 0f && dragon.transform.position.y < 3.5f, 600, "the Dragon does not come down");
+            Hold(KeyCode.LeftControl, 30);
+            scene.Until(() => BaseBoss.Lives == 2, 120, "the charge does not reach his head");
+            Assert.True(Player.isAlive);
+            scene.AssertNoErrors();
+        }
 
-            // Each time the knight has passed him he runs again, and the next hit takes a life.
-            for (int lives = 2; lives >= 1; lives--)
-            {
-                Player.SetPosition(smorgon.transform.position + new Vector3(40, 0, 0));
-                scene.Until(() => smorgon.SmorgonAnimation.IsPlaying("run"), 60, "Smorgon does not run again");
-                smorgon.SendMessage("OnTriggerEnter2D", rock);
-                Assert.Equal(lives, BaseBoss.Lives);
-            }
+        [Fact]
+        public void TheKnightsLanceOnTheSwitchArmsTheTrapTheRivalCrashesIntoAndTheRaceIsWon()
+        {
+            LevelScene scene = Start(FieldTypes.Swamp);
+            Intro(scene, "boss_race_title");
+            OpponentKnight rival = UnityEngine.Object.FindObjectOfType<OpponentKnight>();
+            JumpAt(scene, 150);
+            JumpAt(scene, 260);
 
-            // On his last life he leaves ahead of the knight and the fight is over.
-            Player.SetPosition(smorgon.transform.position + new Vector3(40, 0, 0));
-            PlayerLoop.RunFrames(10);
-            Assert.True(smorgon.GetComponent<Rigidbody2D>().velocity.x > 0, "Smorgon does not ride off");
-            smorgon.transform.position = scene.Player.transform.position + new Vector3(90, 0, 0);
-            scene.Until(() => !smorgon.gameObject.activeSelf, 60, "Smorgon stays");
+            // The lance on the switch arms the trap ahead of the rival.
+            scene.Until(() => scene.Player.transform.position.x > 318, 600, "the knight does not reach the switch");
+            Hold(KeyCode.LeftControl, 1);
+            scene.Until(() => GameControl.CurrentLevelStat.FriendlyBeaten, 300, "the rival does not crash");
+            JumpAt(scene, 350);
+            scene.Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 1800, "no boss result screen");
+            Assert.True(rival.transform.position.x < 400, "the rival crossed the finish line");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TheRivalRidingAcrossTheFinishLineFirstWinsTheRace()
+        {
+            LevelScene scene = Start(FieldTypes.Swamp);
+            OpponentKnight rival = null;
+            scene.Until(() => (rival = UnityEngine.Object.FindObjectOfType<OpponentKnight>()) != null, 600, "no rival");
+            JumpAt(scene, 150);
+            JumpAt(scene, 260);
+            scene.Until(() => rival.transform.position.x > 400, 1200, "the rival does not reach the finish line");
+            Assert.True(scene.Player.transform.position.x < 400);
+            Assert.False(GameControl.CurrentLevelStat.FriendlyBeaten);
             scene.AssertNoErrors();
         }
     }
