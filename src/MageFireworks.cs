@@ -18,6 +18,14 @@ public class MageFireworks : TileMapPoolBehaviourBase
 
 	private bool reached;
 
+	/// <summary>
+	/// Once reached, the mage stays until its fireworks are over, however far the knight rides on.
+	/// </summary>
+	protected override bool isEligibleToDespawn
+	{
+		get { return !reached && base.isEligibleToDespawn; }
+	}
+
 	public override void RalroRoReset(TileMapElement element, TileMapGround ground = null)
 	{
 		base.RalroRoReset(element, ground);
