@@ -98,17 +98,24 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
-        public void BrunhildeThrowsHerPumpkinsThenComesDownWhereTheKnightsChargeHurtsHer()
+        public void BrunhildeThrowsHerPumpkinsThenComesDownWhereTheKnightsChargeHurtsHerAndHerMageEndsTheLevel()
         {
             LevelScene scene = Start(FieldTypes.Village);
             Intro(scene, "boss_brunhilde_title");
             Brunhilde brunhilde = UnityEngine.Object.FindObjectOfType<Brunhilde>();
             scene.Until(() => UnityEngine.Object.FindObjectOfType<BrunhildeStaticPumpkin>() != null, 900, "no pumpkin is thrown");
 
-            // Open to a hit, her flag pulses: the knight's charge reaches her.
-            scene.Until(() => brunhilde.WarningFlag.color.a > 0f, 1800, "she does not come down");
-            Hold(KeyCode.LeftControl, 60);
-            scene.Until(() => BaseBoss.Lives == 2, 120, "the charge does not hurt her");
+            // Open to a hit, her flag pulses: the knight's charge reaches her, a life each time.
+            for (int lives = 2; lives >= 0; lives--)
+            {
+                scene.Until(() => brunhilde.WarningFlag.color.a == 0f, 120, "her flag does not fade");
+                scene.Until(() => brunhilde.WarningFlag.color.a > 0f, 1800, "she does not come down");
+                Hold(KeyCode.LeftControl, 60);
+                scene.Until(() => BaseBoss.Lives == lives, 120, "the charge does not hurt her");
+            }
+
+            // The mage she leaves ends the level, though the knight rides on past it.
+            scene.Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 1200, "no boss result screen");
             scene.AssertNoErrors();
         }
 
