@@ -5,6 +5,8 @@
 //     "children": [ <same form> ] }
 // A field value is a number, string, bool, array, an object of fields, { "ref": "Child/Path" } for an
 // object of the prefab itself, or { "asset": "Resources/Path" } (a plain string also names an asset).
+// A prefab variant is { "variantOf": "Resources/Path", "components": [ { "type": ..., "<field>": ... } ] }:
+// its source prefab with the fields that it gives to the source's root components overridden.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,11 +27,32 @@ namespace UnityEngine
 
         internal static GameObject LoadPrefab(JsonElement json, string path)
         {
+            JsonElement source;
+            if (json.TryGetProperty("variantOf", out source)) return LoadVariant(json, source.GetString(), path);
             var context = new Context { Path = path };
             GameObject root = Build(json, null, context);
             context.Root = root;
             foreach (KeyValuePair<object, JsonElement> pending in context.Pending) Fill(pending.Key, pending.Value, context);
             return root;
+        }
+
+        static GameObject LoadVariant(JsonElement json, string source, string path)
+        {
+            string file = Resources.FindFile(source);
+            if (file == null) throw new InvalidOperationException("Prefab variant " + path + ": no source prefab " + source);
+            using (JsonDocument document = JsonDocument.Parse(System.IO.File.ReadAllBytes(file)))
+            {
+                GameObject root = LoadPrefab(document.RootElement, path);
+                var context = new Context { Root = root, Path = path };
+                foreach (JsonElement entry in json.GetProperty("components").EnumerateArray())
+                {
+                    string typeName = entry.GetProperty("type").GetString();
+                    Component component = root.GetComponent(Messages.FindType(typeName));
+                    if (component == null) throw new InvalidOperationException("Prefab variant " + path + ": its source has no " + typeName);
+                    Fill(component, entry, context);
+                }
+                return root;
+            }
         }
 
         internal static Object LoadObject(Type type, JsonElement json, string path)

@@ -85,7 +85,7 @@ namespace UnityEngine
             }
         }
 
-        static string FindFile(string path)
+        internal static string FindFile(string path)
         {
             string full = Path.Combine(Root, path.Replace('\\', '/'));
             string directory = Path.GetDirectoryName(full);
