@@ -31,8 +31,9 @@ namespace Host
 
         /// <summary>
         /// The level's background: layers that the pointer (or the device's tilt) moves through the
-        /// parallax mover, each by its distance, and a far layer that follows the parallax
-        /// camera's moves.
+        /// parallax mover, each by its distance. The parallax camera (ParallaxCamera), which sets the
+        /// main camera's position about where it started, is the main menu's: here the camera
+        /// follows the knight.
         /// </summary>
         static void BuildBackground()
         {
@@ -47,10 +48,6 @@ namespace Host
                 var follower = layer.AddComponent<ParallaxMoverFollower>();
                 follower.distanceX = follower.distanceY = distances[i];
             }
-            GameObject far = Child(background, "Far");
-            far.transform.localPosition = new Vector3(0f, 0f, 1000f);
-            far.AddComponent<SpriteRenderer>();
-            far.AddComponent<Parallax>().distanceX = far.GetComponent<Parallax>().distanceY = 0.1f;
         }
 
         /// <summary>

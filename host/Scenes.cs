@@ -41,7 +41,9 @@ namespace Host
 
         static void MainMenu()
         {
-            Camera();
+            // The menu's camera sways with the pointer (or the device's tilt) about where it stands;
+            // the menu's speech bubble (DescriptionGUI's Parallax) follows its moves.
+            Camera().gameObject.AddComponent<ParallaxCamera>();
             var root = Ui<RectTransform>("MainMenu", null);
             Transform canvas = Canvas("Canvas", root.transform);
             var menu = root.gameObject.AddComponent<MainMenuGUI>();
