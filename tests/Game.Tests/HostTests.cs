@@ -299,6 +299,74 @@ namespace Game.Tests
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
+        /// <summary>Holds a key for the given frames, as the host's key command does.</summary>
+        static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            PlayerLoop.RunFrames(frames);
+            Input.SetKey(key, false);
+        }
+
+        [Fact]
+        public void AForestLevelOpenedFromTheSettingsIsPlayedThroughItsEnemiesTrapsAndPickups()
+        {
+            // The control page's unlock opens every level (and marks the cutscenes seen).
+            StartToTheMainMenu();
+            Click("SettingsButton");
+            Until(() => GameObject.Find("PageButton") != null, 600, "the settings did not open");
+            Click("PageButton");
+            Until(() => GameObject.Find("UnlockButton") != null, 600, "the control page did not open");
+            Click("UnlockButton");
+            Click("ExitButton");
+            Until(() => GameObject.Find("PlayButton") != null, 600, "the settings did not close");
+            Click("PlayButton");
+            Until(() => GameObject.Find("Forest") != null, 600, "the world map did not open");
+            PlayerLoop.RunFrames(100);
+            Click("Forest");
+            Until(() => GameObject.Find("Level3") != null, 600, "the Forest's level selector did not open");
+            Click("Level3");
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
+            // The shared map shows the level's own number.
+            Assert.Equal("Forest - 3", IntroGUI.Instance.LevelName.text);
+            Press(KeyCode.LeftControl);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftControl);
+            Until(() => GameControl.GameStarted, 600, "the run did not start");
+            Func<float> x = () => Player.Instance.transform.position.x;
+
+            // The ghost potion takes him through the hawk.
+            Until(() => x() > 30f, 600, "the knight did not reach the ghost potion");
+            Assert.Equal(41, Equipment.CurrentPickup.ItemID);
+            // The flying enemy and the raven are beaten by a charge, each with its flying score.
+            Until(() => x() > 103f, 900, "the knight did not reach the flying enemy");
+            Hold(KeyCode.LeftControl, 60);
+            Assert.True(Player.isAlive, "the flying enemy killed the knight");
+            Assert.Equal(1, GameControl.CurrentEnemiesKilled);
+            Assert.True(FlyingScoresGUI.Instance.Prefab.gameObject.activeSelf);
+            Assert.StartsWith("+", FlyingScoresGUI.Instance.Prefab.text);
+            Until(() => x() > 139f, 600, "the knight did not reach the raven");
+            Hold(KeyCode.LeftControl, 50);
+            Assert.Equal(2, GameControl.CurrentEnemiesKilled);
+            // The hanging trap has dropped to the path as it came into view: he jumps it.
+            var trap = UnityEngine.Object.FindObjectOfType<HangingTrap>();
+            Assert.True(trap.transform.position.y < 1f, "the hanging trap did not drop");
+            Until(() => x() > 170.5f, 600, "the knight did not reach the hanging trap");
+            Hold(KeyCode.Space, 30);
+            // The quake hammer's quake beats the spike, the spider and the briar on the way.
+            Until(() => x() > 225f, 900, "the knight did not pass the briar");
+            Assert.True(Player.isAlive, "the knight did not pass the trap, the spike, the spider and the briar");
+            Assert.False(UnityEngine.Object.FindObjectOfType<ForestBriar>().GetComponent<Collider2D>().enabled);
+            // The cursed coin pushes the coins after it away; the log is beaten by a charge.
+            Until(() => x() > 237f, 600, "the knight did not reach the cursed coin");
+            Assert.Equal(42, Equipment.CurrentPickup.ItemID);
+            Assert.True(AntiCoinMagnet.Instance.GetComponent<Collider2D>().enabled);
+            Until(() => x() > 252f, 600, "the knight did not reach the rolling log");
+            Hold(KeyCode.LeftControl, 45);
+            Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Forest, 2).Completed(MapRewardSettingEnum.Collectible1));
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
         [Fact]
         public void TheSettingsOpenAndCloseAndTheAchievementsPanelShows()
         {
