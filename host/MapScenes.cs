@@ -92,7 +92,10 @@ namespace Host
             selector.Fieldpaths = Levels.Instance.Sections.Select(section => new RalroRoBundleMonoObjectRef { GUID = "LevelSelector/" + section.Field }).ToArray();
             var buttons = Scenes.Ui<HerpElement>("Buttons", panel);
             Scenes.Button("BackButton", buttons.transform, selector.OnBackButton);
-            Scenes.Button("Shop", buttons.transform, selector.OnShopButton);
+            // The shop's door is the finger tutorial's first step (buying the magnet); the shop's
+            // Buy tab is the next.
+            var door = Scenes.Button("Shop", buttons.transform, selector.OnShopButton).gameObject.AddComponent<TutorialSequenceElement>();
+            door.Text = new LanguageKey("tutorial_shop_hint_1");
             panel.gameObject.SetActive(true);
         }
 
