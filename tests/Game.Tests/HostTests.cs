@@ -22,6 +22,7 @@ namespace Game.Tests
         public HostTests()
         {
             StorageManager.ClearAll();
+            TutorialSequenceManager.ActiveSequenceID = -1;
             MainMenuGUI.NeedSync = true;
             LoginManager.UserId = null;
             Application.logMessageReceived += OnLog;
@@ -241,7 +242,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItems()
+        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItemsAndTheFingerTutorialPointsTheWay()
         {
             // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
             TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
@@ -251,11 +252,19 @@ namespace Game.Tests
             StorageManager.ClearAll();
 
             StartToTheMainMenu();
-            Click("ShopButton");
-            Until(() => Application.loadedLevelName == "MarketMenu" && GameObject.Find("Buy") != null, 600, "the shop did not open");
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            // The finger tutorial's first steps: the level selector's shop door, then the shop's Buy tab.
+            Until(() => GameObject.Find("Shop") != null && FingerHintGUI.Instance.gameObject.activeSelf, 600, "the finger did not point at the shop's door");
+            Assert.Equal("Visit the shop", FingerHintGUI.Instance.HintText.text);
+            Click("Shop");
+            Until(() => Application.loadedLevelName == "MarketMenu" && GameObject.Find("Buy") != null && TutorialSequenceManager.CurrentStep == 1 && FingerHintGUI.Instance.gameObject.activeSelf, 600, "the finger did not point at the shop's Buy tab");
+            Assert.Equal("Buy new gear here", FingerHintGUI.Instance.HintText.text);
             // The first screen takes a click once it has come in.
             Until(() => GameObject.Find("BuyButton") != null || !Host.Program.Click("Buy"), 600, "the shop's items did not show");
             Assert.NotNull(GameObject.Find("BuyButton"));
+            Assert.Equal(2, TutorialSequenceManager.CurrentStep);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
