@@ -22,6 +22,7 @@ namespace Game.Tests
         public HostTests()
         {
             StorageManager.ClearAll();
+            TutorialSequenceManager.ActiveSequenceID = -1;
             MainMenuGUI.NeedSync = true;
             LoginManager.UserId = null;
             Application.logMessageReceived += OnLog;
@@ -245,7 +246,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItems()
+        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItemsAndTheFingerTutorialPointsTheWay()
         {
             // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
             TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
@@ -255,11 +256,19 @@ namespace Game.Tests
             StorageManager.ClearAll();
 
             StartToTheMainMenu();
-            Click("ShopButton");
-            Until(() => Application.loadedLevelName == "MarketMenu" && GameObject.Find("Buy") != null, 600, "the shop did not open");
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            // The finger tutorial's first steps: the level selector's shop door, then the shop's Buy tab.
+            Until(() => GameObject.Find("Shop") != null && FingerHintGUI.Instance.gameObject.activeSelf, 600, "the finger did not point at the shop's door");
+            Assert.Equal("Visit the shop", FingerHintGUI.Instance.HintText.text);
+            Click("Shop");
+            Until(() => Application.loadedLevelName == "MarketMenu" && GameObject.Find("Buy") != null && TutorialSequenceManager.CurrentStep == 1 && FingerHintGUI.Instance.gameObject.activeSelf, 600, "the finger did not point at the shop's Buy tab");
+            Assert.Equal("Buy new gear here", FingerHintGUI.Instance.HintText.text);
             // The first screen takes a click once it has come in.
             Until(() => GameObject.Find("BuyButton") != null || !Host.Program.Click("Buy"), 600, "the shop's items did not show");
             Assert.NotNull(GameObject.Find("BuyButton"));
+            Assert.Equal(2, TutorialSequenceManager.CurrentStep);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
@@ -300,6 +309,74 @@ namespace Game.Tests
             Until(() => !Player.IsPegasus, 900, "the Pegasus zone did not end");
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 2).Completed(MapRewardSettingEnum.Collectible1));
+            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
+        }
+
+        /// <summary>Holds a key for the given frames, as the host's key command does.</summary>
+        static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            PlayerLoop.RunFrames(frames);
+            Input.SetKey(key, false);
+        }
+
+        [Fact]
+        public void AForestLevelOpenedFromTheSettingsIsPlayedThroughItsEnemiesTrapsAndPickups()
+        {
+            // The control page's unlock opens every level (and marks the cutscenes seen).
+            StartToTheMainMenu();
+            Click("SettingsButton");
+            Until(() => GameObject.Find("PageButton") != null, 600, "the settings did not open");
+            Click("PageButton");
+            Until(() => GameObject.Find("UnlockButton") != null, 600, "the control page did not open");
+            Click("UnlockButton");
+            Click("ExitButton");
+            Until(() => GameObject.Find("PlayButton") != null, 600, "the settings did not close");
+            Click("PlayButton");
+            Until(() => GameObject.Find("Forest") != null, 600, "the world map did not open");
+            PlayerLoop.RunFrames(100);
+            Click("Forest");
+            Until(() => GameObject.Find("Level3") != null, 600, "the Forest's level selector did not open");
+            Click("Level3");
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
+            // The shared map shows the level's own number.
+            Assert.Equal("Forest - 3", IntroGUI.Instance.LevelName.text);
+            Press(KeyCode.LeftControl);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftControl);
+            Until(() => GameControl.GameStarted, 600, "the run did not start");
+            Func<float> x = () => Player.Instance.transform.position.x;
+
+            // The ghost potion takes him through the hawk.
+            Until(() => x() > 30f, 600, "the knight did not reach the ghost potion");
+            Assert.Equal(41, Equipment.CurrentPickup.ItemID);
+            // The flying enemy and the raven are beaten by a charge, each with its flying score.
+            Until(() => x() > 103f, 900, "the knight did not reach the flying enemy");
+            Hold(KeyCode.LeftControl, 60);
+            Assert.True(Player.isAlive, "the flying enemy killed the knight");
+            Assert.Equal(1, GameControl.CurrentEnemiesKilled);
+            Assert.True(FlyingScoresGUI.Instance.Prefab.gameObject.activeSelf);
+            Assert.StartsWith("+", FlyingScoresGUI.Instance.Prefab.text);
+            Until(() => x() > 139f, 600, "the knight did not reach the raven");
+            Hold(KeyCode.LeftControl, 50);
+            Assert.Equal(2, GameControl.CurrentEnemiesKilled);
+            // The hanging trap has dropped to the path as it came into view: he jumps it.
+            var trap = UnityEngine.Object.FindObjectOfType<HangingTrap>();
+            Assert.True(trap.transform.position.y < 1f, "the hanging trap did not drop");
+            Until(() => x() > 170.5f, 600, "the knight did not reach the hanging trap");
+            Hold(KeyCode.Space, 30);
+            // The quake hammer's quake beats the spike, the spider and the briar on the way.
+            Until(() => x() > 225f, 900, "the knight did not pass the briar");
+            Assert.True(Player.isAlive, "the knight did not pass the trap, the spike, the spider and the briar");
+            Assert.False(UnityEngine.Object.FindObjectOfType<ForestBriar>().GetComponent<Collider2D>().enabled);
+            // The cursed coin pushes the coins after it away; the log is beaten by a charge.
+            Until(() => x() > 237f, 600, "the knight did not reach the cursed coin");
+            Assert.Equal(42, Equipment.CurrentPickup.ItemID);
+            Assert.True(AntiCoinMagnet.Instance.GetComponent<Collider2D>().enabled);
+            Until(() => x() > 252f, 600, "the knight did not reach the rolling log");
+            Hold(KeyCode.LeftControl, 45);
+            Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
+            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Forest, 2).Completed(MapRewardSettingEnum.Collectible1));
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
