@@ -38,7 +38,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
         /// <summary>Reachable, until a test or the host sets otherwise to take the device offline.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -66,11 +65,8 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-
         public static int loadedLevel { get { return PlayerLoop.LoadedLevel; } }
         public static string loadedLevelName { get { return PlayerLoop.LoadedLevelName; } }
-        public static int levelCount { get { return PlayerLoop.LevelCount; } }
 
         public static void LoadLevel(int index) { PlayerLoop.QueueSceneLoad(index, false); }
         public static void LoadLevel(string name) { PlayerLoop.QueueSceneLoad(IndexOf(name), false); }

@@ -52,24 +52,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_WaitUntil; } }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly System.Func<bool> m_Predicate;
-
-        public WaitUntil(System.Func<bool> predicate) { m_Predicate = predicate; }
-
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly System.Func<bool> m_Predicate;
-
-        public WaitWhile(System.Func<bool> predicate) { m_Predicate = predicate; }
-
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     /// <summary>A scene load in progress; it activates when allowed and done.</summary>
     public class AsyncOperation : YieldInstruction
     {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -37,7 +36,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return touchList.Count; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
 
@@ -47,10 +45,8 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
 
@@ -62,13 +58,6 @@ namespace UnityEngine
         {
             changes[key] = true;
             releaseNextFrame.Add(key);
-        }
-
-        /// <summary>Stand-in: the touches that the next frames report.</summary>
-        public static void SetTouches(params Touch[] current)
-        {
-            touchList.Clear();
-            touchList.AddRange(current);
         }
 
         internal static void NewFrame()

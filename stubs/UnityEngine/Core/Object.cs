@@ -6,18 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
 
     public class Object
     {
@@ -26,8 +14,6 @@ namespace UnityEngine
         internal bool m_Destroyed;
         int m_InstanceId = nextInstanceId++;
         string m_Name = "";
-
-        public HideFlags hideFlags { get; set; }
 
         public string name
         {
@@ -88,9 +74,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             PlayerLoop.DestroyNow(obj);
         }
-
-        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         public static void DontDestroyOnLoad(Object target)
         {

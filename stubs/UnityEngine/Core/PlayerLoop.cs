@@ -41,7 +41,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static string[] buildScenes = new string[0];
         static int suspendDepth;
-        static float levelLoadTime;
 
         /// <summary>Seconds of game time one frame lasts (the engine's 60 frames a second).</summary>
         public static float FrameDuration = 1f / 60f;
@@ -52,11 +51,9 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
         public static int LoadedLevel { get; private set; } = -1;
         public static string LoadedLevelName { get; private set; } = "";
-        public static int LevelCount { get { return buildScenes.Length; } }
 
         internal static List<GameObject> SceneObjects { get { return sceneObjects; } }
         internal static List<ScriptableObject> ScriptableObjects { get { return scriptableObjects; } }
-        internal static float TimeSinceLevelLoad { get { return Time.time - levelLoadTime; } }
 
         /// <summary>The scene names in build order; a scene's index is its build index.</summary>
         public static void SetBuildScenes(string[] scenes) { buildScenes = scenes.ToArray(); }
@@ -194,7 +191,6 @@ namespace UnityEngine
             QuitRequested = false;
             LoadedLevel = -1;
             LoadedLevelName = "";
-            levelLoadTime = 0f;
             Time.Reset();
             Input.Reset();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -256,7 +252,6 @@ namespace UnityEngine
 
             LoadedLevel = index;
             LoadedLevelName = buildScenes[index];
-            levelLoadTime = Time.time;
             Action build;
             if (builders.TryGetValue(LoadedLevelName, out build))
             {

@@ -28,6 +28,5 @@ namespace UnityEngine
             Messages.Send(so, "OnEnable", null, false);
         }
 
-        public void SetDirty() { }
     }
 }

@@ -3,21 +3,18 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_FixedTime, s_Realtime;
+        static float s_Time, s_DeltaTime, s_UnscaledDeltaTime, s_FixedTime, s_Realtime;
         static bool s_InFixedStep;
         static float s_TimeScale = 1f;
 
         public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float fixedTime { get { return s_FixedTime; } }
         static float s_FixedDeltaTime = 0.02f;
         /// <summary>As in the engine, never below 0.0001, so a physics step always moves time on.</summary>
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = Mathf.Max(value, 0.0001f); } }
         public static float realtimeSinceStartup { get { return s_Realtime; } }
-        public static float timeSinceLevelLoad { get { return PlayerLoop.TimeSinceLevelLoad; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
 
@@ -31,7 +28,6 @@ namespace UnityEngine
         {
             frameCount++;
             s_UnscaledDeltaTime = duration;
-            s_UnscaledTime += duration;
             s_Realtime += duration;
             s_DeltaTime = Mathf.Min(duration, maximumDeltaTime) * s_TimeScale;
             s_Time += s_DeltaTime;
@@ -47,7 +43,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = s_Realtime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledDeltaTime = s_FixedTime = s_Realtime = 0f;
             s_InFixedStep = false;
             s_TimeScale = 1f;
             fixedDeltaTime = 0.02f;

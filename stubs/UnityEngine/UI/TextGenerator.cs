@@ -97,17 +97,6 @@ namespace UnityEngine
             return m_LastResult;
         }
 
-        public float GetPreferredWidth(string str, TextGenerationSettings settings)
-        {
-            settings.horizontalOverflow = HorizontalWrapMode.Overflow;
-            settings.verticalOverflow = VerticalWrapMode.Overflow;
-            settings.resizeTextForBestFit = false;
-            float size = settings.fontSize * Scale(settings);
-            float width = 0f;
-            foreach (Line line in Layout(str ?? "", settings, size)) width = Mathf.Max(width, line.Width);
-            return width;
-        }
-
         public float GetPreferredHeight(string str, TextGenerationSettings settings)
         {
             settings.verticalOverflow = VerticalWrapMode.Overflow;
