@@ -302,9 +302,27 @@ namespace Game.Tests
             Assert.True(Player.isAlive, "the boar killed the knight");
             Assert.Equal(2, GameControl.CurrentEnemiesKilled);
 
-            // The gold, the collectible, the hourglass's slow motion, then the Pegasus zone.
+            // The gold, the collectible, the hourglass's slow motion.
             Until(() => CollectiblesGUI.Instance.Icons[(int)CollectibleType.Special1].IsOn, 900, "the collectible was not found");
             Until(() => Time.timeScale < 1f, 600, "the hourglass did not slow the game");
+
+            // He jumps the barrel bomb, lands on the trampoline, which throws him up over the fire,
+            // and his charge beats the enemy that can't be landed on.
+            Func<float> x = () => Player.Instance.transform.position.x;
+            Until(() => x() > 167.5f, 1200, "the knight did not reach the barrel bomb");
+            Hold(KeyCode.Space, 30);
+            Until(() => x() > 178.3f, 600, "the knight did not reach the trampoline");
+            Hold(KeyCode.Space, 30);
+            float top = 0;
+            Until(() => { top = Mathf.Max(top, Player.Instance.transform.position.y); return x() > 192f; }, 600, "the knight did not pass the fire");
+            Assert.True(top > 4f, "the trampoline did not throw him up");
+            Until(() => x() > 200f, 600, "the knight did not reach the unlandable enemy");
+            int killed = GameControl.CurrentEnemiesKilled;
+            Hold(KeyCode.LeftControl, 45);
+            Assert.True(Player.isAlive, "the barrel bomb, the fire or the unlandable enemy killed the knight");
+            Assert.Equal(killed + 1, GameControl.CurrentEnemiesKilled);
+
+            // Then the Pegasus zone.
             Until(() => Player.IsPegasus, 3000, "the knight did not ride Pegasus");
             Until(() => !Player.IsPegasus, 900, "the Pegasus zone did not end");
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
