@@ -305,6 +305,9 @@ namespace Game.Tests
             // The gold, the collectible, the hourglass's slow motion.
             Until(() => CollectiblesGUI.Instance.Icons[(int)CollectibleType.Special1].IsOn, 900, "the collectible was not found");
             Until(() => Time.timeScale < 1f, 600, "the hourglass did not slow the game");
+            // Here the edge-mask ground's collider carries him.
+            RaycastHit2D ground = Physics2D.Raycast(Player.Instance.transform.position + Vector3.up, Vector2.down, 2f, 1 << 9);
+            Assert.NotNull(ground.collider.GetComponent<Ground2DEdgeMask>());
 
             // He jumps the barrel bomb, lands on the trampoline, which throws him up over the fire,
             // and his charge beats the enemy that can't be landed on.
