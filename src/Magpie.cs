@@ -381,7 +381,9 @@ public class Magpie : BaseEnemy
 
         GameControl.CurrentMap.Activator.ObjectSpawn -= OnPickupSpawn;
 
-        music.Stop(0.5f);
+        // A bird freed before it was seen (a restart) has no theme playing.
+        if (music != null)
+            music.Stop(0.5f);
     }
 
     public void OnFlap()
