@@ -66,6 +66,39 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void TheSecondLevelsMagpieStealsTheCoinsAheadAndHisChargeTakesThemBack()
+        {
+            // The camera follows the knight (and so shows what comes) at the game's time scale.
+            GameManager.pausedTimeScale = 1;
+            LevelScene scene = KnightTests.Run();
+            System.Func<float> x = () => Player.Instance.transform.position.x;
+            foreach (float at in new[] { 36.5f, 59.3f })
+            {
+                scene.Until(() => x() > at, 1200, "the knight did not reach " + at);
+                Input.SetKey(KeyCode.Space, true);
+                PlayerLoop.RunFrames(30);
+                Input.SetKey(KeyCode.Space, false);
+            }
+            Magpie magpie = scene.Spawned<Magpie>();
+            // It flies ahead of the knight and takes the coins at 100 and 103 before him.
+            scene.Until(() => x() > 95f, 600, "the knight did not reach the coins at 100");
+            int coins = GameControl.CurrentLevelStat.Coins;
+            scene.Until(() => x() > 106f, 600, "the knight did not pass the coins at 103");
+            Assert.Equal(coins, GameControl.CurrentLevelStat.Coins);
+            // Then it comes back within his reach: his charge beats it, and what it took drops.
+            scene.Until(() => x() > 134.5f, 600, "the knight did not reach the magpie");
+            coins = GameControl.CurrentLevelStat.Coins;
+            int kills = GameControl.CurrentEnemiesKilled;
+            Input.SetKey(KeyCode.LeftControl, true);
+            PlayerLoop.RunFrames(45);
+            Input.SetKey(KeyCode.LeftControl, false);
+            Assert.False(magpie.isAlive, "the charge did not beat the magpie");
+            Assert.Equal(kills + 1, GameControl.CurrentEnemiesKilled);
+            Assert.True(magpie.Coin > 0 && GameControl.CurrentLevelStat.Coins >= coins + magpie.Coin, "the magpie's coins did not drop");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
         public void ATrapTarAndPoisonGasKill()
         {
             LevelScene scene = KnightTests.Run(armor: 2);

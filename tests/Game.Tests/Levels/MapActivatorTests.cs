@@ -90,12 +90,13 @@ namespace Game.Tests.Levels
             Assert.Equal(1, InUse("Mage_Fireworks"));
 
             // A coin seen and then left behind goes back to the pool.
+            int coins = InUse("Coin");
             var coin = Spawned("k1-coin-1");
             coin.transform.Find("Visibility").SendMessage("OnBecameVisible");
             coin.transform.Find("Visibility").SendMessage("OnBecameInvisible");
             PlayerLoop.RunFrame();
             Assert.False(coin.activeSelf);
-            Assert.Equal(4, InUse("Coin"));
+            Assert.Equal(coins - 1, InUse("Coin"));
 
             // The first ground goes once its end is 25 units behind the knight.
             var firstGround = TileMapPool.GroundDictionary["k1-ground-1"][0].Object;
@@ -132,10 +133,10 @@ namespace Game.Tests.Levels
             PlayerLoop.RunFrame();
             MoveTo(93);
             PlayerLoop.RunFrame();
-            // The checkpoint's phase is back, without the coin already taken; the phase before it
-            // is not spawned again.
+            // The checkpoint's phase is back, without the coin already taken (the other at 103 and
+            // the three in range after it); the phase before it is not spawned again.
             Assert.Equal(1, InUse("Totem"));
-            Assert.Equal(1, InUse("Coin"));
+            Assert.Equal(4, InUse("Coin"));
             Assert.Equal(0, InUse("Enemy_Boulder"));
         }
 
