@@ -40,6 +40,40 @@ namespace Game.Tests.InLevel
             scene.AssertNoErrors();
         }
 
+        [Fact]
+        public void TheTutorialsBugabooIsCaughtByAChargeAndItsFirstHintShowsInPlay()
+        {
+            // The tutorial is the Kingdom's first level, played from its shipped map.
+            GameManager.pausedTimeScale = 1;
+            UserData.SelectedField = FieldTypes.Kingdom;
+            UserData.SelectedLevel = 0;
+            LevelScene scene = LevelScene.Load();
+            scene.StartRun();
+            System.Func<float> x = () => Player.Instance.transform.position.x;
+            scene.Until(() => x() > 59.3f, 1200, "the knight did not reach the gap");
+            Input.SetKey(KeyCode.Space, true);
+            PlayerLoop.RunFrames(30);
+            Input.SetKey(KeyCode.Space, false);
+
+            // The Bugaboo runs ahead of him; his charge catches it.
+            Bugaboo bugaboo = scene.Spawned<Bugaboo>();
+            scene.Until(() => bugaboo.transform.position.x - x() < 3f, 1200, "the knight did not catch up with the Bugaboo");
+            Input.SetKey(KeyCode.LeftControl, true);
+            PlayerLoop.RunFrames(30);
+            Input.SetKey(KeyCode.LeftControl, false);
+            Assert.True(GameControl.CurrentLevelStat.BugabooFound, "the charge did not catch the Bugaboo");
+
+            // The next phase brings the first tutorial's hint, the attack held back; a key closes it.
+            scene.Until(() => Hint.Instance.gameObject.activeSelf && Hint.Instance.Pergamen.Amount == 0f, 900, "the hint did not show");
+            Assert.Equal(Tutorials.Instance.Elements[0].Description.Value, Hint.Instance.Description.text);
+            Assert.False(ControllGUI.CanPressAttackButton);
+            Input.SetKey(KeyCode.Space, true);
+            scene.Until(() => !Hint.Instance.gameObject.activeSelf, 300, "the hint did not close");
+            Input.SetKey(KeyCode.Space, false);
+            Assert.True(ControllGUI.CanPressJumpButton);
+            scene.AssertNoErrors();
+        }
+
         static TutorialSequenceElement Step(Transform canvas, int step, bool final)
         {
             var go = new GameObject("Step" + step, typeof(RectTransform));
