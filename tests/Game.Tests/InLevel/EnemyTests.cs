@@ -66,6 +66,79 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void TheSecondLevelsMagpieStealsTheCoinsAheadAndHisChargeTakesThemBack()
+        {
+            // The camera follows the knight (and so shows what comes) at the game's time scale.
+            GameManager.pausedTimeScale = 1;
+            LevelScene scene = KnightTests.Run();
+            System.Func<float> x = () => Player.Instance.transform.position.x;
+            foreach (float at in new[] { 36.5f, 59.3f })
+            {
+                scene.Until(() => x() > at, 1200, "the knight did not reach " + at);
+                Input.SetKey(KeyCode.Space, true);
+                PlayerLoop.RunFrames(30);
+                Input.SetKey(KeyCode.Space, false);
+            }
+            Magpie magpie = scene.Spawned<Magpie>();
+            // It flies ahead of the knight and takes the coins at 100 and 103 before him.
+            scene.Until(() => x() > 95f, 600, "the knight did not reach the coins at 100");
+            int coins = GameControl.CurrentLevelStat.Coins;
+            scene.Until(() => x() > 106f, 600, "the knight did not pass the coins at 103");
+            Assert.Equal(coins, GameControl.CurrentLevelStat.Coins);
+            // Then it comes back within his reach: his charge beats it, and what it took drops.
+            scene.Until(() => x() > 134.5f, 600, "the knight did not reach the magpie");
+            coins = GameControl.CurrentLevelStat.Coins;
+            int kills = GameControl.CurrentEnemiesKilled;
+            Input.SetKey(KeyCode.LeftControl, true);
+            PlayerLoop.RunFrames(45);
+            Input.SetKey(KeyCode.LeftControl, false);
+            Assert.False(magpie.isAlive, "the charge did not beat the magpie");
+            Assert.Equal(kills + 1, GameControl.CurrentEnemiesKilled);
+            Assert.True(magpie.Coin > 0 && GameControl.CurrentLevelStat.Coins >= coins + magpie.Coin, "the magpie's coins did not drop");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TheKingdomsFourthLevelsSwitchLightsItsTorchAndTheStoneAndTheRockFallOntoThePath()
+        {
+            GameManager.pausedTimeScale = 1;
+            UserData.SelectedField = FieldTypes.Kingdom;
+            UserData.SelectedLevel = 3;
+            LevelScene scene = LevelScene.Load();
+            scene.StartRun();
+            System.Func<float> x = () => Player.Instance.transform.position.x;
+            System.Action<KeyCode, int> hold = (key, frames) =>
+            {
+                Input.SetKey(key, true);
+                PlayerLoop.RunFrames(frames);
+                Input.SetKey(key, false);
+            };
+            scene.Until(() => x() > 47f, 1200, "the knight did not reach the goblins");
+            hold(KeyCode.LeftControl, 45);
+
+            // The torch the switch is linked to is dark until a charge hits the switch.
+            Torch torch = scene.Spawned<Torch>();
+            Assert.False(torch.lightObject.enabled);
+            scene.Until(() => x() > 91f, 600, "the knight did not reach the switch");
+            hold(KeyCode.LeftControl, 20);
+            Assert.True(torch.lightObject.enabled, "the switch did not light the torch");
+            Assert.True(torch.ParticleSystems[0].activeSelf);
+
+            // The stone and the rock fall onto the path ahead; he jumps each.
+            FallingStone stone = scene.Spawned<FallingStone>();
+            CastleRock rock = scene.Spawned<CastleRock>();
+            scene.Until(() => x() > 124.2f, 600, "the knight did not reach the stone");
+            Assert.InRange(stone.transform.position.y, -0.1f, 0.1f);
+            hold(KeyCode.Space, 30);
+            scene.Until(() => x() > 154.4f, 600, "the knight did not reach the rock");
+            Assert.InRange(rock.transform.position.y, -0.1f, 0.1f);
+            hold(KeyCode.Space, 30);
+            scene.Until(() => GameControl.CurrentLevelState.Completed(MapRewardSettingEnum.Star1), 1200, "the level did not end");
+            Assert.Equal(0, GameControl.CurrentLevelStat.LifeLoss);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
         public void ATrapTarAndPoisonGasKill()
         {
             LevelScene scene = KnightTests.Run(armor: 2);
