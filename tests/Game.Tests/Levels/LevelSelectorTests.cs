@@ -16,6 +16,8 @@ namespace Game.Tests.Levels
             StorageManager.ClearAll();
             LevelSelector.FieldType = FieldTypes.Kingdom;
             SceneManager.NextLevelName = null;
+            // A new process has no level chosen yet (an earlier test's choice would block the next).
+            typeof(LevelSelector).GetField("Clicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }
 
         public override void Dispose()
