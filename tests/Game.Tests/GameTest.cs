@@ -22,6 +22,15 @@ namespace Game.Tests
             PlayerLoop.Reset();
         }
 
+        /// <summary>Holds the key for the frames, then lets it go (as the host's key command does).</summary>
+        protected static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            PlayerLoop.RunFrames(frames);
+            Input.SetKey(key, false);
+            PlayerLoop.RunFrame();
+        }
+
         public virtual void Dispose()
         {
             PlayerLoop.Reset();

@@ -67,6 +67,28 @@ namespace Game.Tests
             Until(() => GameObject.Find("PlayButton") != null, 600, "the main menu's buttons did not show");
         }
 
+        /// <summary>
+        /// The save of a player who has finished the field's first levels (and seen the cutscene
+        /// after the Kingdom's first), as the next start reads it.
+        /// </summary>
+        static void SaveWithLevelsDone(FieldTypes field, int levels)
+        {
+            for (int level = 0; level < levels; level++)
+                TileMapStates.GetTileMapState(field, level).AddStat(new TileMapStat());
+            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
+            BrisabexData.SaveLocal();
+            StorageManager.ClearAll();
+        }
+
+        /// <summary>At the level's intro: attack closes it, then starts the run.</summary>
+        void StartTheRun()
+        {
+            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
+            Press(KeyCode.LeftControl);
+            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
+            Press(KeyCode.LeftControl);
+        }
+
         static void Quit()
         {
             Application.Quit();
@@ -141,12 +163,7 @@ namespace Game.Tests
             Click("Kingdom");
             Until(() => GameObject.Find("Level1") != null, 600, "the Kingdom's level selector did not open");
             Click("Level1");
-            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
-
-            // Attack closes the intro, then starts the run.
-            Press(KeyCode.LeftControl);
-            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
-            Press(KeyCode.LeftControl);
+            StartTheRun();
             Until(() => GameControl.GameStarted, 600, "the run did not start");
             float start = Player.Instance.transform.position.x;
             Until(() => GameControl.CurrentLevelStat.Coins > 0, 600, "the knight collected no coin");
@@ -162,9 +179,7 @@ namespace Game.Tests
 
             // He jumps the gap in the ground at 60 (holding the key jumps further).
             Until(() => Player.Instance.transform.position.x > 59.3f, 600, "the knight did not reach the gap");
-            Input.SetKey(KeyCode.Space, true);
-            PlayerLoop.RunFrames(30);
-            Input.SetKey(KeyCode.Space, false);
+            Hold(KeyCode.Space, 30);
             Until(() => Player.Instance.transform.position.x > 67f, 120, "the knight did not cross the gap");
             Assert.True(Player.isAlive && Player.Instance.transform.position.y > -1f, "the knight fell into the gap");
 
@@ -248,12 +263,7 @@ namespace Game.Tests
         [Fact]
         public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItemsAndTheFingerTutorialPointsTheWay()
         {
-            // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
-            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
-            BrisabexData.SaveLocal();
-            StorageManager.ClearAll();
+            SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
             StartToTheMainMenu();
             Click("PlayButton");
@@ -275,12 +285,7 @@ namespace Game.Tests
         [Fact]
         public void TheKingdomsThirdLevelIsPlayedThroughItsEnemyPickupGoldCollectibleAndPegasusZone()
         {
-            // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
-            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
-            BrisabexData.SaveLocal();
-            StorageManager.ClearAll();
+            SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
             StartToTheMainMenu();
             Click("PlayButton");
@@ -288,10 +293,7 @@ namespace Game.Tests
             Click("Kingdom");
             Until(() => GameObject.Find("Level3") != null, 600, "the Kingdom's level selector did not open");
             Click("Level3");
-            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
-            Press(KeyCode.LeftControl);
-            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
-            Press(KeyCode.LeftControl);
+            StartTheRun();
             Until(() => GameControl.GameStarted, 600, "the run did not start");
 
             // The wild boar and its rider come at him: his charge beats both, with their coins.
@@ -334,13 +336,6 @@ namespace Game.Tests
         }
 
         /// <summary>Holds a key for the given frames, as the host's key command does.</summary>
-        static void Hold(KeyCode key, int frames)
-        {
-            Input.SetKey(key, true);
-            PlayerLoop.RunFrames(frames);
-            Input.SetKey(key, false);
-        }
-
         [Fact]
         public void AForestLevelOpenedFromTheSettingsIsPlayedThroughItsEnemiesTrapsAndPickups()
         {
@@ -404,12 +399,7 @@ namespace Game.Tests
         [Fact]
         public void TheBossLevelChosenOnTheLevelSelectorEndsOnTheBossResultScreenWhoseMenuGoesBackCountingItDone()
         {
-            // The save of a player who has finished the Kingdom's levels 0 to 6 (and seen the cutscene after the first).
-            for (int level = 0; level < 7; level++)
-                TileMapStates.GetTileMapState(FieldTypes.Kingdom, level).AddStat(new TileMapStat());
-            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
-            BrisabexData.SaveLocal();
-            StorageManager.ClearAll();
+            SaveWithLevelsDone(FieldTypes.Kingdom, 7);
 
             StartToTheMainMenu();
             Click("PlayButton");
@@ -417,19 +407,14 @@ namespace Game.Tests
             Click("Kingdom");
             Until(() => GameObject.Find("Level8") != null, 600, "the Kingdom's level selector did not open");
             Click("Level8");
-            Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the boss level's intro did not open");
-            Press(KeyCode.LeftControl);
-            Until(() => !IntroGUI.Instance.IsOpen, 600, "the intro did not close");
-            Press(KeyCode.LeftControl);
+            StartTheRun();
 
             // Smorgon's title, then his traps jumped.
             Until(() => BossTitle.Initialized && BossTitle.Instance.Title.text == "Smorgon", 1200, "Smorgon's title did not show");
             foreach (float trap in new[] { 120f, 220f, 320f })
             {
                 Until(() => Player.Instance.transform.position.x > trap - 3.5f, 1800, "the knight did not reach the trap at " + trap);
-                Input.SetKey(KeyCode.Space, true);
-                PlayerLoop.RunFrames(30);
-                Input.SetKey(KeyCode.Space, false);
+                Hold(KeyCode.Space, 30);
             }
             Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 2400, "the boss result screen did not show");
             Until(() => { Host.Program.Click("Menu"); return Application.loadedLevelName == "LevelSelector"; }, 1200, "the result screen's menu did not go to the level selector");
@@ -576,12 +561,7 @@ namespace Game.Tests
         [Fact]
         public void TheShopShowsTheCurrenciesAndTheInAppPanelSellsEachBundleButARealMoneyOneFails()
         {
-            // The save of a player who has finished the Kingdom's first two levels (and seen the cutscene after the first).
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 0).AddStat(new TileMapStat());
-            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
-            BrisabexData.Instance.SeenCutScenes.Add("cutscene_kingdom_name");
-            BrisabexData.SaveLocal();
-            StorageManager.ClearAll();
+            SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
             StartToTheMainMenu();
             Click("ShopButton");

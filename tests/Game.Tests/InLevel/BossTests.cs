@@ -17,22 +17,7 @@ namespace Game.Tests.InLevel
             // Their cutscenes seen, as they played after those levels.
             foreach (CutScene cutscene in Cutscenes.Instance.Scenes)
                 BrisabexData.Instance.SeenCutScenes.Add(cutscene.Name.Key);
-            UserData.SelectedField = field;
-            UserData.SelectedLevel = 7;
-            // As the game's start leaves it (GameManager's initialise-on-load): the camera follows
-            // the knight, and what comes into its view shows.
-            GameManager.pausedTimeScale = 1;
-            LevelScene scene = LevelScene.Load();
-            scene.StartRun();
-            return scene;
-        }
-
-        static void Hold(KeyCode key, int frames)
-        {
-            Input.SetKey(key, true);
-            PlayerLoop.RunFrames(frames);
-            Input.SetKey(key, false);
-            PlayerLoop.RunFrame();
+            return Play(field, 7);
         }
 
         /// <summary>A long jump taken a little before x, as one over a gap or a trap is taken.</summary>

@@ -69,15 +69,12 @@ namespace Game.Tests.InLevel
         public void TheSecondLevelsMagpieStealsTheCoinsAheadAndHisChargeTakesThemBack()
         {
             // The camera follows the knight (and so shows what comes) at the game's time scale.
-            GameManager.pausedTimeScale = 1;
             LevelScene scene = KnightTests.Run();
             System.Func<float> x = () => Player.Instance.transform.position.x;
             foreach (float at in new[] { 36.5f, 59.3f })
             {
                 scene.Until(() => x() > at, 1200, "the knight did not reach " + at);
-                Input.SetKey(KeyCode.Space, true);
-                PlayerLoop.RunFrames(30);
-                Input.SetKey(KeyCode.Space, false);
+                Hold(KeyCode.Space, 30);
             }
             Magpie magpie = scene.Spawned<Magpie>();
             // It flies ahead of the knight and takes the coins at 100 and 103 before him.
@@ -101,26 +98,16 @@ namespace Game.Tests.InLevel
         [Fact]
         public void TheKingdomsFourthLevelsSwitchLightsItsTorchAndTheStoneAndTheRockFallOntoThePath()
         {
-            GameManager.pausedTimeScale = 1;
-            UserData.SelectedField = FieldTypes.Kingdom;
-            UserData.SelectedLevel = 3;
-            LevelScene scene = LevelScene.Load();
-            scene.StartRun();
+            LevelScene scene = Play(FieldTypes.Kingdom, 3);
             System.Func<float> x = () => Player.Instance.transform.position.x;
-            System.Action<KeyCode, int> hold = (key, frames) =>
-            {
-                Input.SetKey(key, true);
-                PlayerLoop.RunFrames(frames);
-                Input.SetKey(key, false);
-            };
             scene.Until(() => x() > 47f, 1200, "the knight did not reach the goblins");
-            hold(KeyCode.LeftControl, 45);
+            Hold(KeyCode.LeftControl, 45);
 
             // The torch the switch is linked to is dark until a charge hits the switch.
             Torch torch = scene.Spawned<Torch>();
             Assert.False(torch.lightObject.enabled);
             scene.Until(() => x() > 91f, 600, "the knight did not reach the switch");
-            hold(KeyCode.LeftControl, 20);
+            Hold(KeyCode.LeftControl, 20);
             Assert.True(torch.lightObject.enabled, "the switch did not light the torch");
             Assert.True(torch.ParticleSystems[0].activeSelf);
 
@@ -129,10 +116,10 @@ namespace Game.Tests.InLevel
             CastleRock rock = scene.Spawned<CastleRock>();
             scene.Until(() => x() > 124.2f, 600, "the knight did not reach the stone");
             Assert.InRange(stone.transform.position.y, -0.1f, 0.1f);
-            hold(KeyCode.Space, 30);
+            Hold(KeyCode.Space, 30);
             scene.Until(() => x() > 154.4f, 600, "the knight did not reach the rock");
             Assert.InRange(rock.transform.position.y, -0.1f, 0.1f);
-            hold(KeyCode.Space, 30);
+            Hold(KeyCode.Space, 30);
             scene.Until(() => GameControl.CurrentLevelState.Completed(MapRewardSettingEnum.Star1), 1200, "the level did not end");
             Assert.Equal(0, GameControl.CurrentLevelStat.LifeLoss);
             scene.AssertNoErrors();

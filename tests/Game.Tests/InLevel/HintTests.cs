@@ -44,23 +44,15 @@ namespace Game.Tests.InLevel
         public void TheTutorialsBugabooIsCaughtByAChargeAndItsFirstHintShowsInPlay()
         {
             // The tutorial is the Kingdom's first level, played from its shipped map.
-            GameManager.pausedTimeScale = 1;
-            UserData.SelectedField = FieldTypes.Kingdom;
-            UserData.SelectedLevel = 0;
-            LevelScene scene = LevelScene.Load();
-            scene.StartRun();
+            LevelScene scene = Play(FieldTypes.Kingdom, 0);
             System.Func<float> x = () => Player.Instance.transform.position.x;
             scene.Until(() => x() > 59.3f, 1200, "the knight did not reach the gap");
-            Input.SetKey(KeyCode.Space, true);
-            PlayerLoop.RunFrames(30);
-            Input.SetKey(KeyCode.Space, false);
+            Hold(KeyCode.Space, 30);
 
             // The Bugaboo runs ahead of him; his charge catches it.
             Bugaboo bugaboo = scene.Spawned<Bugaboo>();
             scene.Until(() => bugaboo.transform.position.x - x() < 3f, 1200, "the knight did not catch up with the Bugaboo");
-            Input.SetKey(KeyCode.LeftControl, true);
-            PlayerLoop.RunFrames(30);
-            Input.SetKey(KeyCode.LeftControl, false);
+            Hold(KeyCode.LeftControl, 30);
             Assert.True(GameControl.CurrentLevelStat.BugabooFound, "the charge did not catch the Bugaboo");
 
             // The next phase brings the first tutorial's hint, the attack held back; a key closes it.

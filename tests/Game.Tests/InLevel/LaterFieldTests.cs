@@ -70,8 +70,6 @@ namespace Game.Tests.InLevel
             Shop.PurchasedItem armor = Shop.PurchasedItem.New(Shop.Store.Armors[2]);
             BrisabexData.Instance.PurchasedItems.Add(armor);
             Inventory.CurrentArmor = armor;
-            // The camera follows the knight (and so shows what comes) at the game's time scale.
-            GameManager.pausedTimeScale = 1;
             LevelScene scene = LevelScene.Load();
             scene.StartRun();
 

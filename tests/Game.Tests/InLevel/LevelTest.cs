@@ -34,8 +34,21 @@ namespace Game.Tests.InLevel
             return LevelScene.Load();
         }
 
+        /// <summary>Loads the field's level from its shipped map and starts the run.</summary>
+        internal static LevelScene Play(FieldTypes field, int level)
+        {
+            UserData.SelectedField = field;
+            UserData.SelectedLevel = level;
+            LevelScene scene = LevelScene.Load();
+            scene.StartRun();
+            return scene;
+        }
+
         static void Reset()
         {
+            // As the game's start leaves it (GameManager's initialise-on-load): the camera follows
+            // the knight, and what comes into its view shows.
+            GameManager.pausedTimeScale = 1;
             StorageManager.ClearAll();
             Equipment.RefreshSkills();
             Equipment.CurrentPickup = null;
