@@ -43,7 +43,8 @@ namespace UnityEngine
             triggering.Clear();
         }
 
-        static List<Shape> ActiveShapes()
+        /// <summary>The active colliders' shapes; with a layer mask, only those a query by it meets.</summary>
+        static List<Shape> ActiveShapes(int? queryMask = null)
         {
             var shapes = new List<Shape>();
             foreach (GameObject go in PlayerLoop.SceneObjects)
@@ -53,6 +54,7 @@ namespace UnityEngine
                 {
                     Collider2D collider = c as Collider2D;
                     if (collider == null || collider.m_Destroyed || !collider.enabled) continue;
+                    if (queryMask.HasValue && ((queryMask.Value & (1 << go.layer)) == 0 || (collider.isTrigger && !Physics2D.queriesHitTriggers))) continue;
                     var shape = new Shape { Collider = collider, Body = collider.attachedRigidbody };
                     shape.Refresh();
                     shapes.Add(shape);
@@ -73,10 +75,8 @@ namespace UnityEngine
             var hits = new List<RaycastHit2D>();
             if (direction.sqrMagnitude < 1e-12f) return hits.ToArray();
             direction.Normalize();
-            foreach (Shape shape in ActiveShapes())
+            foreach (Shape shape in ActiveShapes(layerMask))
             {
-                if ((layerMask & (1 << shape.Collider.gameObject.layer)) == 0) continue;
-                if (shape.Collider.isTrigger && !Physics2D.queriesHitTriggers) continue;
                 float nearest = float.MaxValue;
                 Vector2 normal = Vector2.zero;
                 foreach (Piece piece in shape.Pieces)
@@ -100,10 +100,8 @@ namespace UnityEngine
         {
             var found = new List<Collider2D>();
             var circle = new Piece { Center = point, Radius = radius };
-            foreach (Shape shape in ActiveShapes())
+            foreach (Shape shape in ActiveShapes(layerMask))
             {
-                if ((layerMask & (1 << shape.Collider.gameObject.layer)) == 0) continue;
-                if (shape.Collider.isTrigger && !Physics2D.queriesHitTriggers) continue;
                 if (Touches(shape, circle, 0f)) found.Add(shape.Collider);
             }
             return found;

@@ -14,13 +14,10 @@ namespace UnityEngine
         [NonSerialized] MaterialPropertyBlock m_PropertyBlock;
         /// <summary>The copies that this renderer made of its shared materials.</summary>
         [NonSerialized] List<Material> m_Instances = new List<Material>();
-        /// <summary>Whether a camera saw it at the last frame's end (see SendVisibility).</summary>
+        /// <summary>Whether the main camera saw it at the last frame's end (see SendVisibility).</summary>
         [NonSerialized] bool m_Visible;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        /// <summary>Whether the main camera sees what the renderer draws (its bounds, or its position when it draws nothing).</summary>
-        public bool isVisible { get { return m_Visible; } }
 
         /// <summary>
         /// The engine's visibility messages, once a frame: a renderer that comes into the camera's view
