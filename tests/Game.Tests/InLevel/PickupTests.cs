@@ -9,9 +9,11 @@ namespace Game.Tests.InLevel
     /// </summary>
     public class PickupTests : LevelTest
     {
-        static Pickup PlacePickup(LevelScene scene, int itemId)
+        /// <summary>A pickup of the item placed ahead of the knight, and his touch of it.</summary>
+        static void PickUp(LevelScene scene, int itemId)
         {
-            return scene.Place<Pickup>("Terrain_Elements/Pickup", ElemType.PickUp, 3, e => e.Pickups = new[] { itemId, 0 });
+            scene.Place<Pickup>("Terrain_Elements/Pickup", ElemType.PickUp, 3, e => e.Pickups = new[] { itemId, 0 })
+                .SendMessage("OnTriggerEnter2D", scene.KnightCollider);
         }
 
         [Fact]
@@ -19,8 +21,7 @@ namespace Game.Tests.InLevel
         {
             LevelScene scene = KnightTests.Run();
             Player.SetMovementSpeed(0);
-            Pickup magnet = PlacePickup(scene, 8);
-            magnet.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            PickUp(scene, 8);
 
             Assert.True(scene.Magnet.Area.enabled);
             Assert.Equal(3f, scene.Magnet.Area.radius);
@@ -45,8 +46,7 @@ namespace Game.Tests.InLevel
         {
             LevelScene scene = KnightTests.Run();
             Player.SetMovementSpeed(0);
-            Pickup shield = PlacePickup(scene, 71);
-            shield.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            PickUp(scene, 71);
 
             Assert.True(scene.Shield.cachedParticleSystem.isPlaying, "the shield is off\n" + string.Join("\n", scene.Errors));
             Assert.True(ShieldUI.Instance.Icon.enabled, "no shield icon");
@@ -70,13 +70,12 @@ namespace Game.Tests.InLevel
         {
             LevelScene scene = KnightTests.Run(armor: 1);
             int coins = GameControl.CurrentLevelStat.Coins;
-            Pickup pouch = PlacePickup(scene, 72);
-            pouch.SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            PickUp(scene, 72);
             Assert.Equal(coins + 1, GameControl.CurrentLevelStat.Coins);
             Assert.True(OGGControllGUI.InstanceOGG.CoinEffect.isPlaying);
 
             // Slow motion: time slows down for the pickup's time, with its icon.
-            PlacePickup(scene, 40).SendMessage("OnTriggerEnter2D", scene.KnightCollider);
+            PickUp(scene, 40);
             Assert.True(BulletTimeUI.Instance.Icon.enabled);
             scene.Until(() => Mathf.Abs(Time.timeScale - 0.65f) < 0.001f, 300, "time does not slow down");
             scene.Until(() => Time.timeScale == 1f, 900, "time does not come back");
