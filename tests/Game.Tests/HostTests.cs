@@ -80,6 +80,16 @@ namespace Game.Tests
             StorageManager.ClearAll();
         }
 
+        /// <summary>From the main menu, through the world map and the Kingdom's level selector, the level shown as LevelN.</summary>
+        void ChooseKingdomLevel(int number)
+        {
+            Click("PlayButton");
+            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
+            Click("Kingdom");
+            Until(() => GameObject.Find("Level" + number) != null, 600, "the Kingdom's level selector did not open");
+            Click("Level" + number);
+        }
+
         /// <summary>At the level's intro: attack closes it, then starts the run.</summary>
         void StartTheRun()
         {
@@ -158,11 +168,7 @@ namespace Game.Tests
         public void ALevelChosenOnTheWorldMapIsPlayedPausedAndFinishedAndQuitOnItsResultTheNextStartFindsItsSave()
         {
             StartToTheMainMenu();
-            Click("PlayButton");
-            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
-            Click("Kingdom");
-            Until(() => GameObject.Find("Level1") != null, 600, "the Kingdom's level selector did not open");
-            Click("Level1");
+            ChooseKingdomLevel(1);
             StartTheRun();
             Until(() => GameControl.GameStarted, 600, "the run did not start");
             float start = Player.Instance.transform.position.x;
@@ -288,11 +294,7 @@ namespace Game.Tests
             SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
             StartToTheMainMenu();
-            Click("PlayButton");
-            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
-            Click("Kingdom");
-            Until(() => GameObject.Find("Level3") != null, 600, "the Kingdom's level selector did not open");
-            Click("Level3");
+            ChooseKingdomLevel(3);
             StartTheRun();
             Until(() => GameControl.GameStarted, 600, "the run did not start");
 
@@ -402,11 +404,7 @@ namespace Game.Tests
             SaveWithLevelsDone(FieldTypes.Kingdom, 7);
 
             StartToTheMainMenu();
-            Click("PlayButton");
-            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
-            Click("Kingdom");
-            Until(() => GameObject.Find("Level8") != null, 600, "the Kingdom's level selector did not open");
-            Click("Level8");
+            ChooseKingdomLevel(8);
             StartTheRun();
 
             // Smorgon's title, then his traps jumped.
@@ -511,11 +509,7 @@ namespace Game.Tests
             Click("ExitButton");
 
             Until(() => GameObject.Find("PlayButton") != null, 600, "the settings did not close");
-            Click("PlayButton");
-            Until(() => GameObject.Find("Kingdom") != null, 600, "the world map did not open");
-            Click("Kingdom");
-            Until(() => GameObject.Find("Level1") != null, 600, "the Kingdom's level selector did not open");
-            Click("Level1");
+            ChooseKingdomLevel(1);
             Until(() => Application.loadedLevelName == "Level1" && IntroGUI.Initialized && IntroGUI.Instance.Visible && !IntroGUI.Instance.Transforming, 1200, "the level's intro did not open");
             Press(KeyCode.LeftControl);
             PlayerLoop.RunFrames(60);
