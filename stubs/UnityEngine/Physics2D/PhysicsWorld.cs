@@ -1,6 +1,6 @@
 // Engine stand-in: the 2D physics world, a plain one. Its queries test the shapes of the active
-// colliders; its step, which the player loop runs after each FixedUpdate, moves the bodies by their
-// velocity (a dynamic body also by gravity, slowed by its linear drag), stops a dynamic body on the
+// colliders; its step, which the player loop runs after each FixedUpdate, moves the dynamic bodies by
+// their velocity and gravity, slowed by their linear drag (a kinematic one only its script moves), stops them on the
 // solid colliders it runs into, and sends the collision and trigger messages where shapes touch. A
 // body held by an enabled joint stays where it is; there is no friction, bounce or rotation.
 using System.Collections.Generic;
@@ -157,11 +157,12 @@ namespace UnityEngine
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
                 Rigidbody2D body = go.GetComponent<Rigidbody2D>();
-                if (body == null || Held(body)) continue;
-                if (!body.isKinematic) body.velocity = (body.velocity + Physics2D.gravity * body.gravityScale * dt) / (1f + dt * body.drag);
+                // A kinematic body is moved by its script alone: the engine of the day left its velocity unused.
+                if (body == null || body.isKinematic || Held(body)) continue;
+                body.velocity = (body.velocity + Physics2D.gravity * body.gravityScale * dt) / (1f + dt * body.drag);
                 Vector2 move = body.velocity * dt;
                 if (move != Vector2.zero) body.transform.position += new Vector3(move.x, move.y, 0f);
-                if (!body.isKinematic) moving.Add(body);
+                moving.Add(body);
             }
 
             List<Shape> shapes = ActiveShapes();

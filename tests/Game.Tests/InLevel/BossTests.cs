@@ -20,7 +20,7 @@ namespace Game.Tests.InLevel
             return Play(field, 7);
         }
 
-        /// <summary>A long jump taken a little before x, as one over a gap or a trap is taken.</summary>
+        /// <summary>A long jump taken a little before x, as one over a trap or a gap's middle is taken.</summary>
         static void JumpAt(LevelScene scene, float x)
         {
             scene.Until(() => scene.Player.transform.position.x > x - 3.5f, 3600, "the knight does not reach " + x);
@@ -112,7 +112,7 @@ namespace Game.Tests.InLevel
         {
             LevelScene scene = Start(FieldTypes.Wasteland);
             // The bone bridge falls once it is seen; the knight jumps its gap.
-            JumpAt(scene, 97);
+            JumpAt(scene, 100);
             Intro(scene, "boss_dragon_title");
             DragonBossFront dragon = UnityEngine.Object.FindObjectOfType<DragonBossFront>();
             scene.Until(() => UnityEngine.Object.FindObjectOfType<DragonFireBall>() != null, 900, "the Dragon does not spit his fireball");
@@ -129,8 +129,8 @@ namespace Game.Tests.InLevel
             LevelScene scene = Start(FieldTypes.Swamp);
             Intro(scene, "boss_race_title");
             OpponentKnight rival = UnityEngine.Object.FindObjectOfType<OpponentKnight>();
-            JumpAt(scene, 150);
-            JumpAt(scene, 260);
+            JumpAt(scene, 153);
+            JumpAt(scene, 263);
 
             // The lance on the switch arms the trap ahead of the rival.
             scene.Until(() => scene.Player.transform.position.x > 318, 600, "the knight does not reach the switch");
@@ -148,8 +148,8 @@ namespace Game.Tests.InLevel
             LevelScene scene = Start(FieldTypes.Swamp);
             OpponentKnight rival = null;
             scene.Until(() => (rival = UnityEngine.Object.FindObjectOfType<OpponentKnight>()) != null, 600, "no rival");
-            JumpAt(scene, 150);
-            JumpAt(scene, 260);
+            JumpAt(scene, 153);
+            JumpAt(scene, 263);
             scene.Until(() => rival.transform.position.x > 400, 1200, "the rival does not reach the finish line");
             Assert.True(scene.Player.transform.position.x < 400);
             Assert.False(GameControl.CurrentLevelStat.FriendlyBeaten);

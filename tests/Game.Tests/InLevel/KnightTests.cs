@@ -127,6 +127,20 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void ADeadKnightMovesNoFurther()
+        {
+            LevelScene scene = Run(armor: 1);
+            PlayerLoop.RunFrames(30);
+            scene.Spawned<Obstacle>().SendMessage("OnTriggerEnter2D");
+            Vector3 where = scene.Player.transform.position;
+
+            // His body, made kinematic by his death, stays where he died until he comes back.
+            PlayerLoop.RunFrames(120);
+            Assert.False(Player.isAlive);
+            Assert.Equal(where, scene.Player.transform.position);
+        }
+
+        [Fact]
         public void WithNoLivesLeftTheDefeatScreenShowsItsContinueAndItsRestart()
         {
             // The first armor gives one life.
