@@ -67,7 +67,7 @@ public class AchievementsGUI : ShopGUI<AchievementsGUI>
         {
             Achievement a = Queue.Pop();
             Instance.Title.text = a.Name.Value;
-            if (a.CheckCompletition())
+            if (a.Completed)
             {
                 Instance.Description.text = a.Description.Value;
             }

@@ -48,12 +48,22 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
-        public void TheFirstFallShowsItsAchievementAndThePopUpGoesAway()
+        public void OnlyAFallCountsAsTheFirstFallAndAnAchievementEarnedWhileItShowsFollowsAsDone()
         {
             LevelScene scene = KnightTests.Run(armor: 1);
             scene.Spawned<Obstacle>().SendMessage("OnTriggerEnter2D");
+            Assert.False(Achievements.Contains("first_fall"), "a death at the boulder counts as a fall");
+            Assert.True(scene.Respawned(), "the knight does not come back");
+
+            // The edge that the map lays under its gap catches the knight.
+            GameObject.Find("DeathTrigger").SendMessage("OnTriggerEnter2D", scene.KnightCollider);
             Assert.True(Achievements.Contains("first_fall"));
             Assert.True(AchievementsGUI.Instance.isVisible);
+
+            // The first kill, earned while the fall's pop-up shows, waits and then shows as done.
+            Achievements.Consume(AchievementCategoryType.Kill, 1);
+            scene.Until(() => AchievementsGUI.Instance.Title.text == new LanguageKey("achievement_first_kill_name").Value, 600, "the queued pop-up does not show");
+            Assert.Equal(new LanguageKey("achievement_first_kill_description").Value, AchievementsGUI.Instance.Description.text);
             scene.Until(() => !AchievementsGUI.Instance.isVisible, 600, "the pop-up stays");
             scene.AssertNoErrors();
         }

@@ -115,7 +115,7 @@ namespace Game.Tests.InLevel
         [Fact]
         public void TheAchievementsParchmentListsTheAchievementsAndClosesBackToTheMenu()
         {
-            Achievements.Consume(AchievementCategoryType.Die, 1);
+            Achievements.Consume(AchievementCategoryType.Die_Fall, 1);
             bool back = false;
             AchievementsPanelGUI.Show(useFade: true, useIntro: true, hideAction: () => back = true);
             Assert.True(PlayerLoop.RunUntil(() => AchievementsPanelGUI.Instance.Visible && !AchievementsPanelGUI.Instance.Transforming, 300));
