@@ -393,6 +393,20 @@ namespace Game.Tests
             Assert.True(AntiCoinMagnet.Instance.GetComponent<Collider2D>().enabled);
             Until(() => x() > 252f, 600, "the knight did not reach the rolling log");
             Hold(KeyCode.LeftControl, 45);
+            // His attack cuts the thread of the larva that hangs in his way, and it falls, beaten.
+            Until(() => x() > 291f, 600, "the knight did not reach the larva");
+            int killed = GameControl.CurrentEnemiesKilled;
+            Hold(KeyCode.LeftControl, 10);
+            Until(() => x() > 306f, 300, "the knight did not pass the larva");
+            Assert.True(Player.isAlive, "the larva killed the knight");
+            Assert.Equal(killed + 1, GameControl.CurrentEnemiesKilled);
+            // The bridge carries him over the gap down to the lower ground, where he jumps onto the
+            // ogre, who throws him up.
+            Until(() => x() > 330f, 300, "the knight did not cross the bridge");
+            Assert.True(Player.isAlive && Player.Instance.transform.position.y > -5f, "the bridge did not carry the knight");
+            Until(() => x() > 349.3f, 300, "the knight did not reach the ogre");
+            Hold(KeyCode.Space, 30);
+            Until(() => Player.Instance.transform.position.y > -1f, 120, "the ogre did not throw the knight up");
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Forest, 2).Completed(MapRewardSettingEnum.Collectible1));
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
