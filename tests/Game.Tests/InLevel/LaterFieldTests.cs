@@ -19,7 +19,7 @@ namespace Game.Tests.InLevel
             switch (field)
             {
                 case FieldTypes.Village:
-                    return new[] { (30.6f, A, 20), (75.7f, A, 10), (165.7f, A, 10), (196.4f, A, 10), (245.6f, A, 10), (277.8f, J, 30) };
+                    return new[] { (30.6f, A, 20), (58.5f, A, 10), (78f, A, 10), (165.7f, A, 10), (188.5f, A, 10), (245.6f, A, 10), (277.8f, J, 30), (293f, J, 30), (324.5f, J, 30) };
                 case FieldTypes.Swamp:
                     return new[] { (32.2f, A, 20), (59.5f, J, 30), (87.5f, J, 30), (117.5f, J, 30), (138.9f, J, 30), (169.4f, J, 30) };
                 default:
