@@ -1,7 +1,8 @@
 // Engine stand-in: UnityEngine.Events, UnityAction and UnityEvent. Listeners added at run time are
 // kept in a list that a copy made by Instantiate does not share (the engine does not serialize them).
-// The calls set up in the editor (a prefab's m_PersistentCalls: a target and a method name) are
-// serialized: they are copied with the event, their target pointing at the copy, and run first.
+// The calls set up in the editor (a prefab's m_PersistentCalls: a target and a method name, and for
+// a call of m_Mode 2 the object argument the editor stores in m_Arguments) are serialized: they are
+// copied with the event, their target pointing at the copy, and run first.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,17 +16,23 @@ namespace UnityEngine.Events
     /// <summary>
     /// A call set up in the editor: the method of that name on the target, or, when the target is a
     /// GameObject, on the first of its components that has one; it takes no argument, or the
-    /// event's argument.
+    /// event's argument, or (m_Mode 2, the editor's PersistentListenerMode.Object) the object
+    /// argument stored in m_Arguments.
     /// </summary>
     [Serializable]
     internal sealed class PersistentCall
     {
+        const int ObjectMode = 2;
+
         [SerializeField] Object m_Target;
         [SerializeField] string m_MethodName;
+        [SerializeField] int m_Mode;
+        [SerializeField] ArgumentCache m_Arguments = new ArgumentCache();
 
         internal void Invoke(object[] args)
         {
             if (m_Target == null || string.IsNullOrEmpty(m_MethodName)) return;
+            if (m_Mode == ObjectMode) args = new[] { m_Arguments.ObjectArgument };
             var go = m_Target as GameObject;
             if (go == null)
             {
@@ -56,6 +63,29 @@ namespace UnityEngine.Events
                 }
             }
             return false;
+        }
+    }
+
+    /// <summary>
+    /// A call's stored argument: the object and the assembly-qualified name of the parameter's type
+    /// (e.g. "UnityEngine.Transform, UnityEngine"). The editor stores the component itself; the
+    /// stand-in's {"ref": ...} names its object, whose component of that type is passed.
+    /// </summary>
+    [Serializable]
+    internal sealed class ArgumentCache
+    {
+        [SerializeField] Object m_ObjectArgument;
+        [SerializeField] string m_ObjectArgumentAssemblyTypeName;
+
+        internal object ObjectArgument
+        {
+            get
+            {
+                Type type = string.IsNullOrEmpty(m_ObjectArgumentAssemblyTypeName) ? null : Type.GetType(m_ObjectArgumentAssemblyTypeName);
+                var go = m_ObjectArgument as GameObject;
+                if (go != null && type != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+                return m_ObjectArgument;
+            }
         }
     }
 
