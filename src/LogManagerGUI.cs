@@ -153,6 +153,12 @@ public class LogManagerGUI : RalroRoSingleton<LogManagerGUI>
 
 	public void Update()
 	{
+		// The developer key bound as "showlog" (UserData's key mapping) opens the viewer and
+		// closes it again.
+		if (Input.GetKeyDown(UserData.GetKey(ShowTrigger)))
+		{
+			OnOpenButtonClick();
+		}
 	}
 
 	public void Hide()
