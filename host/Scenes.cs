@@ -91,22 +91,26 @@ namespace Host
 
         /// <summary>
         /// A cutscene's pages: the image (its material blends the pages), the text, the buttons
-        /// that turn the pages or skip, the credits and the remember effect's images.
+        /// that turn the pages or skip and the remember effect's images; beside them the credits
+        /// (their text and the button that ends them), which the handler shows as it turns itself off.
         /// </summary>
         static void CutScene()
         {
             Camera();
             Transform canvas = Canvas("Canvas", null);
-            var handler = canvas.gameObject.AddComponent<CutSceneHandler>();
-            handler.Image = Ui<Image>("Image", canvas);
+            Transform pages = Ui<RectTransform>("Pages", canvas);
+            var handler = pages.gameObject.AddComponent<CutSceneHandler>();
+            handler.Image = Ui<Image>("Image", pages);
             handler.ImageMaterial = new Material(Shader.Find("Sprites/Default"));
-            handler.Label = Ui<Text>("Label", canvas);
-            handler.SkipButton = Button("SkipButton", canvas, handler.OnSkipButton);
-            handler.PrevButton = Button("PrevButton", canvas, handler.OnPrevButton);
-            handler.NextButton = Button("NextButton", canvas, handler.OnNextButton);
+            handler.Label = Ui<Text>("Label", pages);
+            handler.SkipButton = Button("SkipButton", pages, handler.OnSkipButton);
+            handler.PrevButton = Button("PrevButton", pages, handler.OnPrevButton);
+            handler.NextButton = Button("NextButton", pages, handler.OnNextButton);
             handler.Credits = Ui<RectTransform>("Credits", canvas).gameObject;
+            Ui<Text>("CreditsText", handler.Credits.transform).text = LanguageManager.Get("credits_text");
+            Button("BackButton", handler.Credits.transform, handler.Finish);
             handler.Credits.SetActive(false);
-            handler.rememberSprites = new[] { Ui<RawImage>("Remember", canvas) };
+            handler.rememberSprites = new[] { Ui<RawImage>("Remember", pages) };
             handler.RememberMaterial = new Material(Shader.Find("Sprites/Default"));
         }
 
