@@ -200,6 +200,9 @@ public class BuySwitcherGUI : RalroRoBehaviour
 	
 	public void Update ()
 	{
+        // Read first: the rent offer's getter sets the expiry the timer counts down to (0 on a save
+        // that never read the offer) and renews an offer that has run out.
+        var offer = Inventory.RentableItems;
         var ts = new DateTime(BrisabexData.Instance.RentExpirationTime) - DateTime.UtcNow;
 	    TimerText.text = LanguageManager.Get("rent_newitems_label") + " " + string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours + ts.Days * 24, ts.Minutes, ts.Seconds);
 

@@ -17,11 +17,12 @@ public class TutorialSequenceElement : UIBehaviour
     public TransformValue followTransform;
     public bool Final;
 
-    protected override void OnEnable()
+    protected override void Start()
     {
-        base.OnEnable();
+        base.Start();
         // Only the first step can start a sequence; the manager ignores it if the sequence cannot
-        // show or is already active.
+        // show or is already active. Start, unlike OnEnable, runs after AddComponent's caller has
+        // set the step of an element it adds to an active object.
         if (Step == 0)
         {
             TutorialSequenceManager.StartSequence(SequenceID);

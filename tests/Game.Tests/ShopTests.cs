@@ -102,6 +102,36 @@ namespace Game.Tests
             Assert.InRange(backing.color.a, 0f, 0.001f);
         }
 
+        /// <summary>The Buy tab opened and come in, on the list of the given kind.</summary>
+        static ShopBuyGUI BuyTab(ShopBuyGUI.BuyPanelType type)
+        {
+            ShopBuyGUI buy = RalroRoSingleton<ShopBuyGUI>.Instance;
+            buy.Show();
+            Assert.True(PlayerLoop.RunUntil(() => buy.isVisible && !buy.translatingSelf, 120));
+            buy.SelectType(type);
+            PlayerLoop.RunFrames(2);
+            return buy;
+        }
+
+        [Fact]
+        public void TheBuyTabsTimerCountsDownFromTheRentOffersExpiry()
+        {
+            ShopBuyGUI buy = BuyTab(ShopBuyGUI.BuyPanelType.Helmet);
+            Assert.Matches("^" + LanguageManager.Get("rent_newitems_label") + @" 02:59:\d\d$", buy.Switcher.TimerText.text);
+        }
+
+        [Fact]
+        public void TheMagnetsRowOfTheBuyTabStartsNoFingerTutorialThatWouldLockTheShop()
+        {
+            // The finger tutorial could show (the magnet not bought, 1000 coins), but it starts at
+            // the level selector's door, not at the rows the list fills.
+            TutorialSequenceManager.ActiveSequenceID = -1;
+            Assert.True(TutorialSequenceManager.SequenceCanShow(0));
+            ShopBuyGUI buy = BuyTab(ShopBuyGUI.BuyPanelType.Equipment);
+            Assert.Contains(buy.GetComponentsInChildren<BuySwitcherItemGUI>(), row => row.Title.text == "Coin Magnet");
+            Assert.Equal(-1, TutorialSequenceManager.ActiveSequenceID);
+        }
+
         [Fact]
         public void AnOwnedItemIsUpgradedToItsNextLevelUntilTheLast()
         {
