@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -35,8 +36,13 @@ namespace Game.Tests
             RunUntil(() => RoleManager.Instance.IsAdmin);
             Assert.True(RalroRoSingleton<LogManagerGUI>.Initialized);
 
+            // The key bound as showlog opens the viewer, whose send button uploads the log.
             Debug.LogError("a knight fell off the map");
-            RalroRoSingleton<LogManagerGUI>.Instance.OnSendButtonClick();
+            Assert.Null(GameObject.Find("SendButton"));
+            Input.PressKey(UserData.GetKey("showlog"));
+            PlayerLoop.RunFrames(2);
+            Assert.Contains("a knight fell off the map", RalroRoSingleton<LogManagerGUI>.Instance.LogText.text);
+            GameObject.Find("SendButton").GetComponent<Button>().onClick.Invoke();
             RunUntil(() => Server.Store.LogIds().Any(id => Server.Store.Log(id).Contains("a knight fell off the map")));
 
             // The role is the user's: another user is no admin.
