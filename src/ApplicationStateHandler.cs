@@ -62,7 +62,8 @@ public class ApplicationStateHandler
 
     /// <summary>
     /// Binds the Facebook account to the stored user on the server; the answer comes through
-    /// UserManager.OnUpdateFacebook.
+    /// UserManager.OnUpdateFacebook. It runs once the player's name has come: the graph answers
+    /// after the login's handlers have run.
     /// </summary>
     static System.Action<FBResult> UpdateFacebookInfo = result =>
     {
@@ -109,7 +110,7 @@ public class ApplicationStateHandler
                 FacebookManager.OnFacebookLogin += GetFriends;
             }
 
-            FacebookManager.OnFacebookLogin += UpdateFacebookInfo;
+            FacebookManager.OnFacebookNameReceived += () => UpdateFacebookInfo(null);
             FacebookManager.Init();
 
             if (ComponentSettings.Instance.Analytics_Google)

@@ -124,6 +124,8 @@ namespace Game.Tests
             // The server binds the Facebook account to the user and answers; the best score follows.
             Until(() => Requested("UpdateFacebookInfo") && Requested("GetBestScore"), "the Facebook account was not bound");
             Assert.Equal("fb-5", StorageManager.Data<User>().FBID);
+            // The binding waits for the player's name, which the graph answers after the login.
+            Assert.Equal("Bea", StorageManager.Data<User>().FBName);
             Assert.True(StorageManager.Data<User>().ID > 0);
             Until(() => TextOf("Alt") == "Not Bea?", "the Facebook button did not name the player");
 
