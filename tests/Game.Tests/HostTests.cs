@@ -267,7 +267,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItemsAndTheFingerTutorialPointsTheWay()
+        public void OnceTheSecondLevelIsDoneTheShopOpensWithItsItemsAndTheFingerTutorialLeadsToTheMagnetWorn()
         {
             SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
@@ -285,6 +285,26 @@ namespace Game.Tests
             Until(() => GameObject.Find("BuyButton") != null || !Host.Program.Click("Buy"), 600, "the shop's items did not show");
             Assert.NotNull(GameObject.Find("BuyButton"));
             Assert.Equal(2, TutorialSequenceManager.CurrentStep);
+
+            // The next steps: the magnet's row (its description), its Buy button, back beside the
+            // list, the Equip tab, its slot and the magnet's row there, which the sequence ends on.
+            Func<string, bool> points = text => FingerHintGUI.Instance.gameObject.activeSelf && FingerHintGUI.Instance.HintText.text == text;
+            Click("Equipment");
+            Until(() => points("Tap the item to see what it does"), 120, "the finger did not point at the magnet's row");
+            Assert.True(Host.Program.Hold("Row"));
+            Until(() => points("Buy it here"), 120, "the finger did not point at the magnet's Buy button");
+            Click("Row/BuyButton");
+            Until(() => points("Tap beside the list to go back"), 120, "the finger did not point beside the list");
+            Click("Buy(Clone)");
+            Until(() => points("Now equip what you bought"), 120, "the finger did not point at the Equip tab");
+            Until(() => GameObject.Find("Slot1") != null || !Host.Program.Click("Equip"), 600, "the Equip tab did not open");
+            Until(() => points("Choose the slot for it"), 120, "the finger did not point at the equipment's slot");
+            Click("Slot1/Base");
+            Until(() => points("Tap the item to equip it"), 120, "the finger did not point at the magnet to wear");
+            Click("Row");
+            Assert.Equal(8, Inventory.CurrentSlot1.ItemID);
+            Assert.Equal(-1, TutorialSequenceManager.ActiveSequenceID);
+            Assert.Contains(0, BrisabexData.Instance.TutorialSequences);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
