@@ -36,19 +36,22 @@ namespace UnityEngine
             return a.GetParameters().Select(p => p.ParameterType).SequenceEqual(b.GetParameters().Select(p => p.ParameterType));
         }
 
+        /// <summary>As the engine: the most derived class that declares a fitting method of the name gives it.</summary>
         static MethodInfo Pick(Type type, string name, object arg, bool hasArg)
         {
-            MethodInfo[] methods = Find(type, name);
-            if (hasArg)
+            foreach (IGrouping<Type, MethodInfo> methods in Find(type, name).GroupBy(m => m.DeclaringType))
             {
-                foreach (MethodInfo m in methods)
+                if (hasArg)
                 {
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) return m;
+                    foreach (MethodInfo m in methods)
+                    {
+                        ParameterInfo[] ps = m.GetParameters();
+                        if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) return m;
+                    }
                 }
+                foreach (MethodInfo m in methods)
+                    if (m.GetParameters().Length == 0) return m;
             }
-            foreach (MethodInfo m in methods)
-                if (m.GetParameters().Length == 0) return m;
             return null;
         }
 
