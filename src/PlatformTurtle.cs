@@ -16,7 +16,7 @@ public class PlatformTurtle : PlatformObject
 		{
 			switchable = true;
 			// A linked platform stays frozen until its switch enables the movement controller.
-			base.MovementController.enabled = false;
+			forceDisableMovementController = true;
 		}
 	}
 

@@ -179,6 +179,30 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void ATurtleThatASwitchMovesStaysInPlaceInViewUntilTheSwitchSetsItMoving()
+        {
+            LevelScene scene = KnightTests.Run();
+            // Linked to a switch (its event's receiver), under the ground ahead; the switch sends it
+            // 3 units up.
+            PlatformTurtle turtle = scene.Place<PlatformTurtle>("Enemies/Platform_Turtle", ElemType.Terrain, 20, e =>
+            {
+                e.IsLinked = true;
+                e.WorldPosition += new Vector3(0, -5, 0);
+                e.SpecialMovement = SpecialMovementEnum.Reposition;
+                e.RepositionTarget = new Vector3(0, 3, 0);
+                e.RepositionDuration = 0.5f;
+            });
+            float y = turtle.transform.position.y;
+            PlayerLoop.RunFrames(60);
+            Assert.Equal(y, turtle.transform.position.y);
+
+            RalroRoEventHandler.Invoke(new RalroRoEvent { Receiver = turtle, ReceiverMethod = "EnableMovementController" });
+            PlayerLoop.RunFrames(60);
+            Assert.Equal(y + 3, turtle.transform.position.y, 2);
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
         public void ASwitchHitOrHitByAFireballOpensTheNextPhase()
         {
             LevelScene scene = KnightTests.Run();
