@@ -21,7 +21,7 @@ namespace Game.Tests.InLevel
                 case FieldTypes.Village:
                     return new[] { (30.6f, A, 20), (75.7f, A, 10), (165.7f, A, 10), (196.4f, A, 10), (245.6f, A, 10), (277.8f, J, 30) };
                 case FieldTypes.Swamp:
-                    return new[] { (32.2f, A, 20), (59.5f, J, 30), (87.5f, J, 30), (117.5f, J, 30), (138.9f, J, 30), (169.4f, J, 30) };
+                    return new[] { (32.2f, A, 20), (59.5f, J, 30), (87.5f, J, 30), (117.5f, J, 30), (138.9f, J, 30), (169.4f, J, 30), (178.3f, A, 20), (220.6f, A, 20), (264.8f, J, 30), (329.4f, J, 30), (344.2f, J, 30) };
                 default:
                     return new[] { (35.8f, A, 10), (58.8f, J, 30), (85.8f, J, 30), (155.8f, A, 10), (182.1f, J, 30) };
             }
