@@ -13,12 +13,12 @@ namespace Host
         public static void Build()
         {
             // The camera the level follows the knight with, under the holder that its shake moves; it
-            // keeps its height over the ground and the platforms.
+            // keeps its height over the ground, the platforms and the water.
             var cameraObject = new GameObject("Main Camera");
             cameraObject.tag = "MainCamera";
             cameraObject.transform.SetParent(new GameObject("CameraHolder").transform, false);
             cameraObject.AddComponent<Camera>();
-            cameraObject.AddComponent<MainCamera>().GroundCheck = Layers.GROUND_LAYERMASK | Layers.PLATFORM_LAYERMASK;
+            cameraObject.AddComponent<MainCamera>().GroundCheck = Layers.GROUND_LAYERMASK | Layers.PLATFORM_LAYERMASK | Layers.WATER_LAYERMASK;
 
             BuildKnight();
             BuildBackground();
