@@ -234,7 +234,7 @@ public class MainCamera : RalroRoSingleton<MainCamera>
 		cachedPosition.y = Mathf.SmoothDamp(cachedPosition.y, targetY, ref velocityY, time * 2);
 		cachedPosition.z = Mathf.SmoothDamp(cachedPosition.z, viewPortDelta.z, ref velocityZ, time);
 
-		cachedTransform.position = cachedPosition;
+		cachedTransform.localPosition = cachedPosition;
 		CameraLeftCorner.x = cachedPosition.x - framewidth / 2;
 		CameraRightCorner.x = cachedPosition.x + framewidth / 2;
 	}
@@ -303,8 +303,8 @@ public class MainCamera : RalroRoSingleton<MainCamera>
 
 	public static void Shake(float time = 1, float ampx = 0.2f, float ampy = 0.5f, float ampDuration = 0.1f)
 	{
-		// Shakes the parent transform, so Update writing to this transform does not cancel the
-		// shake.
+		// Shakes the parent transform: Update places the camera under it (its local position), so
+		// the parent's offset moves the view and Update does not cancel it.
 		RalroRoSingleton<MainCamera>.Instance.StartCoroutine(RalroRo.Extensions.TransformExtension.Shake(RalroRoSingleton<MainCamera>.Instance.cachedTransform.parent, time, ampx, ampy,ampDuration));
 	}
 

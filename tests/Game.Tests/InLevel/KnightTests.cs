@@ -141,6 +141,28 @@ namespace Game.Tests.InLevel
         }
 
         [Fact]
+        public void TheCameraShakesWhereItFollowsHim()
+        {
+            LevelScene scene = Run();
+            PlayerLoop.RunFrames(30);
+            Transform camera = Camera.main.transform;
+            MainCamera.Shake(1f, 0.2f, 0.5f, 0.1f);
+
+            // The camera's holder shakes; the view is where the camera follows the knight to (the
+            // middle of its corners), moved by the holder's offset.
+            bool shaken = false;
+            for (int i = 0; i < 30; i++)
+            {
+                PlayerLoop.RunFrames(1);
+                float follows = (MainCamera.CameraLeftCorner.x + MainCamera.CameraRightCorner.x) / 2f;
+                Assert.Equal(follows + camera.parent.position.x, camera.position.x, 3);
+                shaken |= Mathf.Abs(camera.parent.position.y) > 0.05f;
+            }
+            Assert.True(shaken, "the camera's holder does not shake");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
         public void WithNoLivesLeftTheDefeatScreenShowsItsContinueAndItsRestart()
         {
             // The first armor gives one life.
