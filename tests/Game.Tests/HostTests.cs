@@ -414,6 +414,9 @@ namespace Game.Tests
                 Until(() => Player.Instance.transform.position.x > trap - 3.5f, 1800, "the knight did not reach the trap at " + trap);
                 Hold(KeyCode.Space, 30);
             }
+            // His front self rides at him: a charge beats it.
+            Until(() => Player.Instance.transform.position.x > 395f, 1800, "the knight did not reach Smorgon's front self");
+            Hold(KeyCode.LeftControl, 30);
             Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 2400, "the boss result screen did not show");
             Until(() => { Host.Program.Click("Menu"); return Application.loadedLevelName == "LevelSelector"; }, 1200, "the result screen's menu did not go to the level selector");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 7).IsCompleted);

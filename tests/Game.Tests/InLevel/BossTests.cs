@@ -48,6 +48,11 @@ namespace Game.Tests.InLevel
                 scene.Until(() => BaseBoss.Lives == lives - 1 || !Player.isAlive, 600, "Smorgon is not hurt");
                 Assert.True(Player.isAlive);
             }
+            // His front self rides at the knight: the charge beats it, and his last life with it.
+            scene.Until(() => scene.Player.transform.position.x > 395f, 1200, "the knight does not reach Smorgon's front self");
+            Hold(KeyCode.LeftControl, 30);
+            Assert.True(Player.isAlive);
+            Assert.Equal(0, BaseBoss.Lives);
             SmorgonMagma smorgon = UnityEngine.Object.FindObjectOfType<SmorgonMagma>();
             scene.Until(() => !smorgon.gameObject.activeSelf, 1200, "Smorgon does not ride off at his last life");
 
