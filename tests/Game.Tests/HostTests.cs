@@ -337,6 +337,9 @@ namespace Game.Tests
 
             // Then the Pegasus zone.
             Until(() => Player.IsPegasus, 3000, "the knight did not ride Pegasus");
+            // He flies over the cloud bank that drifts in it.
+            Until(() => x() > 232.5f, 600, "the knight did not reach the cloud");
+            Hold(KeyCode.Space, 20);
             Until(() => !Player.IsPegasus, 900, "the Pegasus zone did not end");
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 2).Completed(MapRewardSettingEnum.Collectible1));
