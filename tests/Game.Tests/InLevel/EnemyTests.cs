@@ -120,6 +120,11 @@ namespace Game.Tests.InLevel
             scene.Until(() => x() > 154.4f, 600, "the knight did not reach the rock");
             Assert.InRange(rock.transform.position.y, -0.1f, 0.1f);
             Hold(KeyCode.Space, 30);
+            // Over the machine's bridge, he jumps the hanging barrel and lands on the hanging plank.
+            scene.Until(() => x() > 220.4f, 900, "the knight did not reach the hanging barrel");
+            Hold(KeyCode.Space, 30);
+            scene.Until(() => x() > 242.2f, 600, "the knight did not reach the hanging plank");
+            Hold(KeyCode.Space, 30);
             scene.Until(() => GameControl.CurrentLevelState.Completed(MapRewardSettingEnum.Star1), 1200, "the level did not end");
             Assert.Equal(0, GameControl.CurrentLevelStat.LifeLoss);
             scene.AssertNoErrors();
