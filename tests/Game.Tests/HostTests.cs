@@ -189,10 +189,12 @@ namespace Game.Tests
             Until(() => Player.Instance.transform.position.x > 67f, 120, "the knight did not cross the gap");
             Assert.True(Player.isAlive && Player.Instance.transform.position.y > -1f, "the knight fell into the gap");
 
-            // The tutorial's first hint holds his jump back until a key closes it; then he jumps the gap at 200.
+            // The tutorial's first hint holds his jump back until a key closes it; then he jumps the gap at 260.
             Until(() => Hint.Initialized && Hint.Instance.gameObject.activeSelf && Hint.Instance.Pergamen.Amount == 0f, 1200, "the tutorial's hint did not show");
-            Press(KeyCode.Space);
-            Until(() => Player.Instance.transform.position.x > 199.3f, 900, "the knight did not reach the second gap");
+            Input.SetKey(KeyCode.Space, true);
+            Until(() => !Hint.Instance.gameObject.activeSelf, 300, "the tutorial's hint did not close");
+            Input.SetKey(KeyCode.Space, false);
+            Until(() => Player.Instance.transform.position.x > 259.3f, 1200, "the knight did not reach the second gap");
             Hold(KeyCode.Space, 30);
 
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
