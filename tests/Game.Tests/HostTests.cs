@@ -189,6 +189,14 @@ namespace Game.Tests
             Until(() => Player.Instance.transform.position.x > 67f, 120, "the knight did not cross the gap");
             Assert.True(Player.isAlive && Player.Instance.transform.position.y > -1f, "the knight fell into the gap");
 
+            // The tutorial's first hint holds his jump back until a key closes it; then he jumps the gap at 260.
+            Until(() => Hint.Initialized && Hint.Instance.gameObject.activeSelf && Hint.Instance.Pergamen.Amount == 0f, 1200, "the tutorial's hint did not show");
+            Input.SetKey(KeyCode.Space, true);
+            Until(() => !Hint.Instance.gameObject.activeSelf, 300, "the tutorial's hint did not close");
+            Input.SetKey(KeyCode.Space, false);
+            Until(() => Player.Instance.transform.position.x > 259.3f, 1200, "the knight did not reach the second gap");
+            Hold(KeyCode.Space, 30);
+
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             int coins = UserData.TotalCoins;
             Assert.True(coins > 1000);
@@ -351,6 +359,9 @@ namespace Game.Tests
 
             // Then the Pegasus zone.
             Until(() => Player.IsPegasus, 3000, "the knight did not ride Pegasus");
+            // He flies over the cloud bank that drifts in it.
+            Until(() => x() > 232.5f, 600, "the knight did not reach the cloud");
+            Hold(KeyCode.Space, 20);
             Until(() => !Player.IsPegasus, 900, "the Pegasus zone did not end");
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 2).Completed(MapRewardSettingEnum.Collectible1));
@@ -448,6 +459,9 @@ namespace Game.Tests
                 Until(() => Player.Instance.transform.position.x > trap - 3.5f, 1800, "the knight did not reach the trap at " + trap);
                 Hold(KeyCode.Space, 30);
             }
+            // His front self rides at him: a charge beats it.
+            Until(() => Player.Instance.transform.position.x > 395f, 1800, "the knight did not reach Smorgon's front self");
+            Hold(KeyCode.LeftControl, 30);
             Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 2400, "the boss result screen did not show");
             Until(() => { Host.Program.Click("Menu"); return Application.loadedLevelName == "LevelSelector"; }, 1200, "the result screen's menu did not go to the level selector");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 7).IsCompleted);
