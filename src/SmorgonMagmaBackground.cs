@@ -273,8 +273,8 @@ public class SmorgonMagmaBackground : TileMapPoolBehaviourBase
 		{
 			ForwardDistance = ForwardDistanceMax + t / toTime * 75;
 
-			// Despawns when the speed-up tween finishes, relying on t reaching exactly 1.
-			if (t == 1)
+			// Despawns when the speed-up tween finishes: its last call gives toTime.
+			if (t == toTime)
 			{
 				TileMapPool.Despawn(cachedGameObject);
 			}

@@ -37,8 +37,11 @@ namespace Game.Tests.InLevel
         public void SmorgonRidesIntoTheTrapsTheKnightJumpsAndLeavesAtHisLastLifeThenTheResultScreenGoesToTheShop()
         {
             LevelScene scene = Start(FieldTypes.Kingdom);
+            // His background self, sped up at the boss signal, rides away out of the level.
+            SmorgonMagmaBackground background = scene.Spawned<SmorgonMagmaBackground>();
             Intro(scene, "boss_smorgon_title");
             Assert.Equal(4, BaseBoss.Lives);
+            scene.Until(() => !background.gameObject.activeSelf, 600, "Smorgon's background self stays");
 
             // Ahead of the knight he rides into each trap first: a life each.
             foreach (int trap in new[] { 120, 220, 320 })
