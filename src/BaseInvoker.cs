@@ -91,7 +91,11 @@ public class BaseInvoker
         
         if (MethodList.Count > 0)
         {
-            currentCoroutine = Handler.StartCoroutine(InvokeEnumerator(MethodList[0].Delay));
+            // A head already due runs inside StartCoroutine, and its own Refresh starts the wait
+            // for the next entry: that wait is the current one, not the finished coroutine.
+            currentCoroutine = null;
+            var started = Handler.StartCoroutine(InvokeEnumerator(MethodList[0].Delay));
+            currentCoroutine = currentCoroutine ?? started;
         }
     }
 
