@@ -15,7 +15,8 @@ namespace Host
         const string Usage = @"Commands, one a line:
   frames N        run N frames
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
-  click NAME      click the active object named NAME (its pointer down, up and click handlers);
+  click NAME      click the active object named NAME that a touch reaches (an enabled graphic of
+                  its own or of a child; its pointer down, up and click handlers);
                   with no object of that name, the active button whose child Text shows NAME
                   (or, for a text of several lines, shows it as its first line), else the
                   immediate-mode button (or text field, to focus it) drawn with the text NAME
@@ -96,10 +97,10 @@ namespace Host
                         RunUntilScene(argument);
                         break;
                     case "click":
-                        if (!Click(argument)) Console.WriteLine("host: no active object named " + argument);
+                        if (!Click(argument)) Console.WriteLine("host: nothing a touch reaches named " + argument);
                         break;
                     case "hold":
-                        if (!Hold(argument)) Console.WriteLine("host: no active object named " + argument);
+                        if (!Hold(argument)) Console.WriteLine("host: nothing a touch reaches named " + argument);
                         break;
                     case "key":
                         string[] key = argument.Split(' ');
@@ -205,18 +206,33 @@ namespace Host
         {
             foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
             {
-                if (!button.isActiveAndEnabled) continue;
+                if (!button.isActiveAndEnabled || !Touchable(button.gameObject)) continue;
                 UnityEngine.UI.Text label = button.GetComponentInChildren<UnityEngine.UI.Text>();
                 if (label != null && (label.text == text || label.text.Split('\n')[0] == text)) return button.gameObject;
             }
             return null;
         }
 
+        /// <summary>
+        /// A touch reaches an object through an enabled graphic of its own or of a child: the engine's
+        /// raycaster hits enabled graphics only (a hidden arrow is not hit).
+        /// </summary>
+        static bool Touchable(GameObject target)
+        {
+            return target.GetComponentsInChildren<UnityEngine.UI.Graphic>().Any(graphic => graphic.enabled);
+        }
+
+        /// <summary>The active object of that name that a touch reaches, else the button showing that text.</summary>
+        static GameObject Touched(string name)
+        {
+            GameObject target = GameObject.Find(name);
+            return target != null && Touchable(target) ? target : ButtonShowing(name);
+        }
+
         /// <summary>Clicks an object as the engine's input module does: pointer down, up, then click.</summary>
         public static bool Click(string name)
         {
-            GameObject target = GameObject.Find(name);
-            if (target == null) target = ButtonShowing(name);
+            GameObject target = Touched(name);
             if (target == null)
             {
                 // Else the immediate-mode GUI's button or text field drawn with that text.
@@ -250,8 +266,7 @@ namespace Host
         /// </summary>
         public static bool Hold(string name)
         {
-            GameObject target = GameObject.Find(name);
-            if (target == null) target = ButtonShowing(name);
+            GameObject target = Touched(name);
             if (target == null) return false;
             var hit = new RaycastResult { gameObject = target, module = target.GetComponentInParent<BaseRaycaster>() };
             var data = new PointerEventData(EventSystem.current) { eligibleForClick = true, pointerCurrentRaycast = hit, pointerPressRaycast = hit };

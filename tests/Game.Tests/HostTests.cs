@@ -473,6 +473,8 @@ namespace Game.Tests
             Click("CinematicButton");
             Until(() => CinematicGUI.Instance.Title.text == "The Kingdom" && GameObject.Find("Content/Next") != null, 600, "the gallery did not open");
             PlayerLoop.RunFrames(30);
+            // At the first cutscene the previous arrow is hidden: a touch does not reach it.
+            Assert.False(Host.Program.Click("Content/Previous"));
             Click("Content/Next");
             Until(() => CinematicGUI.Instance.Title.text == "The Forest", 120, "the gallery did not turn to the next cutscene");
             Assert.True(CinematicGUI.Instance.Lock.enabled);
