@@ -1,9 +1,9 @@
 // Engine stand-in: UnityEngine.AudioSource, the component that plays a clip. It holds what it plays
 // and how (clip, volume, pitch, loop, mute, spatial blend) and where playback is (time, playing,
 // paused); nothing is heard. Each frame a playing source's time moves on by the unscaled frame time
-// times its pitch, as the engine's audio does not follow Time.timeScale. A looping clip wraps; a
-// clip that does not loop stops once played out if its length is known (a blank clip plays until it
-// is stopped).
+// times its pitch, as the engine's audio does not follow Time.timeScale. A looping clip wraps (a
+// blank one plays until it is stopped); a clip that does not loop stops once played out, a blank
+// clip of length 0 on its first frame.
 using System;
 
 namespace UnityEngine
@@ -75,9 +75,9 @@ namespace UnityEngine
             if (!isPlaying) return;
             m_Time += Time.unscaledDeltaTime * Math.Abs(m_Pitch);
             float length = ClipLength;
-            if (length <= 0f || m_Time < length) return;
-            if (m_Loop) m_Time %= length;
-            else Stop();
+            if (m_Time < length) return;
+            if (!m_Loop) Stop();
+            else if (length > 0f) m_Time %= length;
         }
     }
 }
