@@ -267,11 +267,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return PlayerLoop.SceneObjects.Where(go => !go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag).ToArray();
-        }
-
     }
 
 }

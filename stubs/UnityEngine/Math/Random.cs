@@ -1,22 +1,9 @@
-// Engine stand-in: UnityEngine.Random, seedable.
+// Engine stand-in: UnityEngine.Random.
 namespace UnityEngine
 {
     public static class Random
     {
         static System.Random generator = new System.Random();
-        static int currentSeed;
-
-        public static void InitState(int seed)
-        {
-            currentSeed = seed;
-            generator = new System.Random(seed);
-        }
-
-        public static int seed
-        {
-            get { return currentSeed; }
-            set { InitState(value); }
-        }
 
         /// <summary>A float in [0, 1], both ends included.</summary>
         public static float value { get { return (float)(generator.Next(0, 16777217) / 16777216.0); } }
