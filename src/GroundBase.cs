@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every ground piece (ground strips, platforms, water, bridges ...). It holds the ground's
-/// data copied from its TileMapGround (Clone): the path nodes, the width and scale, the points of
-/// the top edge, and the meshes generated when the ground was drawn, which Activate puts back on the
-/// mesh filters so no ground has to be generated while a level is played.
+/// data, a copy of its TileMapGround (Clone): the path nodes, the width and scale, the points of the top edge,
+/// and the meshes generated when the ground was drawn, which Activate puts back on the mesh filters
+/// so no ground has to be generated while a level is played.
 /// </summary>
 public class GroundBase : TileMapPoolBehaviourBase
 {
@@ -30,41 +30,20 @@ public class GroundBase : TileMapPoolBehaviourBase
 	}
 
 	/// <summary>
-	/// The path nodes, relative to the ground's position.
+	/// The ground's data from the map (see TileMapGround), which Clone gives it; the members below
+	/// read and write it.
 	/// </summary>
-	public Vector3[] PathNodes = new Vector3[0];
+	public TileMapGround Ground = new TileMapGround();
 
-	/// <summary>
-	/// The width in the ground type's own units (node steps, columns or metres).
-	/// </summary>
-	public int Width = 1;
-
-	public int Scale = 1;
-
-	/// <summary>
-	/// The points of the top edge, relative to the ground's position; the collider runs along them.
-	/// </summary>
-	public Vector2[] BasePoints = new Vector2[0];
-
-	/// <summary>
-	/// The vertices of the ground's first mesh, relative to its position: a top and a bottom vertex
-	/// for each column (see SaveMeshData).
-	/// </summary>
-	public Vector3[] BaseVertices = new Vector3[0];
-
-	/// <summary>
-	/// Slope change below which the generators leave a column out (some grounds read it as a delay).
-	/// </summary>
-	public float YTreshold;
-
-	/// <summary>
-	/// Height of the far end over the near end (bridges).
-	/// </summary>
-	public float EndHeight;
-
-	public bool ColliderEnabled = true;
-
-	public SavedMesh[] SavedMeshes = new SavedMesh[0];
+	public Vector3[] PathNodes { get { return Ground.Path; } set { Ground.Path = value; } }
+	public int Width { get { return Ground.Width; } set { Ground.Width = value; } }
+	public int Scale { get { return Ground.Scale; } set { Ground.Scale = value; } }
+	public Vector2[] BasePoints { get { return Ground.BasePoints; } set { Ground.BasePoints = value; } }
+	public Vector3[] BaseVertices { get { return Ground.BaseVertices; } set { Ground.BaseVertices = value; } }
+	public float YTreshold { get { return Ground.YTreshold; } set { Ground.YTreshold = value; } }
+	public float EndHeight { get { return Ground.EndHeight; } set { Ground.EndHeight = value; } }
+	public bool ColliderEnabled { get { return Ground.ColliderEnabled; } set { Ground.ColliderEnabled = value; } }
+	public SavedMesh[] SavedMeshes { get { return Ground.SavedMeshes; } set { Ground.SavedMeshes = value; } }
 
 	/// <summary>
 	/// A ground goes once its end, not its start, is 25 units behind the player.
@@ -79,19 +58,11 @@ public class GroundBase : TileMapPoolBehaviourBase
 	}
 
 	/// <summary>
-	/// Copies the ground's data onto its spawned component, before Activate.
+	/// Gives the spawned component a copy of the ground's data, before Activate.
 	/// </summary>
 	public static void Clone(TileMapGround ground, GroundBase groundBase)
 	{
-		groundBase.PathNodes = ground.Path == null ? new Vector3[0] : (Vector3[])ground.Path.Clone();
-		groundBase.Width = ground.Width;
-		groundBase.Scale = ground.Scale;
-		groundBase.BasePoints = ground.BasePoints == null ? new Vector2[0] : (Vector2[])ground.BasePoints.Clone();
-		groundBase.BaseVertices = ground.BaseVertices == null ? new Vector3[0] : (Vector3[])ground.BaseVertices.Clone();
-		groundBase.YTreshold = ground.YTreshold;
-		groundBase.EndHeight = ground.EndHeight;
-		groundBase.ColliderEnabled = ground.ColliderEnabled;
-		groundBase.SavedMeshes = ground.SavedMeshes ?? new SavedMesh[0];
+		groundBase.Ground = ground.Copy();
 	}
 
 	/// <summary>

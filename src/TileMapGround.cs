@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A ground piece placed on the map (ground strip, platform, water, bridge ...): the nodes of its
-/// path, its size, the points of its top edge and its generated meshes, which are copied onto the
+/// path, its size, the points of its top edge and its generated meshes, which a copy gives the
 /// spawned ground's GroundBase (see GroundBase.Clone).
 /// </summary>
 [Serializable]
@@ -49,4 +49,13 @@ public class TileMapGround : TileMapBaseElement
 	/// The generated meshes, one per mesh filter of the ground.
 	/// </summary>
 	public GroundBase.SavedMesh[] SavedMeshes = new GroundBase.SavedMesh[0];
+
+	/// <summary>
+	/// A copy for a spawned ground. The arrays are shared: a ground's code gives itself new ones
+	/// rather than writing into them.
+	/// </summary>
+	public TileMapGround Copy()
+	{
+		return (TileMapGround)MemberwiseClone();
+	}
 }
