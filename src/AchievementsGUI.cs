@@ -21,7 +21,7 @@ public class AchievementsGUI : ShopGUI<AchievementsGUI>
         {
             if (!mainCanvas)
             {
-                mainCanvas = OverlayCanvas.Get(1, true);
+                mainCanvas = OverlayCanvas.Get(1);
             }
             return mainCanvas;
         }

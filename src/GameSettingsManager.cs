@@ -86,8 +86,7 @@ public class GameSettingsManager
         }
 
         // A reply that is not a number is ignored; the number itself is not used after this.
-        long intVersion;
-        if (!long.TryParse(result.text, out intVersion))
+        if (!long.TryParse(result.text, out long intVersion))
         {
             return;
         }

@@ -400,7 +400,5 @@ public class GeneratedGround2D : GroundBase
 
     public void SwitchHole()
     {
-        drawingHole = !drawingHole;
-        edgeDrawn = false;
     }
 }

@@ -31,7 +31,7 @@ public class Hint : RalroRoSingleton<Hint>
         Instance.SetActive(true);
         // Reparented to the screen canvas without keeping world position so the layout stays in
         // canvas space.
-        Instance.cachedTransform.SetParent(ScreenSpaceCanvas.DefaultCanvas.transform, false);
+        Instance.cachedTransform.SetParent(ScreenSpaceCanvas.Get().transform, false);
 		Instance.StartCoroutine(Instance.HintCoroutine(hint));
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using KJson;
 using RalroRo.Extensions;
 using UnityEngine;
 
@@ -48,10 +49,10 @@ namespace LitJson
             a.stringdict.Add("1", "sert");
             a.floatdict.Add("1", 1.99f);
             a.intdict.Add("1", 2);
-            var json = KJson.JsonMapper.ToJson(a);
+            var json = JsonMapper.ToJson(a);
             // Serializes a second time only for the log; json above is the string that gets
             // parsed.
-            Debug.Log("A" + Environment.NewLine + KJson.JsonMapper.ToJson(a));
+            Debug.Log("A" + Environment.NewLine + JsonMapper.ToJson(a));
 
             var result = json.FromJsonString<A>();
             foreach (var item in result.test)
@@ -85,7 +86,7 @@ namespace LitJson
             {
                 // With renaming off, the old names i and s find no match in JsonRenameB; any
                 // exception is logged rather than ending the test.
-                KJson.JsonMapper.EnableRenameAttributes = false;
+                JsonMapper.EnableRenameAttributes = false;
                 var result = new JsonRenameA().ToJson().FromJsonString<JsonRenameB>();
                 Debug.Log(result);
             }
@@ -95,8 +96,8 @@ namespace LitJson
             }
             // Cleared before the switch so data from the first pass is not reused with the new
             // setting.
-            KJson.JsonMapper.ClearDatas();
-            KJson.JsonMapper.EnableRenameAttributes = true;
+            JsonMapper.ClearDatas();
+            JsonMapper.EnableRenameAttributes = true;
             var result2 = new JsonRenameA().ToJson().FromJsonString<JsonRenameB>();
             Debug.Log(result2);
         }
@@ -105,7 +106,7 @@ namespace LitJson
         {
             try
             {
-                KJson.JsonMapper.EnableDeleteAttributes = false;
+                JsonMapper.EnableDeleteAttributes = false;
                 var result = new JsonDeleteA().ToJson().FromJsonString<JsonDeleteB>();
                 Debug.Log(result);
             }
@@ -113,8 +114,8 @@ namespace LitJson
             {
                 Debug.Log("Delete Error: " + ex.Message);
             }
-            KJson.JsonMapper.ClearDatas();
-            KJson.JsonMapper.EnableDeleteAttributes = true;
+            JsonMapper.ClearDatas();
+            JsonMapper.EnableDeleteAttributes = true;
             var result2 = new JsonDeleteA().ToJson().FromJsonString<JsonDeleteB>();
             Debug.Log(result2);
         }
