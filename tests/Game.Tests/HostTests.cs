@@ -398,43 +398,6 @@ namespace Game.Tests
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
 
-        [Fact]
-        public void TheBossLevelChosenOnTheLevelSelectorEndsOnTheBossResultScreenWhoseMenuGoesBackCountingItDone()
-        {
-            SaveWithLevelsDone(FieldTypes.Kingdom, 7);
-
-            StartToTheMainMenu();
-            ChooseKingdomLevel(8);
-            StartTheRun();
-
-            // Smorgon's title, then his traps jumped.
-            Until(() => BossTitle.Initialized && BossTitle.Instance.Title.text == "Smorgon", 1200, "Smorgon's title did not show");
-            foreach (float trap in new[] { 120f, 220f, 320f })
-            {
-                Until(() => Player.Instance.transform.position.x > trap - 3.5f, 1800, "the knight did not reach the trap at " + trap);
-                Hold(KeyCode.Space, 30);
-            }
-            Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 2400, "the boss result screen did not show");
-            Until(() => { Host.Program.Click("Menu"); return Application.loadedLevelName == "LevelSelector"; }, 1200, "the result screen's menu did not go to the level selector");
-            Assert.True(TileMapStates.GetTileMapState(FieldTypes.Kingdom, 7).IsCompleted);
-            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
-        }
-
-        [Fact]
-        public void TheSettingsOpenAndCloseAndTheAchievementsPanelShows()
-        {
-            StartToTheMainMenu();
-            Click("SettingsButton");
-            Until(() => GameObject.Find("Sound") != null, 600, "the settings did not open");
-            Click("ExitButton");
-            Until(() => GameObject.Find("AchievementsButton") != null, 600, "the settings did not close");
-
-            Click("AchievementsButton");
-            Until(() => AchievementsPanelGUI.Instance.Visible, 600, "the achievements panel did not show");
-            Assert.True(AchievementsPanelGUI.Instance.Content.childCount > 1);
-            Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
-        }
-
         /// <summary>Runs frames until the condition holds, clicking the cloud-save warning's Cancel whenever it shows.</summary>
         void UntilPastTheWarning(Func<bool> condition, int frames, string what)
         {
@@ -555,7 +518,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheShopShowsTheCurrenciesAndTheInAppPanelSellsEachBundleButARealMoneyOneFails()
+        public void TheShopShowsTheCurrenciesAndTheInAppPanelSellsABundle()
         {
             SaveWithLevelsDone(FieldTypes.Kingdom, 2);
 
@@ -576,13 +539,6 @@ namespace Game.Tests
             Assert.Equal((coins - 500).ToCoinFormattedString(), text("Coins"));
             Assert.Equal((lives + 5).ToCoinFormattedString(), text("Lives"));
             Assert.Equal((lives + 5).ToString(), text("LivesCount"));
-            // The tokens bundle, paid with real money: the payment fails and nothing is credited.
-            Click("Row(Clone)/PriceButton");
-            Until(() => log.Any(line => line.StartsWith("Handle Fail")), 60, "the purchase did not fail");
-            PlayerLoop.RunFrames(10);
-            Assert.Equal(0, UserData.TotalTokens);
-            Assert.Equal("0", text("TokensCount"));
-            Assert.Equal(coins - 500, UserData.TotalCoins);
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
     }

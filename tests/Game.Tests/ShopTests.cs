@@ -90,7 +90,8 @@ namespace Game.Tests
             ShopInAppGUI inApp = RalroRoSingleton<ShopInAppGUI>.Instance;
             Assert.True(PlayerLoop.RunUntil(() => inApp.isVisible && !inApp.translatingSelf, 120));
             Assert.Same(inApp, ShopGUI<ShopInAppGUI>.ActivePanels.Peek());
-            Assert.Equal(InAppItemType.Coin, ShopInAppGUI.type ?? InAppItemType.Coin);
+            // Opened for the coins with no filter: every group of bundles is listed.
+            Assert.Null(ShopInAppGUI.type);
 
             // Closing the tab fades its backing from the shown colour to clear, not the other way.
             Image backing = inApp.GetComponent<Image>();

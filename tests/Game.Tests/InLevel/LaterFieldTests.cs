@@ -114,9 +114,9 @@ namespace Game.Tests.InLevel
             Run(scene, field);
             scene.Until(() => GameControl.CurrentLevelState.Completed(MapRewardSettingEnum.Star1), 1200, "the level did not end");
             Assert.True(GameControl.CurrentLevelStat.MapSpecific[0], "the field's collectible was not found");
-            // The kills before a death are lost with it: the Village's five (the raven's with them)
-            // and the Wasteland's last meteor count.
-            Assert.True(GameControl.CurrentEnemiesKilled >= (field == FieldTypes.Village ? 5 : field == FieldTypes.Swamp ? 0 : 1));
+            // The kills before a death are lost with it: the Village counts five (the raven's with
+            // them), the Swamp one and the Wasteland two.
+            Assert.Equal(field == FieldTypes.Village ? 5 : field == FieldTypes.Swamp ? 1 : 2, GameControl.CurrentEnemiesKilled);
             scene.AssertNoErrors();
         }
     }

@@ -81,9 +81,10 @@ namespace Game.Tests.InLevel
             scene.Until(() => ResultGUI.Instance.CollectedGoldLabel.Value == levelCoins, 300, "the collected coins do not count up");
             Assert.Equal(UserData.TotalCoins, ResultGUI.Instance.TotalGoldGoldLabel.Value);
             Assert.Equal(GameControl.CurrentMap.ResultLabel, ResultGUI.Instance.LevelName.text);
-            // The first star needs only the level's end.
+            // The first star needs only the level's end; the run earns no other.
+            Assert.Equal(1, GameControl.CurrentLevelState.StarCount);
             Assert.True(ResultGUI.Instance.Star1.Image.IsOn);
-            Assert.Equal(GameControl.CurrentLevelState.StarCount >= 2, ResultGUI.Instance.Star2.Image.IsOn);
+            Assert.False(ResultGUI.Instance.Star2.Image.IsOn);
             scene.AssertNoErrors();
 
             int level = UserData.SelectedLevel;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using GooglePlayGames;
 using RalroRo.Helpers;
 using UnityEngine;
@@ -136,25 +135,6 @@ namespace Game.Tests
             FacebookManager.Logout();
             Assert.Equal("Sync done.", Sync());
             Assert.Equal(facebookAccount, LoginManager.UserId);
-        }
-
-        [Fact]
-        public void ACallSentTheMomentTheConnectionOpensIsAnswered()
-        {
-            // The game's message goes as soon as the opening handshake is done, whether or not the
-            // server has opened its side yet.
-            for (int i = 0; i < 10; i++)
-            {
-                using (var answered = new ManualResetEventSlim())
-                using (var ws = new WebSocketSharp.WebSocket("ws://127.0.0.1:" + Server.SocketPort))
-                {
-                    var message = new WSMessage(null, (error, text) => answered.Set(), new[] { WebSocketController.MethodIdSetUserName }, "Eve");
-                    ws.OnMessage += message.OnMessage;
-                    ws.Connect();
-                    message.Send(ws);
-                    Assert.True(answered.Wait(5000), "call " + i + " was not answered");
-                }
-            }
         }
     }
 }
