@@ -17,7 +17,7 @@ namespace Host
   until SCENE     run frames until the scene SCENE is loaded (at most 3600)
   click NAME      click the active object named NAME that a touch reaches (an enabled graphic of
                   its own or of a child; its pointer down, up and click handlers);
-                  with no object of that name, the active button whose child Text shows NAME
+                  else the active button whose child Text shows NAME
                   (or, for a text of several lines, shows it as its first line), else the
                   immediate-mode button (or text field, to focus it) drawn with the text NAME
   hold NAME       press and hold the object NAME (found as click finds it) as long as a long press
