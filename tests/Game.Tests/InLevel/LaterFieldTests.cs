@@ -114,9 +114,10 @@ namespace Game.Tests.InLevel
             Run(scene, field);
             scene.Until(() => GameControl.CurrentLevelState.Completed(MapRewardSettingEnum.Star1), 1200, "the level did not end");
             Assert.True(GameControl.CurrentLevelStat.MapSpecific[0], "the field's collectible was not found");
-            // The kills before a death are lost with it: the Village counts five (the raven's with
-            // them), the Swamp one and the Wasteland two.
-            Assert.Equal(field == FieldTypes.Village ? 5 : field == FieldTypes.Swamp ? 1 : 2, GameControl.CurrentEnemiesKilled);
+            // The kills before a death are lost with it: the Village counts eight (the raven's, the
+            // flour sack's, the citizen's and the thrown pumpkin's with them), the Swamp (the merman
+            // rider's with them) and the Wasteland two each.
+            Assert.Equal(field == FieldTypes.Village ? 8 : 2, GameControl.CurrentEnemiesKilled);
             scene.AssertNoErrors();
         }
     }
