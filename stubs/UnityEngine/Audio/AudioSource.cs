@@ -1,9 +1,8 @@
 // Engine stand-in: UnityEngine.AudioSource, the component that plays a clip. It holds what it plays
 // and how (clip, volume, pitch, loop, mute, spatial blend) and where playback is (time, playing,
 // paused); nothing is heard. Each frame a playing source's time moves on by the unscaled frame time
-// times its pitch, as the engine's audio does not follow Time.timeScale. A looping clip wraps (a
-// blank one plays until it is stopped); a clip that does not loop stops once played out, a blank
-// clip of length 0 on its first frame.
+// times its pitch, as the engine's audio does not follow Time.timeScale. A looping clip wraps; a
+// clip that does not loop stops once played out (a clip of length 0 on its first frame).
 using System;
 
 namespace UnityEngine
