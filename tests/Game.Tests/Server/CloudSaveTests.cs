@@ -42,10 +42,16 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        string Sync()
+        /// <summary>Syncs with the cloud; where it asks which save to keep, the button that starts with choice answers.</summary>
+        string Sync(string choice = null)
         {
             string message = null;
             CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
+            if (choice != null)
+            {
+                RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Length == 2);
+                Click(choice);
+            }
             RunUntil(() => message != null);
             return message;
         }
@@ -84,12 +90,7 @@ namespace Game.Tests
             StorageManager.Data<BrisabexData>().totalCoins = 99;
             StorageManager.Save<BrisabexData>(false);
             NewRun();
-            string message = null;
-            CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Length == 2);
-            Click("Local");
-            RunUntil(() => message != null);
-            Assert.Equal("Sync done.", message);
+            Assert.Equal("Sync done.", Sync("Local"));
             Assert.Equal(99, StorageManager.Data<BrisabexData>().totalCoins);
         }
 
@@ -123,12 +124,7 @@ namespace Game.Tests
             // Signed in to both, the player keeps the Facebook account's save: one account is left.
             FacebookManager.Login();
             RunUntil(() => FB.IsLoggedIn);
-            string message = null;
-            CoroutineHandler.Instance.StartCoroutine(StorageManager.RestoreFromCloud(m => message = m));
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Length == 2);
-            Click("FacebookId");
-            RunUntil(() => message != null);
-            Assert.Equal("Sync done.", message);
+            Assert.Equal("Sync done.", Sync("FacebookId"));
             Assert.Equal(facebookAccount, LoginManager.UserId);
             Assert.Equal(111, StorageManager.Data<BrisabexData>().totalCoins);
             Assert.Null(Server.Store.BackupTime(playGamesAccount, "BrisabexData"));
