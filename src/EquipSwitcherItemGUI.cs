@@ -101,8 +101,8 @@ public class EquipSwitcherItemGUI : UnityEngine.UI.Selectable, IPointerClickHand
         this.equiped = equiped;
         this.switcher = switcher;
 
-        // Item 8 gets the hint for tutorial step 7, the sequence's last (Final); a component is
-        // added on each Setup, so reused elements can collect several.
+        // Item 8 gets the hint for tutorial step 7; a component is added on each Setup, so reused
+        // elements can collect several.
         if (item.ItemID == 8)
         {
             var sequenceElement = gameObject.AddComponent<TutorialSequenceElement>();

@@ -21,8 +21,7 @@ public class TutorialSequenceElement : UIBehaviour
     {
         base.Start();
         // Only the first step can start a sequence; the manager ignores it if the sequence cannot
-        // show or is already active. Start, unlike OnEnable, runs after AddComponent's caller has
-        // set the step of an element it adds to an active object.
+        // show or is already active.
         if (Step == 0)
         {
             TutorialSequenceManager.StartSequence(SequenceID);

@@ -133,6 +133,7 @@ public static class TutorialSequenceManager
             // on.
             BrisabexData.Instance.TutorialSequences.Add(ActiveSequenceID);
             ActiveSequenceID = -1;
+            StopCurrent();
         }
     }
 

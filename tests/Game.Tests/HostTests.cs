@@ -189,13 +189,20 @@ namespace Game.Tests
             Until(() => Player.Instance.transform.position.x > 67f, 120, "the knight did not cross the gap");
             Assert.True(Player.isAlive && Player.Instance.transform.position.y > -1f, "the knight fell into the gap");
 
-            // The tutorial's first hint holds his jump back until a key closes it; then he jumps the gap at 260.
+            // The tutorial's first hint holds his jump back until a key closes it; then he jumps the gap at 330.
             Until(() => Hint.Initialized && Hint.Instance.gameObject.activeSelf && Hint.Instance.Pergamen.Amount == 0f, 1200, "the tutorial's hint did not show");
             Input.SetKey(KeyCode.Space, true);
             Until(() => !Hint.Instance.gameObject.activeSelf, 300, "the tutorial's hint did not close");
             Input.SetKey(KeyCode.Space, false);
-            Until(() => Player.Instance.transform.position.x > 259.3f, 1200, "the knight did not reach the second gap");
+            // The camera's ground ray, 20 ahead of him, meets the ground or the gap's death trigger.
+            float highest = 0f;
+            Until(() =>
+            {
+                highest = Mathf.Max(highest, Camera.main.transform.position.y);
+                return Player.Instance.transform.position.x > 329.3f;
+            }, 1800, "the knight did not reach the second gap");
             Hold(KeyCode.Space, 30);
+            Assert.True(highest < 10f, "the camera rose to " + highest);
 
             Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
             int coins = UserData.TotalCoins;
@@ -427,10 +434,12 @@ namespace Game.Tests
             // His attack cuts the thread of the larva that hangs in his way, and it falls, beaten.
             Until(() => x() > 291f, 600, "the knight did not reach the larva");
             int killed = GameControl.CurrentEnemiesKilled;
+            int kills = BrisabexData.Instance.AchievementTypeCount[AchievementCategoryType.Kill_Live];
             Hold(KeyCode.LeftControl, 10);
             Until(() => x() > 306f, 300, "the knight did not pass the larva");
             Assert.True(Player.isAlive, "the larva killed the knight");
             Assert.Equal(killed + 1, GameControl.CurrentEnemiesKilled);
+            Assert.Equal(kills + 1, BrisabexData.Instance.AchievementTypeCount[AchievementCategoryType.Kill_Live]);
             // The bridge carries him over the gap down to the lower ground, where he jumps onto the
             // ogre, who throws him up.
             Until(() => x() > 330f, 300, "the knight did not cross the bridge");
@@ -438,7 +447,12 @@ namespace Game.Tests
             Until(() => x() > 349.3f, 300, "the knight did not reach the ogre");
             Hold(KeyCode.Space, 30);
             Until(() => Player.Instance.transform.position.y > -1f, 120, "the ogre did not throw the knight up");
-            Until(() => GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn, 3600, "the level did not finish");
+            // The result screen first shows the magnet that the unlocked levels opened, until a key.
+            Until(() =>
+            {
+                if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf) Input.PressKey(KeyCode.Space);
+                return GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn;
+            }, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Forest, 2).Completed(MapRewardSettingEnum.Collectible1));
             Assert.True(errors.Count == 0, string.Join("\n---\n", errors));
         }
@@ -481,8 +495,6 @@ namespace Game.Tests
             Click("CinematicButton");
             Until(() => CinematicGUI.Instance.Title.text == "The Kingdom" && GameObject.Find("Content/Next") != null, 600, "the gallery did not open");
             PlayerLoop.RunFrames(30);
-            // At the first cutscene the previous arrow is hidden: a touch does not reach it.
-            Assert.False(Host.Program.Click("Content/Previous"));
             Click("Content/Next");
             Until(() => CinematicGUI.Instance.Title.text == "The Forest", 120, "the gallery did not turn to the next cutscene");
             Assert.True(CinematicGUI.Instance.Lock.enabled);

@@ -11,13 +11,15 @@ namespace Game.Tests
     /// <summary>
     /// The shop's jobs, each through Store, Inventory, PurchasedItem, Repairer and BugabooSearcher
     /// as the shop's screens call them. Every test starts from a new player's save in a fresh
-    /// folder: the starter helmet (1) and armor (4), the always-on gauntlets (7), 1000 coins.
+    /// folder: the starter helmet (1) and armor (4), the always-on gauntlets (7), 1000 coins; and
+    /// the Kingdom's second level done, which opens the shop (and unlocks the magnet).
     /// </summary>
     public class ShopTests : GameTest
     {
         public ShopTests()
         {
             StorageManager.ClearAll();
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
             // As in a new process: no level has been started (equipping waits for a level's end).
             GameControl.FirstStart = false;
             Equipment.RefreshSkills();

@@ -12,6 +12,9 @@ namespace UnityEngine
         /// <summary>Shapes closer than this are in contact, as the engine's default contact offset.</summary>
         const float ContactOffset = 0.01f;
 
+        /// <summary>The longest move of a body in one part of a step: the radius of the knight's hooves.</summary>
+        const float MaxMove = 0.5f;
+
         sealed class Shape
         {
             public Collider2D Collider;
@@ -153,21 +156,29 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime;
             var moving = new HashSet<Rigidbody2D>();
+            List<Shape> still = null;
+            var contacts = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact>();
+            var velocities = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Vector2>();
             foreach (GameObject go in PlayerLoop.SceneObjects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
                 Rigidbody2D body = go.GetComponent<Rigidbody2D>();
-                // A kinematic body is moved by its script alone: the engine of the day left its velocity unused.
+                // A kinematic body is moved by its script alone: this step leaves its velocity unused.
                 if (body == null || body.isKinematic || Held(body)) continue;
                 body.velocity = (body.velocity + Physics2D.gravity * body.gravityScale * dt) / (1f + dt * body.drag);
-                Vector2 move = body.velocity * dt;
-                if (move != Vector2.zero) body.transform.position += new Vector3(move.x, move.y, 0f);
+                // A fast body moves in parts no longer than MaxMove, each stopped on the solid colliders
+                // that stand still, so that it does not pass through a thin one (an edge) in one step.
+                int parts = Mathf.CeilToInt(body.velocity.magnitude * dt / MaxMove);
+                for (int i = 0; i < parts; i++)
+                {
+                    Vector2 move = body.velocity * (dt / parts);
+                    body.transform.position += new Vector3(move.x, move.y, 0f);
+                    if (parts > 1) Stop(body, still ?? (still = ActiveShapes()), contacts, velocities);
+                }
                 moving.Add(body);
             }
 
             List<Shape> shapes = ActiveShapes();
-            var contacts = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact>();
-            var velocities = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Vector2>();
             for (int pass = 0; pass < 3; pass++)
                 foreach (Shape a in shapes)
                 {
@@ -229,6 +240,30 @@ namespace UnityEngine
             {
                 Send("OnTriggerExit2D", pair.Key, pair.Value);
                 Send("OnTriggerExit2D", pair.Value, pair.Key);
+            }
+        }
+
+        /// <summary>Moves the body out of the solid colliders without a body or with a kinematic one, and keeps the contacts.</summary>
+        static void Stop(Rigidbody2D body, List<Shape> shapes, Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact> contacts, Dictionary<KeyValuePair<Collider2D, Collider2D>, Vector2> velocities)
+        {
+            foreach (Shape a in shapes)
+            {
+                if (a.Body != body || a.Collider.isTrigger) continue;
+                a.Refresh();
+                foreach (Shape b in shapes)
+                {
+                    if (Dynamic(b.Body) || b.Collider.isTrigger || !Collide(a.Collider, b.Collider)) continue;
+                    Vector2 normal, point;
+                    float depth;
+                    if (!Touch(a, b, 0f, out normal, out depth, out point) || depth <= 0f) continue;
+                    var key = Key(a.Collider, b.Collider);
+                    if (!contacts.ContainsKey(key))
+                    {
+                        contacts[key] = new Contact { Normal = normal, Point = point };
+                        velocities[key] = body.velocity - (b.Body != null ? b.Body.velocity : Vector2.zero);
+                    }
+                    Push(body, normal, depth, shapes);
+                }
             }
         }
 

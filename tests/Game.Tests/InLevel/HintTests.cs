@@ -90,6 +90,9 @@ namespace Game.Tests.InLevel
             TutorialSequenceElement first = Step(canvas.transform, 0, false);
             TutorialSequenceElement second = Step(canvas.transform, 1, true);
             second.gameObject.SetActive(true);
+            // The magnet is locked, and the sequence can't show, until the shop opens.
+            Assert.False(TutorialSequenceManager.SequenceCanShow(0));
+            TileMapStates.GetTileMapState(FieldTypes.Kingdom, 1).AddStat(new TileMapStat());
             Assert.True(TutorialSequenceManager.SequenceCanShow(0));
 
             // The first step shows: the sequence starts and the finger points at it.
@@ -98,6 +101,8 @@ namespace Game.Tests.InLevel
             Assert.Equal(0, TutorialSequenceManager.ActiveSequenceID);
             Assert.True(FingerHintGUI.Instance.gameObject.activeSelf);
             Assert.Equal(new LanguageKey("tutorial_shop_step0").Value, FingerHintGUI.Instance.HintText.text);
+            // It locks the canvases but for its step's.
+            Assert.False(OverlayCanvas.Instance.GetComponent<CanvasGroup>().interactable);
 
             // Its button done, the finger moves to the next step.
             first.GetComponent<Button>().onClick.Invoke();
@@ -110,6 +115,9 @@ namespace Game.Tests.InLevel
             Assert.False(FingerHintGUI.Instance.gameObject.activeSelf);
             Assert.Equal(-1, TutorialSequenceManager.ActiveSequenceID);
             Assert.False(TutorialSequenceManager.SequenceCanShow(0));
+            // Its end releases the canvases.
+            Assert.True(OverlayCanvas.Instance.GetComponent<CanvasGroup>().interactable);
+            Assert.True(canvas.GetComponent<CanvasGroup>().interactable);
         }
 
         [Fact]
