@@ -31,6 +31,15 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
         }
 
+        /// <summary>
+        /// Presses a key while the notice of an item that a level unlocked (the magnet, with the
+        /// shop) shows, as it waits for one before the result screen's buttons.
+        /// </summary>
+        protected static void CloseUnlockNotice()
+        {
+            if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf) Input.PressKey(KeyCode.Space);
+        }
+
         public virtual void Dispose()
         {
             PlayerLoop.Reset();

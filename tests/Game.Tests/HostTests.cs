@@ -450,7 +450,7 @@ namespace Game.Tests
             // The result screen first shows the magnet that the unlocked levels opened, until a key.
             Until(() =>
             {
-                if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf) Input.PressKey(KeyCode.Space);
+                CloseUnlockNotice();
                 return GameObject.Find("Menu") != null && GameObject.Find("Menu").GetComponent<HerpElement>().isOn;
             }, 3600, "the level did not finish");
             Assert.True(TileMapStates.GetTileMapState(FieldTypes.Forest, 2).Completed(MapRewardSettingEnum.Collectible1));

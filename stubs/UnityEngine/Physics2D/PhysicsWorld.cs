@@ -190,12 +190,7 @@ namespace UnityEngine
                         Vector2 normal, point;
                         float depth;
                         if (!Touch(a, b, ContactOffset, out normal, out depth, out point)) continue;
-                        var key = Key(a.Collider, b.Collider);
-                        if (!contacts.ContainsKey(key))
-                        {
-                            contacts[key] = new Contact { Normal = normal, Point = point };
-                            velocities[key] = a.Body.velocity - (b.Body != null ? b.Body.velocity : Vector2.zero);
-                        }
+                        Keep(contacts, velocities, a, b, normal, point);
                         if (depth <= 0f) continue;
                         bool shared = moving.Contains(b.Body);
                         Push(a.Body, normal, shared ? depth / 2 : depth, shapes);
@@ -256,15 +251,19 @@ namespace UnityEngine
                     Vector2 normal, point;
                     float depth;
                     if (!Touch(a, b, 0f, out normal, out depth, out point) || depth <= 0f) continue;
-                    var key = Key(a.Collider, b.Collider);
-                    if (!contacts.ContainsKey(key))
-                    {
-                        contacts[key] = new Contact { Normal = normal, Point = point };
-                        velocities[key] = body.velocity - (b.Body != null ? b.Body.velocity : Vector2.zero);
-                    }
+                    Keep(contacts, velocities, a, b, normal, point);
                     Push(body, normal, depth, shapes);
                 }
             }
+        }
+
+        /// <summary>Keeps the first contact of a step between a's collider and b's, with a's velocity relative to b.</summary>
+        static void Keep(Dictionary<KeyValuePair<Collider2D, Collider2D>, Contact> contacts, Dictionary<KeyValuePair<Collider2D, Collider2D>, Vector2> velocities, Shape a, Shape b, Vector2 normal, Vector2 point)
+        {
+            var key = Key(a.Collider, b.Collider);
+            if (contacts.ContainsKey(key)) return;
+            contacts[key] = new Contact { Normal = normal, Point = point };
+            velocities[key] = a.Body.velocity - (b.Body != null ? b.Body.velocity : Vector2.zero);
         }
 
         /// <summary>Moves the body out along the normal and takes away its speed into the surface.</summary>

@@ -69,8 +69,7 @@ namespace Game.Tests.InLevel
 
         static bool ButtonsShown()
         {
-            // The notice of the item the level unlocked (the magnet, with the shop) waits for a key.
-            if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf) Input.PressKey(KeyCode.Space);
+            CloseUnlockNotice();
             return ResultGUI.Instance.transform.Find("Paper/Next").gameObject.activeSelf;
         }
 
