@@ -97,6 +97,7 @@ public class BaseBoss : TileMapPoolBehaviourBase
         }
         else
 		{
+			focusHandled = true;
 			OnIntroEnd(false);
 		}
     }
