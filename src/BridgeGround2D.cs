@@ -196,8 +196,8 @@ public class BridgeGround2D : GroundBase
 			meshes[j].sharedMesh = mes[j];
 			mes[j].subMeshCount = 2;
 
-			// The vertex list is not cleared between meshes, so more than one MeshFilter would add
-			// the vertices again.
+			// The vertex list is cleared for each mesh, so every MeshFilter gets one set of vertices.
+			vertices.Clear();
 			for(int i = 0; i < length; i++) {
 				vertices.Add(upvertices[i]);
 				vertices.Add(downvertices[i]);
@@ -205,7 +205,8 @@ public class BridgeGround2D : GroundBase
 
 			mes[j].vertices = vertices.ToArray();
 			// Submesh 0 holds both end pieces and submesh 1 the walkable middle.
-			bridgeTriangles2.AddRange(underBridgeTriangle);
+			if(j == 0)
+				bridgeTriangles2.AddRange(underBridgeTriangle);
 			mes[j].SetTriangles(bridgeTriangles2.ToArray(), 0);
 			mes[j].SetTriangles(bridgeTriangles.ToArray(), 1);
 			mes[j].uv = uvCoards.ToArray();
