@@ -270,7 +270,7 @@ public class BrisaBexDataClassRestore
 			string servermsg = null;
 			servermsg += "Cloud" + "\n";
 			servermsg += "\n";
-			servermsg += "Time: " + DateTime.ParseExact (maxServerTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			servermsg += "Time: " + DateTime.ParseExact (maxServerTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + "\n";
 			servermsg += "Best Level: " + serverState.BestField.ToString () + " - " + (serverState.BestLevel + 1) + "\n";
 			servermsg += "Stars: " + serverState.TotalStars;
 			
@@ -283,7 +283,7 @@ public class BrisaBexDataClassRestore
 			localmsg = null;
 			localmsg += "Local" + "\n";
 			localmsg += "\n";
-			localmsg += "Time: " + DateTime.ParseExact (maxLocalTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			localmsg += "Time: " + DateTime.ParseExact (maxLocalTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + "\n";
 			localmsg += "Best Level: " + localState.BestField.ToString () + " - " + (localState.BestLevel + 1) + "\n";
 			localmsg += "Stars: " + localState.TotalStars;
 			
@@ -347,14 +347,14 @@ public class BrisaBexDataClassRestore
 			// Assumes each user ID received at least one provider name.
 			savemsg0 += userIDs [0].Providers [0] + "\n";
 			savemsg0 += "\n";
-			savemsg0 += "Time: " + DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			savemsg0 += "Time: " + (save1.GetTimeStamp () != null ? DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
 			savemsg0 += "Best Level: " + save1.BestField.ToString () + " - " + (save1.BestLevel + 1) + "\n";
 			savemsg0 += "Stars: " + save1.TotalStars;
 			
 			savemsg1 = null;
 			savemsg1 += userIDs [1].Providers [0] + "\n";
 			savemsg1 += "\n";
-			savemsg1 += "Time: " + DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			savemsg1 += "Time: " + (save2.GetTimeStamp () != null ? DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
 			savemsg1 += "Best Level: " + save2.BestField.ToString () + " - " + (save2.BestLevel + 1) + "\n";
 			savemsg1 += "Stars: " + save2.TotalStars;
 		}
@@ -412,14 +412,14 @@ public class BrisaBexDataClassRestore
 			savemsg0 = null;
 			savemsg0 += userIDs [0].Providers [0] + "\n";
 			savemsg0 += "\n";
-			savemsg0 += "Time: " + DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			savemsg0 += "Time: " + (save1.GetTimeStamp () != null ? DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
 			savemsg0 += "Best Level: " + save1.BestField.ToString () + " - " + (save1.BestLevel + 1) + "\n";
 			savemsg0 += "Stars: " + save1.TotalStars;
 			
 			savemsg1 = null;
 			savemsg1 += userIDs [1].Providers [0] + "\n";
 			savemsg1 += "\n";
-			savemsg1 += "Time: " + DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture) + "\n";
+			savemsg1 += "Time: " + (save2.GetTimeStamp () != null ? DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
 			savemsg1 += "Best Level: " + save2.BestField.ToString () + " - " + (save2.BestLevel + 1) + "\n";
 			savemsg1 += "Stars: " + save2.TotalStars;
 		}

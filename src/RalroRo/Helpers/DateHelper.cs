@@ -10,7 +10,7 @@ namespace RalroRo.Helpers
 
         public static string GetTimeStamp()
         {
-            return DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+            return DateTime.UtcNow.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string GetFormattedTime()
