@@ -189,7 +189,8 @@ public class Brunhilde : BaseBoss
 
         AudioManager.Assets_Sounds_SoundSFX_Boss_Brunhilde_SFX_Broomhilda_Throw_wav.Play();
         // Throw chains the next Drop one second later, driving the wave.
-        Invoke("Drop", 1f);
+        if (currentState == BrunhildeState.Throwing)
+            Invoke("Drop", 1f);
     }
 
     void Laught()
@@ -305,6 +306,7 @@ public class Brunhilde : BaseBoss
         base.RalroRoForceStopMovement();
         SwitchState(BrunhildeState.FlyAway);
         CancelInvoke("StartTurn");
+        CancelInvoke("Drop");
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -112,6 +113,26 @@ namespace Game.Tests.InLevel
 
             // The mage she leaves ends the level, though the knight rides on past it.
             scene.Until(() => BossResultGUI.Initialized && BossResultGUI.Instance.gameObject.activeSelf, 1200, "no boss result screen");
+            scene.AssertNoErrors();
+        }
+
+        [Fact]
+        public void BrunhildeThrowsNoMoreOnceHerPumpkinHasBeatenTheKnight()
+        {
+            LevelScene scene = Start(FieldTypes.Village);
+            Intro(scene, "boss_brunhilde_title");
+            scene.Until(() => UnityEngine.Object.FindObjectOfType<BrunhildeStaticPumpkin>() != null, 900, "no pumpkin is thrown");
+            UnityEngine.Object.FindObjectOfType<BrunhildeStaticPumpkin>().KillThePlayer();
+
+            // She flies away: her wave's next throws, a second apart, do not come.
+            var thrown = new HashSet<BrunhildeBasePumpkin>(UnityEngine.Object.FindObjectsOfType<BrunhildeBasePumpkin>());
+            for (int frame = 0; frame < 150; frame++)
+            {
+                PlayerLoop.RunFrame();
+                BrunhildeBasePumpkin[] pumpkins = UnityEngine.Object.FindObjectsOfType<BrunhildeBasePumpkin>();
+                Assert.True(thrown.IsSupersetOf(pumpkins), "she throws on after the knight is beaten");
+                thrown = new HashSet<BrunhildeBasePumpkin>(pumpkins);
+            }
             scene.AssertNoErrors();
         }
 
