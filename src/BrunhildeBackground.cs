@@ -38,7 +38,10 @@ public class BrunhildeBackground : TileMapPoolBehaviourBase
     private void splineControllerOnFinished(int obj)
     {
         // music is set only on becoming visible; finishing the spline before that leaves it unset.
-        music.Stop(0.5f);
+        if (music != null)
+        {
+            music.Stop(0.5f);
+        }
         TileMapPool.Despawn(cachedGameObject);
     }
 
