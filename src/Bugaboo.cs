@@ -260,7 +260,8 @@ public class Bugaboo : Collectible
         BugabooRunning.SetActive(false);
 
         IngameWorldGUI.RemoveIndicator(TimerPos, false);
-        music.Stop(0.5f);
+        if (music != null)
+            music.Stop(0.5f);
         if (MovementModifiers != null && MovementModifiers.Count > 0 && splineController != null)
         {
             splineController.OnStart -= splineControllerOnStart;
