@@ -107,6 +107,7 @@ public class BuySwitcherGUI : RalroRoBehaviour
 	    {
 	        case ShopBuyGUI.BuyPanelType.Helmet:
                 enumerable = Shop.Store.Helmets;
+                var originalOrder = new List<Shop.Item>(enumerable);
 	            // This sorts Store.Helmets in place. Non-maxed helmets come first, then lower
 	            // grade first, then the existing list order.
 	            enumerable.Sort(
@@ -124,7 +125,7 @@ public class BuySwitcherGUI : RalroRoBehaviour
 	                    }
 
 	                    var gradeComparsion = ((int) i.GetLevel(0).Grade).CompareTo((int) j.GetLevel(0).Grade);
-                        var listIndexComparison = Shop.Store.Helmets.IndexOf(i).CompareTo(Shop.Store.Helmets.IndexOf(j));
+                        var listIndexComparison = originalOrder.IndexOf(i).CompareTo(originalOrder.IndexOf(j));
 
 	                    return gradeComparsion == -1 ? -1 : gradeComparsion > 0 ? 1 : listIndexComparison;
 	                });
