@@ -89,7 +89,10 @@ public class CoroutineHandler : RalroRoSingleton<CoroutineHandler>
     /// </summary>
     public static void AsyncToSyncInvoke(Action action)
     {
-        AsyncActions.Add(action);
+        lock (AsyncActions)
+        {
+            AsyncActions.Add(action);
+        }
     }
 
     private static IEnumerator AsyncToSyncInvokeEnumerator()
@@ -99,12 +102,15 @@ public class CoroutineHandler : RalroRoSingleton<CoroutineHandler>
             // Count is re-read each pass, so actions queued by a running action also run this
             // frame, before Clear. An action that throws ends the pump, and the queue stops
             // draining.
-            for (int i = 0; i < AsyncActions.Count; i++)
+            lock (AsyncActions)
             {
-                AsyncActions[i]();
-            }
+                for (int i = 0; i < AsyncActions.Count; i++)
+                {
+                    AsyncActions[i]();
+                }
 
-            AsyncActions.Clear();
+                AsyncActions.Clear();
+            }
 
             yield return null;
         }
