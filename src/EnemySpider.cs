@@ -107,8 +107,10 @@ public class EnemySpider : BaseEnemy
         base.OnTurnToGold();
         if (WaitForRangeCoroutine != null)
             StopCoroutine(WaitForRangeCoroutine);
-        // Assumes a PingPongMovementController is present.
-        GetComponent<PingPongMovementController>().Stop();
+        // Stops the PingPongMovementController when one is present.
+        PingPongMovementController pingPong = GetComponent<PingPongMovementController>();
+        if (pingPong != null)
+            pingPong.Stop();
         Eye.SetActive(false);
         cachedRigidbody2D.isKinematic = true;
     }
