@@ -489,9 +489,9 @@ public class Equipment : RalroRoSingleton<Equipment>
             }
         }
 
-        // This call assumes CurrentPickup is still set after the loop; ChangeEquipment only calls
-        // in here with a non-null pickup.
-        CurrentPickup.OnActivation();
+        // CurrentPickup may have been cleared by an activation handler, so the call is skipped
+        // when it is null.
+        CurrentPickup?.OnActivation();
         Instance.UpdateSkillUI();
 
         OnActiveEquipmentChanged();
