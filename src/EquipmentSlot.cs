@@ -25,14 +25,16 @@ public class EquipmentSlot : ControlButton
     {
         Inventory.OnSlot1Changed += OnSlot1Changed;
         Inventory.OnSlot2Changed += OnSlot2Changed;
+        Equipment.OnActiveEquipmentChanged -= HandleOnActiveEquipmentChanged;
+        Equipment.OnActiveEquipmentChanged += HandleOnActiveEquipmentChanged;
     }
 
     public void OnDisable()
     {
         Inventory.OnSlot1Changed -= OnSlot1Changed;
         Inventory.OnSlot2Changed -= OnSlot2Changed;
-        // The Start subscription is dropped here and only restored by Start, so a re-enabled slot
-        // stops reacting to equipment changes.
+        // The equipment subscription is dropped here and restored by OnEnable when the slot is
+        // enabled again.
         Equipment.OnActiveEquipmentChanged -= HandleOnActiveEquipmentChanged;
     }
 
