@@ -287,10 +287,11 @@ public static class FacebookManager {
         // FacebookGetFriendsAfterLogin is on.
         if (FB.IsLoggedIn) {
             FB.API("me/friends", HttpMethod.GET, (FBResult result) => {
-                var dict = (Dictionary<string, object>)Json.Deserialize(result.Text);
-                // The response must contain a "data" array. If the key is missing, the indexer
-                // throws instead of returning an empty list.
-                var friendsList = (List<object>)dict["data"];
+                var dict = Json.Deserialize(result.Text) as Dictionary<string, object>;
+                // The response should contain a "data" array. If it is missing, an empty list is
+                // used instead.
+                object dataVal;
+                var friendsList = (dict != null && dict.TryGetValue("data", out dataVal) ? dataVal as List<object> : null) ?? new List<object>();
                 // A new list replaces Friends on each response. Code that kept the old reference
                 // keeps seeing the old entries.
                 Friends = new List<FacebookFriend>();
