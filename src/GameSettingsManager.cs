@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using RalroRo.Helpers;
 using RalroRo.Extensions;
@@ -140,7 +141,7 @@ public class GameSettingsManager
                     intValues.Add(gameSettings.Entries[i].Key, Convert.ToInt32(gameSettings.Entries[i].Value));
                     break;
                 case GameSettingsEntry.SettingsType.Float:
-                    floatValues.Add(gameSettings.Entries[i].Key, Convert.ToSingle(gameSettings.Entries[i].Value));
+                    floatValues.Add(gameSettings.Entries[i].Key, Convert.ToSingle(gameSettings.Entries[i].Value, CultureInfo.InvariantCulture));
                     break;
                 case GameSettingsEntry.SettingsType.Boolean:
                     // Only the exact lowercase "true" is true; "True" or "1" become false.
