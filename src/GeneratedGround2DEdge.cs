@@ -111,6 +111,10 @@ public class GeneratedGround2DEdge : GroundBase
     /// </summary>
     public void New(bool flipped = false)
     {
+        if (!mesh)
+        {
+            ClearAll();
+        }
         currentUV = flipped ? 1 : 0;
         HorizontalUVStep = flipped ? -1 : 1;
         AddVertex();
