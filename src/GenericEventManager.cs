@@ -9,8 +9,7 @@ using System.Collections.Generic;
 public static class GenericEventManager
 {
     /// <summary>
-    /// Keyed by method name only, so the same name looked up on two different types returns
-    /// whichever was cached first.
+    /// Keyed by type, method name and binding flags.
     /// </summary>
     private static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 
@@ -35,7 +34,7 @@ public static class GenericEventManager
     /// </summary>
     public static Action GetAction(this Type type, MethodInfo methodinfo, object invokeOn, List<object> additionalParams)
     {
-        var methodName = methodinfo.Name;
+        var methodKey = type.AssemblyQualifiedName + "|" + methodinfo.DeclaringType.AssemblyQualifiedName + "|" + methodinfo;
         var parameterCount = additionalParams == null ? 0 : additionalParams.Count;
         if (methodinfo.ReturnType == typeof(void))
         {
@@ -43,22 +42,22 @@ public static class GenericEventManager
             {
                 case 0:
                     Action<object> cachedAction0 = null;
-                    // The cache is keyed by method name only, so two methods with the same name on
-                    // different types or with different signatures share one entry and the first
-                    // one built wins.
-                    if (!Action0.TryGetValue(methodName, out cachedAction0))
+                    // The cache is keyed by target type, declaring type and method signature, so
+                    // methods with the same name on different types or with different signatures
+                    // get separate entries.
+                    if (!Action0.TryGetValue(methodKey, out cachedAction0))
                     {
                         cachedAction0 = type.OpenInstanceAction0Method(methodinfo);
-                        Action0.Add(methodName, cachedAction0);
+                        Action0.Add(methodKey, cachedAction0);
                     }
                     return () => cachedAction0(invokeOn);
                 case 1:
                     Action<object, object> cachedAction1 = null;
                     ParameterInfo[] methodArguments = methodinfo.GetParameters();
-                    if (!Action1.TryGetValue(methodName, out cachedAction1))
+                    if (!Action1.TryGetValue(methodKey, out cachedAction1))
                     {
                         cachedAction1 = type.OpenInstanceAction1Method(methodArguments[0].ParameterType, methodinfo);
-                        Action1.Add(methodName, cachedAction1);
+                        Action1.Add(methodKey, cachedAction1);
                     }
                     // Arguments are converted with Convert.ChangeType each time the action runs,
                     // so a value such as a string "3" can feed an int parameter; values that do
@@ -67,10 +66,10 @@ public static class GenericEventManager
                 case 2:
                     Action<object, object, object> cachedAction2 = null;
                     ParameterInfo[] methodArguments2 = methodinfo.GetParameters();
-                    if (!Action2.TryGetValue(methodName, out cachedAction2))
+                    if (!Action2.TryGetValue(methodKey, out cachedAction2))
                     {
                         cachedAction2 = type.OpenInstanceAction2Method(methodArguments2[0].ParameterType, methodArguments2[1].ParameterType, methodinfo);
-                        Action2.Add(methodName, cachedAction2);
+                        Action2.Add(methodKey, cachedAction2);
                     }
                     return () => cachedAction2(invokeOn, Convert.ChangeType(additionalParams[0], methodArguments2[0].ParameterType), Convert.ChangeType(additionalParams[1], methodArguments2[1].ParameterType));
             }
@@ -81,29 +80,29 @@ public static class GenericEventManager
             {
                 case 0:
                     Func<object, object> cachedFunc0 = null;
-                    if (!Func0.TryGetValue(methodName, out cachedFunc0))
+                    if (!Func0.TryGetValue(methodKey, out cachedFunc0))
                     {
                         cachedFunc0 = type.OpenInstanceFunc0Method(methodinfo.ReturnType, methodinfo);
-                        Func0.Add(methodName, cachedFunc0);
+                        Func0.Add(methodKey, cachedFunc0);
                     }
                     return () => cachedFunc0(invokeOn);
                 case 1:
                     Func<object, object, object> cachedFunc1 = null;
                     ParameterInfo[] methodArguments = methodinfo.GetParameters();
-                    if (!Func1.TryGetValue(methodName, out cachedFunc1))
+                    if (!Func1.TryGetValue(methodKey, out cachedFunc1))
                     {
                         cachedFunc1 = type.OpenInstanceFunc1Method(methodArguments[0].ParameterType, methodinfo.ReturnType, methodinfo);
-                        Func1.Add(methodName, cachedFunc1);
+                        Func1.Add(methodKey, cachedFunc1);
                     }
                     return () => cachedFunc1(invokeOn, Convert.ChangeType(additionalParams[0], methodArguments[0].ParameterType));
 
                 case 2:
                     Func<object, object, object, object> cachedFunc2 = null;
                     ParameterInfo[] methodArguments2 = methodinfo.GetParameters();
-                    if (!Func2.TryGetValue(methodName, out cachedFunc2))
+                    if (!Func2.TryGetValue(methodKey, out cachedFunc2))
                     {
                         cachedFunc2 = type.OpenInstanceFunc2Method(methodArguments2[0].ParameterType, methodArguments2[1].ParameterType, methodinfo.ReturnType, methodinfo);
-                        Func2.Add(methodName, cachedFunc2);
+                        Func2.Add(methodKey, cachedFunc2);
                     }
                     return () => cachedFunc2(invokeOn, Convert.ChangeType(additionalParams[0], methodArguments2[0].ParameterType), Convert.ChangeType(additionalParams[1], methodArguments2[1].ParameterType));
             }
@@ -238,16 +237,16 @@ public static class GenericEventManager
         return GetCachedMethod(Type.GetType(type), methodName, flags);
     }
     /// <summary>
-    /// The cache ignores both the type and the flags, so one method name always maps to the first
-    /// MethodInfo found. If the method is not found, null is cached for that name.
+    /// If the method is not found, null is cached for that type, name and flags.
     /// </summary>
     public static MethodInfo GetCachedMethod(Type type, string methodName, BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
     {
         MethodInfo method = null;
-        if (!methodCache.TryGetValue(methodName, out method))
+        var methodKey = type.AssemblyQualifiedName + "|" + methodName + "|" + flags;
+        if (!methodCache.TryGetValue(methodKey, out method))
         {
             method = type.GetMethod(methodName, flags);
-            methodCache.Add(methodName, method);
+            methodCache.Add(methodKey, method);
         }
         return method;
     }
