@@ -77,8 +77,10 @@ public class Glove : RalroRoSingleton<Glove>
     public override void OnDestroy()
     {
         base.OnDestroy();
-        // Only the level event is removed; the ghost events stay subscribed.
+        // The level and ghost events are removed.
         Equipment.OnGloveLevelChanged -= OnGloveLevelChanged;
+        Equipment.OnGhostActivated -= OnGhostActivated;
+        Equipment.OnGhostDeactivated -= OnGhostDeactivated;
     }
 
     public override void RalroRoAwake()
