@@ -194,6 +194,7 @@ public class Ground2DEdgeMask : GroundBase
 			mes[j].subMeshCount = 2;
 
 			// One more than nLength, to include the duplicated rim column.
+			Vertices.Clear();
 			for(int i = 0; i < nLength + 1; i++) {
 				Vertices.AddRange(new Vector3[] { UpVertices[i], DownVertices[i] });
 			}
