@@ -48,7 +48,7 @@ public class HorizontalPrefabGroupBase<T> : MonoBehaviour where T : Component
                     T isc = ((GameObject)Instantiate(Prefab)).GetComponent<T>();
                     // The position is copied before reparenting, and the false flag keeps local
                     // values, so the clone lines up with the prefab.
-                    isc.transform.position = Prefab.transform.position;
+                    isc.transform.localPosition = Prefab.transform.localPosition;
                     isc.transform.SetParent(Prefab.transform.parent, false);
                     Container.Add(isc);
                 }
