@@ -151,9 +151,10 @@ public class LanguageKey : IClone<LanguageKey>
         get
         {
             int num = 0, index = 0;
+            string text = Value;
             // Counts only '\n'. A "\r\n" line ending counts once, and a trailing newline also adds
             // one.
-            while ((index = Value.IndexOf('\n', index)) != -1)
+            while ((index = text.IndexOf('\n', index)) != -1)
             {
                 num++;
                 index++;
