@@ -590,6 +590,10 @@ public class MapActivator : MapActivatorBase
         // the state.
         LastCheckPointPos = map.PlayerSpawnPoint;
         OnCheckPointSave(LastCheckPointPos);
+        if (currentPhaseFrontElementIndex == -1)
+        {
+            currentPhaseFrontElementIndex = phaseFrontElements[currentPhaseIndex].Count;
+        }
         if (phaseFrontGrounds.Count > currentPhaseIndex)
         {
             while (phaseFrontGrounds[currentPhaseIndex].Count != currentPhaseFrontGroundIndex)
@@ -939,7 +943,7 @@ public class MapActivator : MapActivatorBase
             ObjectSpawn(element.Script, element.Script.WorldPosition + phaseDifference);
             if (differentPhaseCache.ContainsKey(element.Script.UUID))
             {
-                processedStaticElements.Add(element.Script.UUID, element);
+                processedStaticElements[element.Script.UUID] = element;
             }
 
 
@@ -1045,7 +1049,7 @@ public class MapActivator : MapActivatorBase
                     IntIntPair location = null;
                     if (differentPhaseCache.TryGetValue(currentEvent.ReceiverUUID, out location))
                     {
-                        receiverElement = phaseFrontElements[location.Key][location.Value];
+                        receiverElement = phaseFrontElements[location.Key].Find(elem => elem.Script.UUID == currentEvent.ReceiverUUID);
                         Debug.LogError("Megtaláltuk: " + currentEvent.ToString() + " " + receiverElement.RalroRo.PrintIsNull());
                     }
                     else
@@ -1117,7 +1121,7 @@ public class MapActivator : MapActivatorBase
 
         if (EventElements.ContainsKey(element.Script.UUID))
         {
-            processedMiddleElements.Add(element.Script.UUID, element);
+            processedMiddleElements[element.Script.UUID] = element;
         }
 
         currentMiddleElementIndex++;
