@@ -13,7 +13,7 @@ public class MultiTouchInputModule : TouchInputModule {
     private bool released;
 
     /// <summary>
-    /// Holds two slots only, so a third simultaneous touch would index past the end.
+    /// Holds two slots only, so touches beyond the second are not tracked.
     /// </summary>
     public static PointerEventData[] Data = new PointerEventData[2];
 
@@ -33,7 +33,7 @@ public class MultiTouchInputModule : TouchInputModule {
     }
 
     public void Update() {
-        for (int i = 0; i < Input.touchCount; ++i) {
+        for (int i = 0; i < Mathf.Min(Input.touchCount, Data.Length); ++i) {
             Data[i] = GetTouchPointerEventData(Input.GetTouch(i), out pressed, out released);
 
             if (pressed && !released) {
