@@ -242,6 +242,7 @@ public static class MusicManager
                 // call.
                 s_CurrentOverLayMusic.OnStop += obj =>
                 {
+                    if (s_CurrentOverLayMusic != value) return;
                     s_CurrentOverLayMusic = null;
                     CurrentOverLayMusic = null;
                 };
