@@ -410,7 +410,7 @@ public class RalroRoWebClient : WebClient
     {
         UploadStringCompleted += (object sender, UploadStringCompletedEventArgs args) =>
         {
-            Response = args.Result;
+            Response = args.Error == null && !args.Cancelled ? args.Result : null;
             IsDone = true;
             Dispose();
         };
@@ -428,7 +428,7 @@ public class RalroRoWebClient : WebClient
 		DownloadDataCompleted += (object sender, DownloadDataCompletedEventArgs e) => {
 			IsDone = true;
             error = e.Error;
-			data = e.Result;
+			data = e.Error == null && !e.Cancelled ? e.Result : null;
 		};
 		DownloadDataAsync(new Uri(address));
     }
