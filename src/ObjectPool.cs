@@ -189,8 +189,8 @@ public static class ObjectPool
             var tr = newGameObject.transform;
             tr.parent = parent;
             tr.position = position;
-            // Position is set in world space, but rotation is set relative to the new parent.
-            tr.localRotation = rotation;
+            // Position and rotation are both set in world space.
+            tr.rotation = rotation;
 
             // Add the object to de right spawned/pooled list
             if (despawnesSelf)
@@ -294,7 +294,7 @@ public static class ObjectPool
             // overwritten on the next line.
             tr.SetParent(parent, true);
             tr.position = position;
-            tr.localRotation = rotation;
+            tr.rotation = rotation;
 
             // Add the object to de right spawned/pooled list
             if (despawnesSelf)
