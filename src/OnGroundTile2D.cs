@@ -240,15 +240,15 @@ public class OnGroundTile2D : GroundBase {
 			meshes [i] = new Mesh ();
 			Meshes [i].sharedMesh = meshes [i];
 			meshes [i].subMeshCount = 2;
-			// vertices is not cleared per mesh, so each later mesh in Meshes gets the pairs
-			// appended again.
+			// vertices is rebuilt per mesh, so each mesh in Meshes gets the pairs once.
+			vertices.Clear ();
 			for (int j = 0; j < vertCount + 1; j++)
 				vertices.Add (new Vector3[] { upvertices [j], downvertices [j] });
 			meshes [i].vertices = vertices.ToArray ();
-			// Head triangles are appended to the tail list on every pass, so later meshes repeat
-			// them.
-			backgroundtriangles.AddRange (middletriangles);
-			meshes [i].SetTriangles (backgroundtriangles.ToArray(), 0);
+			// Head triangles are combined with the tail triangles in a per-mesh list.
+			var submeshTriangles = new List<int> (backgroundtriangles);
+			submeshTriangles.AddRange (middletriangles);
+			meshes [i].SetTriangles (submeshTriangles.ToArray(), 0);
 			meshes [i].SetTriangles (outertriangles.ToArray(), 1);
 			meshes [i].uv = uvs.ToArray ();
 			meshes [i].RecalculateNormals ();
