@@ -55,7 +55,8 @@ public class ParallaxCamera : RalroRoSingleton<ParallaxCamera>
     }
 
     public void RecachePosition() {
-        currentPosition = cam.position;
+        currentPosition = gyroEnabled ? new Vector3(0, 0, cam.position.z) : cam.position;
+        previousPosition = currentPosition;
         startPosition = cam.position;
         startRotation = cam.rotation;
     }
