@@ -212,14 +212,16 @@ public class PoisonGas : OnGroundTile2D
 
             meshes[j].subMeshCount = 2;
 
-            for (int i = 0; i < steps; i++)
-                vertices.Add(new[] { upvertices[i], downvertices[i] });
+            if (j == 0)
+                for (int i = 0; i < steps; i++)
+                    vertices.Add(new[] { upvertices[i], downvertices[i] });
 
             meshes[j].vertices = vertices.ToArray();
 
             // The end-cap triangles go into submesh 0 and the middle into submesh 1, so the caps
             // and body can take different materials.
-            trik2.AddRange(trik);
+            if (j == 0)
+                trik2.AddRange(trik);
 
             meshes[j].SetTriangles(trik2.ToArray(), 0);
             meshes[j].SetTriangles(trik1.ToArray(), 1);
