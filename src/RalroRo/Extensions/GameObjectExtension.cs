@@ -93,7 +93,7 @@ namespace RalroRo.Extensions {
                 if (parent.GetComponent(t)) {
                     return parent.gameObject;
                 }
-                parent = parent.transform.parent.gameObject;
+                parent = parent.transform.parent ? parent.transform.parent.gameObject : null;
             }
         }
 
@@ -143,7 +143,7 @@ namespace RalroRo.Extensions {
             return go.transform.GetComponentInParents<T>(go.transform);
         }
         private static T GetComponentInParents<T>(this Transform go, Transform parent) where T : Component {
-            if (!parent) {
+            if (!parent || !parent.parent) {
                 return null;
             }
             var getPar = parent.parent.GetComponent<T>();
