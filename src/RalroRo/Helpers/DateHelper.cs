@@ -41,6 +41,8 @@ namespace RalroRo.Helpers
 
         public static long CalculateRemainingTime(long timeElapsed, int processedCount, int maxCount)
         {
+            if (processedCount == 0)
+                return 0;
             return ( (timeElapsed / processedCount) * (maxCount - processedCount) );
         }
     }
