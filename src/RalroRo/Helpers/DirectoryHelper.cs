@@ -72,7 +72,7 @@ namespace RalroRo.Helpers
             {
                 var temppath = Path.Combine(destDirName, file.Name);
 
-                if (!string.IsNullOrEmpty(excludeExtension) && file.Extension != excludeExtension && File.Exists(temppath))
+                if ((string.IsNullOrEmpty(excludeExtension) || file.Extension != excludeExtension) && File.Exists(temppath))
                 {
                     File.Delete(temppath);
                 }
