@@ -38,7 +38,7 @@ namespace RalroRo
             Speed = element.PingPong.Speed * 10 / y;
 
             tDelta = Mathf.InverseLerp(0, y, x);
-            tDelta = Mathf.Asin(tDelta) * 0.5f - 0.5f;
+            tDelta = Mathf.Asin(tDelta * 2f - 1f);
 
             Update();
             if (ropeObject != null)
