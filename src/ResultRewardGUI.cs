@@ -89,5 +89,6 @@ public class ResultRewardGUI : RalroRoSingleton<ResultRewardGUI>
             yield return null;
         }
         Changeing = false;
+        gameObject.SetActive(false);
     }
 }
