@@ -25,7 +25,10 @@ public class RollingWoodEnd : BaseEnemy
     {
         WarningFlag.transform.position = cachedTransform.position + warningFlagPosition;
         // The rolling sound pitch follows vertical speed, clamped to 0–1.
-        rollingSound.pitch = Mathf.Clamp01(Mathf.Abs(cachedRigidbody2D.velocity.y));
+        if (rollingSound != null)
+        {
+            rollingSound.pitch = Mathf.Clamp01(Mathf.Abs(cachedRigidbody2D.velocity.y));
+        }
     }
 
     public override void RalroRoOnBecameInvisible()
