@@ -159,7 +159,7 @@ namespace Shop {
 
         public bool Locked {
             get {
-                return GetLevel(0).Locked(this);
+                return LevelCount > 0 && GetLevel(0).Locked(this);
             }
         }
 
