@@ -156,7 +156,7 @@ namespace Shop
 			}
 			foreach (LevelDependence levelDependency in LevelDependencies)
 			{
-				if (!TileMapStates.IsLevelCompleted(levelDependency))
+				if (!levelDependency.IsCompleted)
 				{
 					return true;
 				}
