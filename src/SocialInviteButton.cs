@@ -36,6 +36,7 @@ public class SocialInviteButton : MonoBehaviour
 
             // Subscribed after Login is called. The handler updates the label when the login event
             // arrives.
+            FacebookManager.OnFacebookLogin -= OnFacebookLogin;
             FacebookManager.OnFacebookLogin += OnFacebookLogin;
         }
     }
@@ -43,6 +44,11 @@ public class SocialInviteButton : MonoBehaviour
     void OnFacebookLogin(FBResult obj)
     {
         OnEnable();
+    }
+
+    void OnDestroy()
+    {
+        FacebookManager.OnFacebookLogin -= OnFacebookLogin;
     }
 
 }
