@@ -127,7 +127,7 @@ public static class StorageManager
 			
 			data[type] = val;
 		}
-		if(forceSave)Save(type);
+		if(forceSave){ SaveTimeStamp = DateHelper.GetTimeStamp(); Save(type); }
 	}
 	public static void Clear<T>() where T : class,new() { Clear(typeof(T)); }
 	public static void Clear(Type type) { Set(type, null); data.Remove(type); }
