@@ -48,7 +48,7 @@ public class SweepMovementController : MovementController {
             while (t < 1) {
                 // Using 1.01 as the upper end lets t pass 1, so the loop ends once the time runs
                 // out.
-                t                 = Mathf.SmoothStep(0.0f, 1.01f, ((Time.time - startTime) / journeyDuration));
+                t                 = Mathf.SmoothStep(0.0f, 1.01f, journeyDuration != 0f ? ((Time.time - startTime) / journeyDuration) : 1f);
                 // The start is offset by random noise to bend the path into a curve toward endPos.
                 var velocity = Vector2.Lerp(startPos + startNoiseVelocity,endPos,t);
                 cachedTransform.position  = Vector3.Lerp(startPos, velocity, t);
