@@ -72,8 +72,12 @@ public class TileMapPoolObject:IComparable<TileMapPoolObject>
     
     public int CompareTo(TileMapPoolObject other)
     {
-        // A null other, or one without a script, sorts before this object.
-        if (other == null || other.Script == null)
+        // A null other, or one without a script, sorts before this object unless it also has none.
+        if (other == null)
+            return 1;
+        if (Script == null)
+            return other.Script == null ? 0 : -1;
+        if (other.Script == null)
             return 1;
  
         return Script.WorldPosition.x.CompareTo(other.Script.WorldPosition.x);
