@@ -992,7 +992,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
 
     public bool CheckForMagicBlast()
     {
-        if (DiesInstantly() && CanReceiveMagicBlast)
+        if (CanReceiveMagicBlast && DiesInstantly())
         {
             MagicBlast();
             // Movement is re-enabled so the object keeps moving while the blast waits to reach the
