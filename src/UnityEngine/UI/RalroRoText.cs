@@ -144,7 +144,7 @@ namespace UnityEngine.UI
                 // This stays true from a '<' up to, but not including, its '>'. The '>' itself is
                 // then stripped because the test below runs after the flag is cleared.
                 isPrefix = (isPrefix || c == '<') && c != '>';
-                if (c == '<')
+                if (c == '<' && quadIndex < quads.Count)
                 {
                     quads[quadIndex].CharacterPosition = vertsOffset;
                     quadIndex++;
@@ -273,10 +273,10 @@ namespace UnityEngine.UI
                 if (textGeneratorInput.Length > cachedTextGenerator.characterCountVisible)
                 {
                     var index = Mathf.Max(cachedTextGenerator.characterCountVisible - 5, 0);
-                    var length = text.LastIndexOf(" ", index, System.StringComparison.Ordinal);
+                    var length = textGeneratorInput.LastIndexOf(" ", index, System.StringComparison.Ordinal);
                     if (length > 0)
                     {
-                        textGeneratorInput = text.Substring(0, length) + " " + clipPattern;
+                        textGeneratorInput = textGeneratorInput.Substring(0, length) + " " + clipPattern;
                     }
                 }
             }
@@ -311,7 +311,7 @@ namespace UnityEngine.UI
 
                 // Renderer children are created on demand and reused by tag order, so the pool
                 // only grows.
-                if (matchIndex >= quadRenderersPool.Count)
+                while (matchIndex >= quadRenderersPool.Count)
                 {
                     var quadRendererChild = new GameObject("<quad>", typeof(RectTransform), typeof(CanvasRenderer));
                     quadRendererChild.transform.SetParent(transform);
@@ -327,12 +327,12 @@ namespace UnityEngine.UI
                 quadChildContextTransform.localRotation = Quaternion.identity;
                 quadChildContextTransform.localScale = Vector3.one;
 
-                if (quads[matchIndex].Renderer)
-                    quads[matchIndex].Renderer.Clear();
+                if (quad.Renderer)
+                    quad.Renderer.Clear();
 
-                quads[matchIndex].Renderer = quadRenderersPool[matchIndex];
-                quads[matchIndex].Renderer.Clear();
-                quads[matchIndex].Renderer.SetMaterial(QuadMaterial, quads[matchIndex].Texture);
+                quad.Renderer = quadRenderersPool[matchIndex];
+                quad.Renderer.Clear();
+                quad.Renderer.SetMaterial(QuadMaterial, quad.Texture);
             }
 
         }
@@ -498,6 +498,8 @@ namespace UnityEngine.UI
 
                 quads[i].Vertices.Clear();
                 quads[i].RectTransform.localScale = new Vector3(scale, scale, 1);
+                if (quads[i].CharacterPosition + 4 > uiVertices.Count)
+                    continue;
                 for (int j = 0; j < 4; j++)
                 {
                     vertex = uiVertices[quads[i].CharacterPosition + j];
@@ -513,7 +515,7 @@ namespace UnityEngine.UI
                 int startIndex = quads[i].CharacterPosition;
                 // Quads whose vertices fall outside the generated mesh are cleared instead of
                 // drawn.
-                if (startIndex + 3 > uiVertices.Count)
+                if (startIndex + 4 > uiVertices.Count)
                 {
                     quads[i].Clear();
                     continue;
@@ -539,6 +541,7 @@ namespace UnityEngine.UI
                     var m = new Mesh();
                     vh.FillMesh(m);
                     quads[i].Renderer.SetMesh(m);
+                    DestroyImmediate(m);
                 }
             }
 
