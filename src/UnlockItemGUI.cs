@@ -123,8 +123,11 @@ public class UnlockItemGUI : RalroRoSingleton<UnlockItemGUI>
         AudioManager.Assets_Sounds_SoundSFX_UI_SFX_UI_Unlock_01_wav.Play();
         GUIFireWork.PopRandom();
         GUIFireWork.PopRandom();
-        // Waits for a held press or any key; a button still held from the skipped pause passes
-        // straight through.
+        // Waits for any button or key from the skipped pause to be released, then for a new press.
+        while (Input.GetMouseButton(0) || Input.anyKey)
+        {
+            yield return null;
+        }
         while (!Input.GetMouseButton(0) && !Input.anyKey)
         {
             yield return null;

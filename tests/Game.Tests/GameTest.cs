@@ -33,11 +33,12 @@ namespace Game.Tests
 
         /// <summary>
         /// Presses a key while the notice of an item that a level unlocked (the magnet, with the
-        /// shop) shows, as it waits for one before the result screen's buttons.
+        /// shop) shows, as it waits for one before the result screen's buttons; a key still held
+        /// from the last press is let go first, as the notice waits for a new press.
         /// </summary>
         protected static void CloseUnlockNotice()
         {
-            if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf) Input.PressKey(KeyCode.Space);
+            if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf && !Input.GetKey(KeyCode.Space)) Input.PressKey(KeyCode.Space);
         }
 
         public virtual void Dispose()
