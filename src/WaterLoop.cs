@@ -365,7 +365,7 @@ public class WaterLoop : WaterBase {
 		if (col.GetComponent<WaterFollowMovementController>()) {
 			return;
 		}
-		int index = (int)(col.transform.position.x - cachedTransform.position.x);
+		int index = Mathf.Max(0, (int)(col.transform.position.x - cachedTransform.position.x));
 		Splash(index, col.attachedRigidbody.velocity.y);
 		IWaterEnter f = col.GetComponentInParent(typeof(IWaterEnter)) as IWaterEnter;
 		if (f != null) {
