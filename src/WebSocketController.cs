@@ -32,6 +32,7 @@ public static class WebSocketController
     private static WebSocket ws;
     private static WSMessage currentMessage;
     private static bool messageSent = false;
+    private static bool connecting = false;
 
     static Queue<WSMessage> eventQueue = new Queue<WSMessage>();
     static System.Text.Encoding encoder = System.Text.Encoding.UTF8;
@@ -119,12 +120,28 @@ public static class WebSocketController
             currentMessage.OnCallbackReceived(new WSCallback(WSResponseCodeEnum.ServerError, null));
         }
         ws = null;
+        if (!connecting && currentMessage != null)
+        {
+            CoroutineHandler.AsyncToSyncInvoke(() => OnMessageFinish(true, "socket error"));
+        }
     }
 
     private static void OnSocketClose(object sender, CloseEventArgs e)
     {
         Debug.Log("Socket Closed: " + e.Code + " " + e.Reason);
+        if (sender != ws)
+        {
+            return;
+        }
         ws = null;
+        if (!connecting && currentMessage != null)
+        {
+            if (currentMessage.OnCallbackReceived != null)
+            {
+                currentMessage.OnCallbackReceived(new WSCallback(WSResponseCodeEnum.ServerError, null));
+            }
+            CoroutineHandler.AsyncToSyncInvoke(() => OnMessageFinish(true, "socket closed"));
+        }
     }
 
     private static void OnSocketOpen(object sender, EventArgs e)
@@ -162,6 +179,7 @@ public static class WebSocketController
 
     private static IEnumerator ConnectionCoroutine(Action onFinish)
     {
+        connecting = true;
         ws = new WebSocket("ws://" + WSUrl + ":" + WSPort);
         ws.OnMessage += OnSocketMessage;
         ws.OnError += OnSocketError;
@@ -175,6 +193,7 @@ public static class WebSocketController
         {
             yield return null;
         }
+        connecting = false;
 
         if (ws == null)
         {
