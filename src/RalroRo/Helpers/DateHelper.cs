@@ -10,7 +10,7 @@ namespace RalroRo.Helpers
 
         public static string GetTimeStamp()
         {
-            return DateTime.UtcNow.ToString("yyyyMMddHHmmss");
+            return DateTime.UtcNow.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string GetFormattedTime()
@@ -41,6 +41,8 @@ namespace RalroRo.Helpers
 
         public static long CalculateRemainingTime(long timeElapsed, int processedCount, int maxCount)
         {
+            if (processedCount == 0)
+                return 0;
             return ( (timeElapsed / processedCount) * (maxCount - processedCount) );
         }
     }
