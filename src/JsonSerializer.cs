@@ -1,30 +1,44 @@
 using System;
+using System.Text;
+using RalroRo.Extensions;
 
-[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-public class JsonIgnore : Attribute
+/// <summary>
+/// Saves the classes that the protobuf model can't handle, as UTF-8 JSON through the game's mapper
+/// (so the attributes in JsonSerializer.cs apply). Its file is the one every serializer writes
+/// (SerializerFile).
+/// </summary>
+public class JsonSerializer : BasicSingleton<JsonSerializer>, ISerializer
 {
-	public JsonIgnore(JsonIgnoreWhen usage = JsonIgnoreWhen.Serializing | JsonIgnoreWhen.Deserializing)
+	public byte VersionNumber
 	{
-		this.Usage = usage;
+		get { return 1; }
 	}
 
-	public JsonIgnoreWhen Usage { get; private set; }
-}
+	/// <summary>
+	/// Any class the mapper can create again: not abstract, with a parameterless constructor.
+	/// </summary>
+	public bool IsSerializable(Type t)
+	{
+		return !t.IsAbstract && !t.IsInterface && (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null);
+	}
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public class JsonRenameAttribute : Attribute
-{
-	public string From;
-	public string To;
-}
+	public byte[] SerializeObject(object o)
+	{
+		return Encoding.UTF8.GetBytes(o.ToJson());
+	}
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public class JsonDeleteAttribute : Attribute
-{
-	public string Name;
-}
+	public object DeserializeObject(Type t, byte[] b)
+	{
+		return Encoding.UTF8.GetString(b).FromJsonString(t);
+	}
 
-[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-public class JsonSerialize : Attribute
-{
+	public void Save(Type t, object o, string fileName)
+	{
+		SerializerFile.Save(this, o, fileName);
+	}
+
+	public bool TryLoad(Type t, ref object returnType, string fileName)
+	{
+		return SerializerFile.TryLoad(t, ref returnType, fileName);
+	}
 }
