@@ -232,7 +232,7 @@ public class BridgeGround2D : GroundBase
 	private void CreateColliders(int i, float yPos, int length)
 	{
 		GameObject col = new GameObject("Collider" + i, typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(HingeJoint2D));
-		col.layer = 16;
+		col.layer = Layers.PLATFORM_LAYER;
 		col.GetComponent<BoxCollider2D>().size = new Vector2(Scale * 1.2f, Scale * 0.3f);
 		col.GetComponent<BoxCollider2D>().offset = new Vector2(0, Scale * 0.3f);
 		col.transform.parent = transform;

@@ -296,8 +296,8 @@ public class Brunhilde : BaseBoss
 
     public void DrawMage()
     {
-        // Casts straight down against layer mask 512 to place the mage on the ground below.
-        mageRayCastHit = Physics2D.Raycast(cachedTransform.position.AddX(MageAdditionalX), new Vector2(0, -1), float.PositiveInfinity, 512);
+        // Casts straight down against the ground to place the mage on it.
+        mageRayCastHit = Physics2D.Raycast(cachedTransform.position.AddX(MageAdditionalX), new Vector2(0, -1), float.PositiveInfinity, Layers.GROUND_LAYERMASK);
         TileMapPool.InstantiateElement(Mage, mageRayCastHit.point, Vector3.zero, null);
     }
 

@@ -15,8 +15,8 @@ public class BrunhildeBasePumpkin : BaseEnemy
     void OnCollisionEnter2D(Collision2D col)
     {
         cachedRigidbody2D.velocity = Vector2.zero;
-        // Moves the pumpkin to layer 12 after impact; reset restores the cached layer.
-        cachedGameObject.layer = 12;
+        // Moves the pumpkin to the enemies' layer after impact; reset restores the cached layer.
+        cachedGameObject.layer = Layers.ENEMY_LAYER;
         AudioManager.Assets_Sounds_SoundSFX_Impact_Plants_SFX_Impact_Plants_NoDestruct_01_wav.Play();
     }
 

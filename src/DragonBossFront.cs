@@ -467,7 +467,7 @@ public class DragonBossFront : BaseBoss
     public void DrawMage()
     {
         //raycast ground 
-        var hit = Physics2D.Raycast(Player.GetPosition().Add(MagePosition, 10), new Vector2(0, -1), float.PositiveInfinity, 512);
+        var hit = Physics2D.Raycast(Player.GetPosition().Add(MagePosition, 10), new Vector2(0, -1), float.PositiveInfinity, Layers.GROUND_LAYERMASK);
         if (hit.collider != null)
         {
             TileMapPool.InstantiateElement(MageObject, hit.point, Vector3.zero, null);

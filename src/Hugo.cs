@@ -92,7 +92,7 @@ public class Hugo : BaseBoss
 
 		positionInternal = cachedTransform.position;
 
-		EffectTransform.gameObject.layer = 27;
+		EffectTransform.gameObject.layer = Layers.ONLYPLAYER_LAYER;
 
 		Animation.Play(AnimationIdle);
 

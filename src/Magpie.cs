@@ -171,7 +171,7 @@ public class Magpie : BaseEnemy
         // target up and right.
         InvokeAction(IncreasePosition, 0.1f);
 
-        cachedGameObject.layer = 11;
+        cachedGameObject.layer = Layers.DEADENEMY_LAYER;
     }
 
     public override void RalroRoForceStopMovement()
@@ -189,7 +189,7 @@ public class Magpie : BaseEnemy
         // A forced stop exits faster: 3 units right per 0.1 s.
         InvokeRepeating("GoOutPosition", 0.1f, 0.1f);
 
-        cachedGameObject.layer = 11;
+        cachedGameObject.layer = Layers.DEADENEMY_LAYER;
     }
 
     void IncreasePosition()

@@ -879,7 +879,7 @@ public class MapActivator : MapActivatorBase
                         p2 = p2.AddY(-1);
 
                         dt.transform.position = p1.Add(phaseDifference);
-                        dt.layer = 9;
+                        dt.layer = Layers.GROUND_LAYER;
                         // The edge runs from the previous ground's end to the new ground's start,
                         // both lowered by 1 unit. Because the object already sits 1 unit low, the
                         // edge points drop another unit, so the collider lies about 2 units below

@@ -81,7 +81,7 @@ public class MeteorFlying : MagicBroom
         Explosion.Pop(cachedTransform.position, !waterHit);
         if (waterHit)
         {
-            cachedGameObject.layer = 28;
+            cachedGameObject.layer = Layers.BOMB_LAYER;
         }
         else
         {

@@ -97,9 +97,9 @@ public class MiniDragonFireball : TileMapPoolBehaviourBase
 
     private void Destroy()
     {
-        // Layer 11 and a kinematic body take the spent ball out of collision while its children
-        // disappear and the root waits 2 s before being destroyed.
-        cachedGameObject.layer = 11;
+        // The dead enemies' layer and a kinematic body take the spent ball out of collision while
+        // its children disappear and the root waits 2 s before being destroyed.
+        cachedGameObject.layer = Layers.DEADENEMY_LAYER;
         cachedRigidbody2D.isKinematic = true;
         for (int i = 0; i < HideGameObjects.Length; i++)
         {

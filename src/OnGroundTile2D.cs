@@ -163,7 +163,7 @@ public class OnGroundTile2D : GroundBase {
 			var rayResult = new Raycast2DHelper.Raycast2DInfo ();
 			// One downward ray per column, spaced Scale apart from the tile origin; a miss falls
 			// back to the tile's own y.
-			rayResult = Raycast2DHelper.RaycastClosest (normalPos.Add(i * Scale, 0), -Vector2.up, Vector2.up, 1000, 512);
+			rayResult = Raycast2DHelper.RaycastClosest (normalPos.Add(i * Scale, 0), -Vector2.up, Vector2.up, 1000, Layers.GROUND_LAYERMASK);
 			float hitHeight = 0;
 			if (rayResult.DidHit) {
 				hitHeight = rayResult.Hit.point.y - transform.position.y+1;

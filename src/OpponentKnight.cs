@@ -99,7 +99,7 @@ public class OpponentKnight : TileMapPoolBehaviourBase
         isAlive = true;
         won = false;
         base.RalroRoReset(element, ground);
-        cachedGameObject.layer = 19;
+        cachedGameObject.layer = Layers.BOSS_LAYER;
         StartPos = cachedTransform.position;
         modifier = 1;
 

@@ -48,8 +48,7 @@ public class OverlayCanvas : RalroRoSingleton<OverlayCanvas> {
         if (!canvases.TryGetValue((c) => { return c.Canvas.sortingOrder == layer && c.Width == width; }, out canvasElement)) {
 
             var go = Instantiate(Instance.CanvasPrefab.gameObject);
-            // Layer 5 is Unity's built-in UI layer.
-            go.layer = 5;
+            go.layer = Layers.UI_LAYER;
 
             Canvas canvas = go.GetComponent<Canvas>();
             canvas.renderMode = RenderMode.ScreenSpaceOverlay;

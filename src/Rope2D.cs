@@ -244,9 +244,8 @@ public class Rope2D : RalroRoBehaviour
 
 	void CreateColliders(int i, float yPos, int length)
 	{
-		// Layer 25 is set directly.
 		GameObject collider = new GameObject("Collider" + (i), new Type[]{ typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(HingeJoint2D)});
-		collider.layer = 25;
+		collider.layer = Layers.ONLYGLOVE_LAYER;
 
 		BoxCollider2D collider2d = collider.GetComponent<BoxCollider2D>();
 		collider2d.size = new Vector2(calculatedDensity, .1f);

@@ -771,7 +771,7 @@ public class TileMapPoolBehaviourBase : RalroRoBehaviour, IWaterEnter, IPlayerCo
 
     public virtual bool CanHitByEarthQuake(Collider2D col)
     {
-        var downRaycast = Raycast2DHelper.RaycastPriority(cachedTransform.position, Vector2Extension.down,Vector2.up, 10, 512);
+        var downRaycast = Raycast2DHelper.RaycastPriority(cachedTransform.position, Vector2Extension.down,Vector2.up, 10, Layers.GROUND_LAYERMASK);
         if( downRaycast.DidHit && col == downRaycast.Hit.collider )
         {
             return true;

@@ -13,8 +13,7 @@ public class WorldSpaceCanvasGUI : RalroRoSingleton<WorldSpaceCanvasGUI> {
     {
         base.OnSingletonInitComplete ();
 
-        // Layer 5 is Unity's built-in UI layer.
-        cachedGameObject.layer = 5;
+        cachedGameObject.layer = Layers.UI_LAYER;
         cachedCanvas = cachedGameObject.CastOrGetOrAddComponent<Canvas> ();
         cachedCanvas.renderMode = RenderMode.WorldSpace;
         cachedCanvas.sortingOrder = 10;
