@@ -108,8 +108,8 @@ public class PoisonGas : OnGroundTile2D
         float offsetuv = 0;
 
         var currentpos = transform.position.AddY(1);
-        var toph = transform.position.y;
-        var any = transform.position.y;
+        var floorY = transform.position.y;
+        var ceilingY = transform.position.y;
 
         for (int i = 0; i < steps; i++)
         {
@@ -120,20 +120,20 @@ public class PoisonGas : OnGroundTile2D
             var hit = Physics2D.Raycast(rayPosition, Vector2Extension.down, Mathf.Infinity, 1 << LayerMask.NameToLayer("OnGround"));
 
             if (hit.collider != null)
-                toph = hit.point.y;
+                floorY = hit.point.y;
 
 
             // The upward ray finds the ceiling; on a miss the previous value is kept.
             var hit1 = Physics2D.Raycast(rayPosition, Vector2.up, Mathf.Infinity, 1 << LayerMask.NameToLayer("OnGround"));
 
             if (hit1.collider != null)
-                any = hit1.point.y;
+                ceilingY = hit1.point.y;
 
             // The next ray starts midway between floor and ceiling, so it stays inside the gap.
-            currentpos = currentpos.SetY((any + toph) / 2);
+            currentpos = currentpos.SetY((ceilingY + floorY) / 2);
 
-            upvertices.Add(new Vector3(i * Scale, any - transform.position.y, -0.5f));
-            downvertices.Add(new Vector3(i * Scale, toph - transform.position.y, -1));
+            upvertices.Add(new Vector3(i * Scale, ceilingY - transform.position.y, -0.5f));
+            downvertices.Add(new Vector3(i * Scale, floorY - transform.position.y, -1));
 
             // The first two columns step u by 0.5, the last three step it back by 0.5, and the
             // middle ones step by 0.25, so the end caps map to wider texture strips.
@@ -175,31 +175,31 @@ public class PoisonGas : OnGroundTile2D
             Triangles3.Add(new Vector3(i + 3, i + 1, i + 2));
         }
 
-        var trik1 = new System.Collections.Generic.List<int>(Triangles2.Count * 3);
+        var bodyTriangles = new System.Collections.Generic.List<int>(Triangles2.Count * 3);
 
         foreach (var ve in Triangles2)
         {
-            trik1.Add((int)ve.x);
-            trik1.Add((int)ve.y);
-            trik1.Add((int)ve.z);
+            bodyTriangles.Add((int)ve.x);
+            bodyTriangles.Add((int)ve.y);
+            bodyTriangles.Add((int)ve.z);
         }
 
-        var trik = new System.Collections.Generic.List<int>(Triangles1.Count * 3);
+        var leadingCapTriangles = new System.Collections.Generic.List<int>(Triangles1.Count * 3);
 
         foreach (var ve in Triangles1)
         {
-            trik.Add((int)ve.x);
-            trik.Add((int)ve.y);
-            trik.Add((int)ve.z);
+            leadingCapTriangles.Add((int)ve.x);
+            leadingCapTriangles.Add((int)ve.y);
+            leadingCapTriangles.Add((int)ve.z);
         }
 
-        var trik2 = new System.Collections.Generic.List<int>(Triangles3.Count * 3);
+        var capTriangles = new System.Collections.Generic.List<int>(Triangles3.Count * 3);
 
         foreach (var ve in Triangles3)
         {
-            trik2.Add((int)ve.x);
-            trik2.Add((int)ve.y);
-            trik2.Add((int)ve.z);
+            capTriangles.Add((int)ve.x);
+            capTriangles.Add((int)ve.y);
+            capTriangles.Add((int)ve.z);
         }
 
         var meshes = new Mesh[Meshes.Length];
@@ -221,10 +221,10 @@ public class PoisonGas : OnGroundTile2D
             // The end-cap triangles go into submesh 0 and the middle into submesh 1, so the caps
             // and body can take different materials.
             if (j == 0)
-                trik2.AddRange(trik);
+                capTriangles.AddRange(leadingCapTriangles);
 
-            meshes[j].SetTriangles(trik2.ToArray(), 0);
-            meshes[j].SetTriangles(trik1.ToArray(), 1);
+            meshes[j].SetTriangles(capTriangles.ToArray(), 0);
+            meshes[j].SetTriangles(bodyTriangles.ToArray(), 1);
             meshes[j].uv = uvs.ToArray();
             meshes[j].RecalculateNormals();
             meshes[j].RecalculateBounds();

@@ -486,11 +486,11 @@ public class Water : WaterBase
             return;
         
         // Converts world X to a column index; this relies on ballSize being 1.
-        var va = (int)(col.transform.position.x - this.cachedTransform.position.x);
+        var index = (int)(col.transform.position.x - this.cachedTransform.position.x);
         // Assumes the collider has an attached Rigidbody2D.
-        Splash(va, col.attachedRigidbody.velocity.y * 0.1f);
-        var va2 = col.GetComponentInParent(typeof(IWaterEnter)) as IWaterEnter;
-        if (va2 != null)
-            va2.OnWaterEnter(col, this, va, 0, true);
+        Splash(index, col.attachedRigidbody.velocity.y * 0.1f);
+        var waterEnter = col.GetComponentInParent(typeof(IWaterEnter)) as IWaterEnter;
+        if (waterEnter != null)
+            waterEnter.OnWaterEnter(col, this, index, 0, true);
     }
 }
