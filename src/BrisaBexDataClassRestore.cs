@@ -270,7 +270,7 @@ public class BrisaBexDataClassRestore
 			string servermsg = null;
 			servermsg += "Cloud" + "\n";
 			servermsg += "\n";
-			servermsg += "Time: " + DateTime.ParseExact (maxServerTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + "\n";
+			servermsg += "Time: " + TimeText (maxServerTime.ToString ()) + "\n";
 			servermsg += "Best Level: " + serverState.BestField.ToString () + " - " + (serverState.BestLevel + 1) + "\n";
 			servermsg += "Stars: " + serverState.TotalStars;
 			
@@ -283,7 +283,7 @@ public class BrisaBexDataClassRestore
 			localmsg = null;
 			localmsg += "Local" + "\n";
 			localmsg += "\n";
-			localmsg += "Time: " + DateTime.ParseExact (maxLocalTime.ToString (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + "\n";
+			localmsg += "Time: " + TimeText (maxLocalTime.ToString ()) + "\n";
 			localmsg += "Best Level: " + localState.BestField.ToString () + " - " + (localState.BestLevel + 1) + "\n";
 			localmsg += "Stars: " + localState.TotalStars;
 			
@@ -310,6 +310,15 @@ public class BrisaBexDataClassRestore
 
 	//---------------------- utils
 	
+	/// <summary>
+	/// A save's yyyyMMddHHmmss timestamp as the choice shows it, or "-" for a save that has none
+	/// yet.
+	/// </summary>
+	private static string TimeText (string timeStamp)
+	{
+		return timeStamp != null ? DateTime.ParseExact (timeStamp, "yyyyMMddHHmmss", CultureInfo.InvariantCulture).ToString () : "-";
+	}
+
 	private IEnumerator OnError (Action<string> onFinish, List<object> datas)
 	{
 		// Discards anything downloaded and rewrites the current local data so the existing save
@@ -347,14 +356,14 @@ public class BrisaBexDataClassRestore
 			// Assumes each user ID received at least one provider name.
 			savemsg0 += userIDs [0].Providers [0] + "\n";
 			savemsg0 += "\n";
-			savemsg0 += "Time: " + (save1.GetTimeStamp () != null ? DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
+			savemsg0 += "Time: " + TimeText (save1.GetTimeStamp ()) + "\n";
 			savemsg0 += "Best Level: " + save1.BestField.ToString () + " - " + (save1.BestLevel + 1) + "\n";
 			savemsg0 += "Stars: " + save1.TotalStars;
 			
 			savemsg1 = null;
 			savemsg1 += userIDs [1].Providers [0] + "\n";
 			savemsg1 += "\n";
-			savemsg1 += "Time: " + (save2.GetTimeStamp () != null ? DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
+			savemsg1 += "Time: " + TimeText (save2.GetTimeStamp ()) + "\n";
 			savemsg1 += "Best Level: " + save2.BestField.ToString () + " - " + (save2.BestLevel + 1) + "\n";
 			savemsg1 += "Stars: " + save2.TotalStars;
 		}
@@ -412,14 +421,14 @@ public class BrisaBexDataClassRestore
 			savemsg0 = null;
 			savemsg0 += userIDs [0].Providers [0] + "\n";
 			savemsg0 += "\n";
-			savemsg0 += "Time: " + (save1.GetTimeStamp () != null ? DateTime.ParseExact (save1.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
+			savemsg0 += "Time: " + TimeText (save1.GetTimeStamp ()) + "\n";
 			savemsg0 += "Best Level: " + save1.BestField.ToString () + " - " + (save1.BestLevel + 1) + "\n";
 			savemsg0 += "Stars: " + save1.TotalStars;
 			
 			savemsg1 = null;
 			savemsg1 += userIDs [1].Providers [0] + "\n";
 			savemsg1 += "\n";
-			savemsg1 += "Time: " + (save2.GetTimeStamp () != null ? DateTime.ParseExact (save2.GetTimeStamp (), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString () : "-") + "\n";
+			savemsg1 += "Time: " + TimeText (save2.GetTimeStamp ()) + "\n";
 			savemsg1 += "Best Level: " + save2.BestField.ToString () + " - " + (save2.BestLevel + 1) + "\n";
 			savemsg1 += "Stars: " + save2.TotalStars;
 		}
