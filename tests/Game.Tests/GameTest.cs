@@ -38,7 +38,12 @@ namespace Game.Tests
         /// </summary>
         protected static void CloseUnlockNotice()
         {
-            if (RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf && !Input.GetKey(KeyCode.Space)) Input.PressKey(KeyCode.Space);
+            if (UnlockNoticeShows() && !Input.GetKey(KeyCode.Space)) Input.PressKey(KeyCode.Space);
+        }
+
+        protected static bool UnlockNoticeShows()
+        {
+            return RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf;
         }
 
         public virtual void Dispose()

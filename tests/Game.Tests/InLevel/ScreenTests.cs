@@ -101,9 +101,9 @@ namespace Game.Tests.InLevel
             // The notice of the magnet it unlocks waits for a new press: the charge key still held
             // from the run does not close it unseen.
             Input.SetKey(KeyCode.LeftControl, true);
-            scene.Until(() => RalroRoSingleton<UnlockItemGUI>.Initialized && UnlockItemGUI.Instance.gameObject.activeSelf, 1800, "the magnet's notice does not show");
+            scene.Until(UnlockNoticeShows, 1800, "the magnet's notice does not show");
             PlayerLoop.RunFrames(120);
-            Assert.True(UnlockItemGUI.Instance.gameObject.activeSelf, "the held key closes the notice");
+            Assert.True(UnlockNoticeShows(), "the held key closes the notice");
             Input.SetKey(KeyCode.LeftControl, false);
             scene.Until(() => ButtonsShown(), 1800, "the result screen's buttons do not come");
             scene.AssertNoErrors();
