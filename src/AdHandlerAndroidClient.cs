@@ -66,7 +66,7 @@ public class AdHandlerAndroidClient : IAdHandlerFactory
     public void Init(AdHandler.LayoutEnum layout)
     {
         if (AdmobActive)
-            AdMob.CreateBannerView(AdmobId, "SMART_BANNER", layout == AdHandler.LayoutEnum.Top);
+            AdMob.CreateBannerView(AdmobId, "SMART_BANNER", layout == AdHandler.LayoutEnum.TopLeft || layout == AdHandler.LayoutEnum.TopCenter || layout == AdHandler.LayoutEnum.TopRight);
         if (AmazonActive)
             AmazonAd.CreateBannerView((int)layout);
         if (EnableLogging)
@@ -219,6 +219,7 @@ public class AdHandlerAndroidClient : IAdHandlerFactory
         }
         else if (canShow)
         {
+            AdMob.HideBannerView();
             AmazonAd.ShowBannerView();
         }
         else

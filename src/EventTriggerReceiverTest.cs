@@ -14,8 +14,7 @@ public class EventTriggerReceiverTest : RalroRoBehaviour
 
     public void ReScale(float f, string name)
     {
-        // This overload scales by the reciprocal; f of 0 gives infinite scale.
-        transform.localScale = new Vector3(1 / f, 1 / f, 1 / f);
+        transform.localScale = new Vector3(f, f, f);
 
         if (name != null)
             transform.name = name;

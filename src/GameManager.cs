@@ -15,7 +15,7 @@ public static class GameManager
 	public static float pausedTimeScale, timeScaleBefore = 1;
 	public static string NextScene;
 	public static int NextSceneID;
-	private static IEnumerator bulletTimeEnumerator, frameEnumerator, scaledframeEnumerator, backwardFrameEnumerator;
+	private static IEnumerator bulletTimeEnumerator, frameEnumerator, scaledframeEnumerator, backwardFrameEnumerator, resumeEnumerator;
 	
 	public static event Action OnPause = delegate { };
 	public static event Action OnResume = delegate { };
@@ -63,9 +63,10 @@ public static class GameManager
 		isPaused = true;
 		// A running Resume fade means Time.timeScale is mid-ramp, so stopping it keeps the earlier
 		// timeScaleBefore instead of saving the partial value.
-		if(frameEnumerator != null)
+		if(resumeEnumerator != null)
 		{
-			CoroutineHandler.Instance.StopCoroutine(frameEnumerator);
+			CoroutineHandler.Instance.StopCoroutine(resumeEnumerator);
+			resumeEnumerator = null;
 		}
 		else
 		{
@@ -93,7 +94,7 @@ public static class GameManager
 		{
 			bool isBulletTiming = bulletTimeEnumerator != null;
 			// The ramp goes from 0 up to timeScaleBefore over the given seconds.
-			FrameEnumerator(time.Value, delegate(float obj) 
+			resumeEnumerator = FrameEnumeratorImpl(time.Value, delegate(float obj) 
 			                {
 				Time.timeScale = timeScaleBefore * obj / time.Value;
 				if(isBulletTiming)
@@ -105,7 +106,12 @@ public static class GameManager
 					pausedTimeScale = Time.timeScale;
 				}
 				Time.fixedDeltaTime = ConvertTimeScaleToFixeDeltaTime();
+				if(obj >= time.Value)
+				{
+					resumeEnumerator = null;
+				}
 			});
+			CoroutineHandler.Instance.StartCoroutine(resumeEnumerator);
 		}
 		else
 		{

@@ -209,8 +209,8 @@ public class GeneratedGround2D : GroundBase
 
         }
         // In split mode every third row is followed by an extra row that restarts the UV at 0 in
-        // the other texture half; that extra row uses a ring slot, so RealBatchSize is grown while
-        // the ring is still filling.
+        // the other texture half; that extra row uses a ring slot, so RealBatchSize, the ring and
+        // its triangles are grown while the ring is still filling.
         if (UVHorizontallySplitted)
         {
             if (currentSize % 3 == 0)
@@ -226,6 +226,12 @@ public class GeneratedGround2D : GroundBase
                 if (currentSize < RealBatchSize)
                 {
                     RealBatchSize++;
+                    currentClampedIndex.Capacity = RealBatchSize;
+                    Array.Resize(ref transparentTriangles, RealBatchSize * 6);
+                    Array.Resize(ref unlitTriangles, RealBatchSize * 12);
+                    transparentIndex.Capacity = 6 * RealBatchSize;
+                    unlitIndex.Capacity = 12 * RealBatchSize;
+                    currentTriangleIndex.Capacity = 4 * RealBatchSize;
                 }
                 currentSize++;
             }
@@ -287,14 +293,12 @@ public class GeneratedGround2D : GroundBase
         currentPoint = Vector3.zero;
         currentUV = Vector2.one;
         currentSize = 0;
-        // The ring index is created before the even rounding, so its length can be one less than
-        // RealBatchSize.
         RealBatchSize = Mathf.CeilToInt(BatchSize / HorizontalStep);
-        currentClampedIndex = new LoopingIndex(RealBatchSize);
         if (RealBatchSize % 2 == 1)
         {
             RealBatchSize++;
         }
+        currentClampedIndex = new LoopingIndex(RealBatchSize);
         // Per row: two triangles (6 indices) in the transparent band and four (12 indices) for the
         // two lower bands.
         transparentTriangles = new int[RealBatchSize * 6];

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public static class GenericExtension {
-	public static void Swap<T> (this T from,T to) {
+	public static void Swap<T> (ref T from, ref T to) {
 		T temp = from;
 		from = to;
 		to = temp;

@@ -209,9 +209,9 @@ public class PlayerAnimation : RalroRoSingleton<PlayerAnimation>
         float length = RalroRoSingleton<PlayerAnimation>.Instance.Hit.length;
         Quaternion x = Quaternion.Euler(0, 0, angle);
         // Rotation curves touch only z and w of the angle's quaternion, with x and y left at 0;
-        // the rotation peaks a third of the way in and is back at 0 by two thirds.
+        // the rotation peaks a third of the way in and is back at rest (identity) by two thirds.
         AnimationCurve rotZ = new AnimationCurve(new Keyframe(0, 0), new Keyframe(length*0.33f, x.z), new Keyframe(length*0.66f, 0), new Keyframe(length, 0));
-        AnimationCurve rotW = new AnimationCurve(new Keyframe(0, 0), new Keyframe(length*0.33f, x.w), new Keyframe(length*0.66f, 0), new Keyframe(length, 0));
+        AnimationCurve rotW = new AnimationCurve(new Keyframe(0, 1), new Keyframe(length*0.33f, x.w), new Keyframe(length*0.66f, 1), new Keyframe(length, 1));
 
         // The path must match the bone hierarchy exactly or the curve animates nothing.
         RalroRoSingleton<PlayerAnimation>.Instance.Hit.clip.SetCurve("phy_skeleton_body/phy_skeleton_arm1/phy_skeleton_arm2/phy_skeleton_hand/phy_skeleton_lance",

@@ -235,7 +235,10 @@ public class SmorgonMagmaBackground : TileMapPoolBehaviourBase
 	{
 		base.OnFree();
 
-		music.Stop(0.5f);
+		if (music != null)
+		{
+			music.Stop(0.5f);
+		}
 	}
 
 	void LaughOnce()

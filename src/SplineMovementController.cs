@@ -58,13 +58,13 @@ public class SplineMovementController : MovementController {
     }
 
     /// <summary>
-    /// This is the progress along the current path, from 0 to 1. For Speed mode it is elapsed time
-    /// over the planned duration; for DynamicSpeed it is the x travelled over the x span, e.g.
-    /// start 2, end 12, x 7 gives 0.5.
+    /// This is the progress along the current path, from 0 to 1. For Speed and Time mode it is
+    /// elapsed time over the planned duration; for DynamicSpeed it is the x travelled over the x
+    /// span, e.g. start 2, end 12, x 7 gives 0.5.
     /// </summary>
     private float currentPercentage {
         get {
-            if (modifiers[currentIndex].Type == SplineMovementType.Speed) {
+            if (modifiers[currentIndex].Type != SplineMovementType.DynamicSpeed) {
                 return currentDelta / maxDelta;
             }
 
@@ -74,7 +74,7 @@ public class SplineMovementController : MovementController {
 
     private bool isFinished {
         get {
-            if (modifiers[currentIndex].Type == SplineMovementType.Speed) {
+            if (modifiers[currentIndex].Type != SplineMovementType.DynamicSpeed) {
                 return currentDelta >= maxDelta;
             }
 
@@ -254,8 +254,8 @@ public class SplineMovementController : MovementController {
             if (!current.WaitForPosition || current.Path[0].x <= movingTransform.position.x) {
                 state = StateStarted;
                 InvokeOnStart();
-                // Time mode hands the whole path to iTween and goes straight to Finished. Because
-                // of that, the finish events and collider restore below never run for it.
+                // Time mode hands the whole path to iTween and counts its Value in seconds, so the
+                // finish events and collider restore below run once iTween is done.
                 if (current.Type == SplineMovementType.Time) {
                     iTween.MoveTo(movingTransform.gameObject, iTween.Hash (
                         "name", "Test",
@@ -264,7 +264,8 @@ public class SplineMovementController : MovementController {
                         "delay", 0,
                         "easetype", iTween.EaseType.linear,
                         "movetopath", false));
-                    state = StateFinished;
+                    maxDelta          = current.Value;
+                    currentDelta      = 0f;
                 } else if (current.Type == SplineMovementType.Speed) {
                     // The x span is divided by Value to give a duration in seconds. For example, a
                     // span of 10 at a Value of 5 gives 2 seconds.
@@ -413,10 +414,14 @@ public class SplineMovementController : MovementController {
 
     /// <summary>
     /// This picks the first modifier that is not skipped and starts at or ahead of the object's x.
-    /// If none is found while one was running, that one is kept so it can finish, and then the
-    /// controller stops.
+    /// A modifier that has started keeps running; the pick waits until it finishes. If none is
+    /// found while one was running, that one is kept so it can finish, and then the controller
+    /// stops.
     /// </summary>
     public void RecalculateCurrentIndex() {
+        if (state == StateStarted) {
+            return;
+        }
         var previousIndex = currentIndex;
         currentIndex   = -1;
         for (int i = 0; i < modifiers.Count; i++) {
@@ -435,7 +440,7 @@ public class SplineMovementController : MovementController {
             } else {
                 enabled = false;
             }
-        } else if (!enabled) {
+        } else {
             disableOnFinish = false;
             enabled         = true;
         }

@@ -304,8 +304,8 @@ public static class TileMapPool
         {
             element.Script = elementScript;
         }
-        // Only objects with a TileMapPoolBehaviourBase are tracked as in use. Plain objects are
-        // activated and stay in the free list, so they are never handed back by MarkReusable.
+        // Objects with a TileMapPoolBehaviourBase are reset; plain objects are activated. Both are
+        // tracked as in use until MarkReusable or ResetElements hands them back.
         if (element.RalroRo)
         {
             element.RalroRo.EventPool.Clear();
@@ -314,7 +314,7 @@ public static class TileMapPool
         }
         else
         {
-            ElementDictionary[name].Add(element);
+            InUseElementDictionary[name].Add(element);
             element.Object.SetActive(true);
         }
     }
@@ -328,8 +328,7 @@ public static class TileMapPool
         Dictionary<string, List<TileMapElementObject>>.KeyCollection keys = InUseElementDictionary.Keys;
         foreach (string key in keys)
         {
-            // Merging first, then hiding the whole free list, also hides plain objects that were
-            // never moved to the in-use list.
+            // Merging first, then hiding the whole free list, hides every pooled object.
             ElementDictionary[key].AddRange(InUseElementDictionary[key]);
             foreach (TileMapElementObject item2 in ElementDictionary[key])
             {

@@ -45,11 +45,15 @@ namespace Game.Tests.InLevel
             scene.Until(() => Time.timeScale == 1f, 120, "the time does not come back");
             Assert.True(GameControl.GameStarted);
 
-            // The pause key pauses and resumes too.
+            // The pause key pauses and resumes too, and a ramp of the level's (a boss's chase) goes on
+            // after it.
+            float ramp = 0f;
+            GameManager.FrameEnumerator(1f, t => ramp = t);
             PressPauseKey();
             scene.Until(() => PauseGUI.Instance.Visible && !PauseGUI.Instance.Transforming, 300, "the pause key does not pause");
             PressPauseKey();
             scene.Until(() => !PauseGUI.Instance.Visible && !GameManager.isPaused, 300, "the pause key does not resume");
+            scene.Until(() => ramp == 1f, 120, "the pause stopped the level's ramp");
             scene.AssertNoErrors();
         }
 

@@ -104,6 +104,13 @@ namespace Game.Tests.Levels
             PlayerLoop.RunFrames(70);
             Assert.False(firstGround.activeSelf);
             Assert.True(TileMapPool.GroundDictionary["k1-ground-3"][0].Object.activeSelf);
+
+            // An effect without pool behaviour (a pumpkin's blood) placed twice stays where it was
+            // placed first.
+            var blood = TileMapPool.InstantiateElement("Bosses/Brunhilde_PumpkinBlood", new Vector3(150, 0, 0)).Object;
+            var blood2 = TileMapPool.InstantiateElement("Bosses/Brunhilde_PumpkinBlood", new Vector3(160, 0, 0)).Object;
+            Assert.Equal(150, blood.transform.position.x);
+            Assert.True(blood.activeSelf && blood2.activeSelf);
         }
     
         [Fact]
