@@ -310,13 +310,12 @@ public static class TileMapPool
         {
             element.RalroRo.EventPool.Clear();
             ResetElement(element.RalroRo, element.Script);
-            InUseElementDictionary[name].Add(element);
         }
         else
         {
-            InUseElementDictionary[name].Add(element);
             element.Object.SetActive(true);
         }
+        InUseElementDictionary[name].Add(element);
     }
 
     /// <summary>
